@@ -1,0 +1,7 @@
+/// <summary>
+/// 反射类
+/// </summary>
+public class ReflectionUtils
+{
+
+}
