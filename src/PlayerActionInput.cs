@@ -1,22 +1,5 @@
 using UnityEngine;
 
-public enum PlayerAction
-{
-    SwipeRight,
-    ShowFog,
-    ForbidSkill,
-    CanUseSkill,
-    TestPet,
-    ChangeMoveDirect,
-    StopAndDefense,
-    ChangeHorizen,
-    CreateGameObject,
-    RollTillStop,
-    StopRoll,
-    DecreaseNPCDistance,
-    ChangeSkyboxMat,
-}
-
 /// <summary>
 /// Level trigger zone that runs one PlayerAction the first time an object tagged "Player" enters
 /// it; re-enabling the object arms it again.
