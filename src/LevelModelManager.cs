@@ -101,11 +101,11 @@ public class LevelModelManager : MonoBehaviour
 				if (ModelLevelManager.instance != null)
 					ModelLevelManager.instance.UpdateGameUI(showNum);
 
-				// For these types, completion is measured on REVIVE_TIMES, not on the value shown
+				// For these types, completion is measured on LEVEL_KILLNUM_NUM, not on the value shown
 				// in the UI.
 				if(type == LevelType.CatchNPC ||type == LevelType.CatchRide ||type == LevelType.KillBoss ||type == LevelType.KillMonster)
 				{
-					curNum = GameDataManager.getVali(G_DataType.REVIVE_TIMES);
+					curNum = GameDataManager.getVali(G_DataType.LEVEL_KILLNUM_NUM);
 
 					if(IsComplete(curNum))
 					{
@@ -157,7 +157,7 @@ public class LevelModelManager : MonoBehaviour
 		case LevelType.CatchRide:
 			return DynamicData.RunTime;//时间
 		case LevelType.KillMonster:
-			return GameDataManager.getVali(G_DataType.REVIVE_TIMES);
+			return GameDataManager.getVali(G_DataType.LEVEL_KILLNUM_NUM);
 		default: 
 			return 0;
 		}

@@ -10,6 +10,7 @@ public class MapNode : MonoBehaviour
 	public int ID;
 	public bool isCurve=false;
 	public int transitionType;
+	public float Speed = 20f;//这段路上的跑速
 	
 	
 	void Awake()

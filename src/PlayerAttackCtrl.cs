@@ -263,9 +263,7 @@ public class PlayerAttackCtrl : MonoBehaviour {
 
     public void UseMissile(Vector3 screenPosition) {
         Ray ray = Camera.mainCamera.ScreenPointToRay(screenPosition);
-        // The third argument of this Raycast overload is maxDistance, so groundLayer is used as a
-        // distance here, not as a layer mask.
-        if(Physics.Raycast(ray, out hit, groundLayer)) {
+        if(Physics.Raycast(ray, out hit, Mathf.Infinity, groundLayer)) {
             if(missilePrefab) {
                 DefenseMissile missile = missilePrefab.GetComponent<DefenseMissile>();
                 if(missile != null) {
@@ -295,7 +293,7 @@ public class PlayerAttackCtrl : MonoBehaviour {
     IEnumerator SuperBomb() {
         if(superBombPrefab != null) {
             Ray ray = Camera.mainCamera.ScreenPointToRay(new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0));
-            if(Physics.Raycast(ray, out hit, groundLayer)) {
+            if(Physics.Raycast(ray, out hit, Mathf.Infinity, groundLayer)) {
                 GameObject go = GameObject.Instantiate(superBombPrefab, hit.point, Quaternion.identity) as GameObject;
                 Destroy(go, 2.0f);
             }

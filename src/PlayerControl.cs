@@ -135,9 +135,9 @@ public class PlayerControl : CharacterControl {
         {
             character.healthy.gameObject.SetActiveRecursively(true);
             character.healthy.OnResurrection();
-            GameEventDispatcher.dispatcherEvent(this, new CharacterResurrectionEvent());
             OnResurrect();
         }
+        GameEventDispatcher.dispatcherEvent(this, new CharacterResurrectionEvent());
         character.isDead = false;
         deadTime = 0;
         Master.SetState(GameState.Running);

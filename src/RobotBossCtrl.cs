@@ -90,6 +90,8 @@ public class RobotBossCtrl : MonoBehaviour
         attackNum = 0;
         actionID = 0;
         this.bossCtrl = bossCtrl;
+        bossActions = System.Array.ConvertAll(bossCtrl.actions, a => new BossAction(a));
+        curAction = bossActions[0];
 
 
         MaxCD = bossCtrl.Phase2MaxCD;
@@ -146,11 +148,12 @@ public class RobotBossCtrl : MonoBehaviour
                 break;
             case RobotBossState.WaitTap:
                 // The tap window ends after PlayerAttackTime real seconds, or sooner once every
-                // thrown enemy has been tapped.
+                // thrown enemy has been tapped. After curAction.attackNum attacks the boss recovers.
                 if (upTime + PlayerAttackTime < Time.realtimeSinceStartup || enemyNum == 0)
                 {
                     Time.timeScale = 1;
-                    state = RobotBossState.Attack;
+                    state = attackNum >= curAction.attackNum ? RobotBossState.Recover : RobotBossState.Attack;
+                    upTime = Time.realtimeSinceStartup;
                 }
 
                 UpdateInput();
@@ -382,6 +385,8 @@ public class RobotBossCtrl : MonoBehaviour
             Instantiate(throwChildParticle, childRobots[dir].transform.position + Vector3.up * 1.8f, childRobots[dir].transform.rotation);
             childRobots[dir].transform.parent = null;
             childThrows[dir] = childRobots[dir].GetComponent<ChildRobotCtrl>();
+            if (dir == 0) leftChildThrow = childThrows[dir];
+            if (dir == 2) rightChildThrow = childThrows[dir];
             childThrows[dir].EnableMove(dir - 1, attackNum > phase2AttackNum);
             // Clearing the slot lets CreateChildRobots refill this hand next cycle.
             childRobots[dir] = null;

@@ -189,6 +189,9 @@ public class SkillControl : MonoBehaviour {
 		case PropSpawnType.Flyer:
 			StartFly(evt.duration, 2);
 			break;
+		case PropSpawnType.Shield:
+			EquipShield(evt.duration);
+			break;
 		case PropSpawnType.PetItem:
 			// For pet items, the duration field carries the pet id plus one. For example, 3.0
 			// selects pet 2.
@@ -433,6 +436,11 @@ public class SkillControl : MonoBehaviour {
                 endSkill(SkillType.SPEEDUP);
             }
         }
+		// Only the driver ride (StartRideDriver) has a duration; the airship's isRide is not timed.
+		if (character.isRide && playerContainer.isDriver) {
+			rideTime += Time.deltaTime;
+			if (rideTime > rideDuration) endSkill(SkillType.RIDE_DRIVER);
+		}
 	}
 	
 	private void endSkill(SkillType skillType) {

@@ -34,8 +34,8 @@ public class StartFalloff : MonoBehaviour {
 		upTime = 0;
 		while( upTime < 1)
 		{
-			upTime +=0.02f;
-			Time.timeScale += 0.05f;
+			upTime +=0.05f;
+			Time.timeScale += 0.025f;
 			yield return new WaitForSeconds(0.015f);	
 		}
 	}

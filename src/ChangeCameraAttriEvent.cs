@@ -1,0 +1,14 @@
+/// <summary>
+/// 相机参数变化；(0,1,1,0) 为默认值，各值含义不明，没有监听者
+/// </summary>
+public class ChangeCameraAttriEvent : GameEvent
+{
+    new public const string Name = "CHANGE_CAMERA_ATTRI_EVT";
+
+    public float[] attri;
+
+    public ChangeCameraAttriEvent(float a, float b, float c, float d) : base(Name)
+    {
+        attri = new float[] { a, b, c, d };
+    }
+}

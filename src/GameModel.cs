@@ -1,0 +1,4 @@
+/// <summary>
+/// 活动玩法
+/// </summary>
+public enum GameModel { NPC }

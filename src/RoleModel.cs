@@ -1,0 +1,16 @@
+/// <summary>
+/// 角色数据（data/roles.xml 一行）
+/// </summary>
+public class RoleModel
+{
+    public int ID;
+    public string name;
+    public string price;
+    public string skill;
+    public string description;
+    public string attr1;
+    public string attr2;
+    public string attr3;
+    public string attr4;
+    public string attr5;
+}
