@@ -15,7 +15,7 @@ public class LTUIInterface : MonoBehaviour {
     //当前角色的属性
     public RolePropertyValues GetRolePropertyValue()
     {
-        return RoleManager.instance.GetRolePropertyValues(GameDataManager.getCurrentRoleId());
+        return RoleManager.instance.GetRolePropertyValues();
     }
 
     public void HideSkillBtn()

@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         public const float PI = (float)Math.PI;
         public const float Infinity = float.PositiveInfinity;
-        public const float Epsilon = float.Epsilon;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
 
@@ -15,8 +14,6 @@ namespace UnityEngine
         public static int Abs(int i) { return Math.Abs(i); }
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
-        public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-        public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
         public static float Min(float a, float b) { return a < b ? a : b; }
         public static int Min(int a, int b) { return a < b ? a : b; }
         public static float Max(float a, float b) { return a > b ? a : b; }
@@ -26,12 +23,7 @@ namespace UnityEngine
         public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
-        public static bool Approximately(float a, float b)
-        {
-            return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-        }
 
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
         {
@@ -71,7 +63,6 @@ namespace UnityEngine
 
         // the host may fix the sequence
         public static int seed { set { rng = new System.Random(value); } }
-        public static float value { get { return (float)rng.NextDouble(); } }
 
         // max excluded
         public static int Range(int min, int max) { return max > min ? rng.Next(min, max) : min; }

@@ -68,14 +68,7 @@ namespace UnityEngine
             return Norm(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
         }
 
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-        {
-            var q = System.Numerics.Quaternion.Slerp(N(a), N(b), Mathf.Clamp01(t));
-            return new Quaternion(q.X, q.Y, q.Z, q.W);
-        }
-
         public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
-        static System.Numerics.Quaternion N(Quaternion q) { return new System.Numerics.Quaternion(q.x, q.y, q.z, q.w); }
         static Quaternion Norm(Quaternion q)
         {
             float n = (float)Math.Sqrt(Dot(q, q));
