@@ -34,6 +34,14 @@ public class CharacterControl : MonoBehaviour
         UpdateLate();
     }
 
+    // 碰到道具就拾取
+    void OnTriggerEnter(Collider c)
+    {
+        PropSpawn prop = c.GetComponent<PropSpawn>();
+        if (prop != null)
+            prop.GetProp(this);
+    }
+
     void OnDestroy()
     {
         GameEventDispatcher.removeListener(CharacterDieEvent.Name, OnCharacterDie);

@@ -9,6 +9,7 @@ public class CommonMoveCtrl : MonoBehaviour
 	public AnimationCurve distanceCurve;//随时间变化的基础距离
 	protected float disTime;
 	protected float normalDistance;
+	private float curOffset;//当前与玩家的距离
 	protected Transform trans;
 	protected CharacterController controller;
 
@@ -28,6 +29,7 @@ public class CommonMoveCtrl : MonoBehaviour
 		controller = GetComponent<CharacterController>();
 		disTime = 0;
 		normalDistance = distanceCurve.Evaluate(0);
+		curOffset = normalDistance;
 	}
 
 	public virtual void OnUpdate()
@@ -39,9 +41,8 @@ public class CommonMoveCtrl : MonoBehaviour
 	/// </summary>
 	protected void UpdateMove(float distance, float rate)
 	{
+		curOffset = Mathf.Lerp(curOffset, distance, Time.deltaTime * adjustSpeed * rate);
 		Transform player = PlayerControl.Instance.transform;
-		float curDis = player.InverseTransformPoint(trans.position).z;
-		Vector3 target = player.position + player.forward * Mathf.Lerp(curDis, distance, Time.deltaTime * adjustSpeed * rate);
-		controller.Move(target - trans.position);
+		controller.Move(player.position + player.forward * curOffset - trans.position);
 	}
 }

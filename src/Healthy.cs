@@ -28,7 +28,6 @@ public class Healthy : MonoBehaviour
         character = ctrl.GetComponent<Character>();
         ResetHealth();
         isDie = false;
-        GameEventDispatcher.removeListener(CharacterGetHurtEvent.Name, OnGetHurt);
         GameEventDispatcher.addListener(CharacterGetHurtEvent.Name, OnGetHurt);
     }
 

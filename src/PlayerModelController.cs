@@ -6,13 +6,10 @@ using UnityEngine;
 public class PlayerModelController : MonoBehaviour {
     [HideInInspector]
     public Animator animator;
-    [HideInInspector]
-    public CharacterControl owner;
 
     // preset: 模型本来就在预设里（true）还是刚创建的（false），两种都一样处理
-    public void Init(CharacterControl _owner, bool preset)
+    public void Init(CharacterControl owner, bool preset)
     {
-        owner = _owner;
         owner.playerModelCtrl = this;
         animator = GetComponent<Animator>();
     }

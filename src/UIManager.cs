@@ -38,9 +38,12 @@ public class UIManager : MonoBehaviour {
             panel.SetActive(false);
     }
 
+    // 没有这个界面时不发
     public void CallPanelFunction(string panelName, string method, object arg)
     {
-        GetPanel(panelName).SendMessage(method, arg, SendMessageOptions.DontRequireReceiver);
+        GameObject panel = GetPanel(panelName);
+        if (panel != null)
+            panel.SendMessage(method, arg, SendMessageOptions.DontRequireReceiver);
     }
 
     // 提示显示 tipTime 秒后自己隐藏；有 AlertTipPanel 时把文字发给它

@@ -1,0 +1,190 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class ModelsTests
+{
+    static GameObject Prefab(string path)
+    {
+        GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+        go.SetActive(false);
+        Resources.Register(path, go);
+        return go;
+    }
+
+    static GameObject Child(string name, GameObject parent, bool active = true)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        go.SetActive(active);
+        return go;
+    }
+
+    [Fact]
+    public void Boot_IntroThenRunningWithPanels()
+    {
+        PlayerControl p = TestScene.Player();
+        Master.SetState(GameState.None);
+        Master.isLevelMode = true;
+        GameObject gc = GameControl.Instance.gameObject;
+        GameObject loading = Child("LoadGameScenePanel", gc), run = Child("GameRunPanel", gc, false), level = Child("ModelLevelGamePanel", gc, false);
+        gc.AddComponent<LevelModelManager>();
+        gc.AddComponent<AssetManager>();
+        GroundManager gm = gc.AddComponent<GroundManager>();
+        gm.SceneID = 2;
+        gm.mapRandom = new MapRandom { roadIds = new[] { 1, 1, 1, 1, 1, 1 } };
+        GameObject road = Prefab("Scene1/Road_1_1");
+        Child("Start", road);
+        Child("End", road).transform.localPosition = new Vector3(0, 0, 100);
+        road.AddComponent<MapNode>();
+        StartCGCtrl cg = new GameObject("StartCG").AddComponent<StartCGCtrl>();
+        cg.CGAnim = cg.camTargetAnim = new AnimationClip { name = "CG", length = 2f };
+        cg.anim = cg.camTarget = cg.gameObject.AddComponent<Animation>(); // one clip for both
+        cg.anim.AddClip(cg.CGAnim, "CG");
+        GameObject sc = Child("StartCamera", cg.gameObject);
+        sc.transform.position = new Vector3(0, 5, 20);
+        cg.startCamera = sc.AddComponent<Camera>();
+        LookAtTarget look = sc.AddComponent<LookAtTarget>();
+        look.enabled = false;
+        look.target = cg.transform;
+        cg.startScene = new[] { Child("Scene1", gc), Child("Scene2", gc, false) };
+        Camera main = Camera.main;
+        GameControl.Instance.enabled = true;
+
+        Engine.Run(0.5f); // hero built
+        ShipsControl ships = p.playerContainer;
+        Assert.Same(ships.PlayerContainer.transform, ships.playerObj.transform.parent);
+        Assert.Equal(10f, p.playerAttribute.attackForce); // roles.xml
+        Engine.Run(1f); // roads laid, intro on
+        Assert.True(gm.curGround && !main.enabled && !loading.activeSelf && look.enabled && !Master.IsGameRun);
+        Assert.True(cg.startScene[1].activeSelf && !cg.startScene[0].activeSelf);
+        Engine.Run(2f); // clip over
+        Assert.True(Master.IsGameRun);
+        Assert.Same(CameraFollow.Instance.transform, sc.transform.parent);
+        Engine.Run(5f); // blend over
+        Assert.True(sc == null && main.enabled && SkillManager.Instance.canUseSkill);
+        Assert.True(run.activeSelf && level.activeSelf);
+    }
+
+    [Fact]
+    public void Pet_BuiltUnderContainerOrNone()
+    {
+        ShipsControl ships = TestScene.Player().playerContainer;
+        ships.PetContainer.transform.localPosition = new Vector3(1, 0, 0);
+        Prefab("Players/Pets/Pet_2").AddComponent<PetModelController>();
+        GameDataManager.setVal(G_DataType.Data_Current_Pet, 1);
+        ships.CreatePet();
+        Assert.True(ships.isHavePet && ships.Pet.transform.parent == ships.PetContainer.transform);
+        Assert.Equal(1, GameDataManager.getVali(G_DataType.InGamePet));
+        Engine.Run(0.5f); // half way
+        Assert.InRange(ships.Pet.transform.localPosition.x, -2.01f, -1.99f);
+        Engine.Run(0.6f);
+        Assert.InRange(ships.Pet.transform.localPosition.magnitude, 0f, 0.001f);
+
+        GameDataManager.setVal(G_DataType.Data_Current_Pet, 4); // no such model
+        ships.CreatePet();
+        Assert.True(!ships.isHavePet && ships.Pet == null);
+        Assert.Equal(-1, GameDataManager.getVali(G_DataType.InGamePet));
+    }
+
+    [Fact]
+    public void RideDriver_AndBack()
+    {
+        PlayerControl p = TestScene.Player();
+        ShipsControl ships = p.playerContainer;
+        Transform hero = ships.PlayerContainer.transform, pet = ships.PetContainer.transform;
+        GameObject driver = Prefab("Players/Driver/Driver_2");
+        driver.AddComponent<DriverModelController>().playerDriverBoneTrans = Child("Seat", driver).transform;
+        p.character.skillCtrl.StartRideDriver(10f);
+        Assert.Same(ships.DriverContainer.transform, ships.Driver.transform.parent);
+        Assert.Same(ships.driverModelCtrl.playerDriverBoneTrans, hero.parent);
+        Assert.True(pet.localPosition == Vector3.up && p.playerModelCtrl.animator.GetBool("StartDriver"));
+
+        p.character.skillCtrl.EndRideDriver();
+        Engine.Step();
+        Assert.Same(ships.transform, hero.parent);
+        Assert.True(hero.localPosition == Vector3.zero && pet.localPosition == Vector3.zero && ships.Driver == null);
+    }
+
+    [Fact]
+    public void AirShip_BoardThenRun()
+    {
+        PlayerControl p = TestScene.Player();
+        ShipsControl ships = p.playerContainer;
+        GameObject ship = Prefab("Players/Driver/Driver_3");
+        ship.AddComponent<BulletEmitter>().fireInterval = 100f;
+        GameObject fire = Child("Fire", ship), gun = Child("Gun", ship);
+        gun.AddComponent<MeshRenderer>();
+        System.Type t = typeof(ShipsControl).Assembly.GetType("AirShipCtrl");
+        Component ctrl = ship.AddComponent(t);
+        t.GetField("firePoints").SetValue(ctrl, new[] { fire.transform });
+        t.GetField("weapons").SetValue(ctrl, new[] { gun.transform });
+        Master.SetState(GameState.Pause);
+        p.character.trackId = 1;
+        p.attackCtrl.driverId = 3;
+
+        ships.StartRideAirShip();
+        Transform air = p.attackCtrl.shipBulletEmitter.transform;
+        Assert.True(!p.EnableInput && p.character.trackId == 0 && p.characterState.speed == 0);
+        Assert.False(air.FindChild("Fire").gameObject.activeSelf);
+        Engine.Run(0.8f);
+        Assert.Same(air, ships.playerObj.transform.parent);
+        Assert.Equal(Vector3.up * 1.5f, ships.playerObj.transform.localPosition);
+        Assert.False(Master.IsGameRun);
+        Engine.Run(1f);
+        Assert.True(Master.IsGameRun);
+        air.SendMessage("OnStartAnimOver");
+        Assert.True(air.FindChild("Fire").gameObject.activeSelf && !air.FindChild("Gun").renderer.enabled);
+    }
+
+    [Fact]
+    public void Scale_FollowsCurveAndReplaces()
+    {
+        TestScene.Reset();
+        typeof(ModelScaler).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        GameObject model = new GameObject("Model");
+        AnimationCurve curve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        ModelScaler.instance.ScaleMode(model, Vector3.one * 3f, curve);
+        Engine.Run(0.5f);
+        Assert.InRange(model.transform.localScale.x, 1.95f, 2.05f);
+        ModelScaler.instance.ScaleMode(model, Vector3.one, curve); // replaces it: 2 -> 1
+        Engine.Run(0.5f);
+        Assert.InRange(model.transform.localScale.x, 1.45f, 1.55f);
+        Engine.Run(0.6f);
+        Assert.Equal(Vector3.one, model.transform.localScale);
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(ModelScaleUtils)));
+    }
+
+    [Fact]
+    public void SoundAndUi_CallsReachManagers()
+    {
+        PlayerControl p = TestScene.Player();
+        GameObject ui = UIManager.instance.gameObject;
+        GameObject run = Child("GameRunPanel", ui), over = Child("GameOverPanel", ui, false), res = Child("ResurrectPanel", ui, false);
+        MusicManager m = ui.AddComponent<MusicManager>();
+        foreach (string n in new[] { "coin", "jump", "slide", "bomb", "winClap" })
+            typeof(MusicManager).GetField(n + "Clip").SetValue(m, new AudioClip { name = n });
+        var played = ui.GetComponent<AudioSource>().played;
+        TestScene.Box("Coin", new Vector3(0, 1, 3), Vector3.one, true).AddComponent<PickupSpawn>().pickupDatas = new[] { new PickupData { num = 1 } };
+
+        Input.PressKey(KeyCode.W);
+        Engine.Run(1.5f); // jump, coin, land
+        Input.PressKey(KeyCode.D);
+        Engine.Step();
+        new GameObject("Boom").AddComponent<ExplosionSound>();
+        p.character.skillCtrl.CleanObstaclePrefab = new GameObject("Clean");
+        LevelModelManager level = ui.AddComponent<LevelModelManager>();
+        level.showFinishCGAnim = true;
+        level.OnLevelComplete();
+        // the coin sound plays twice per pickup (PickupSpawn)
+        Assert.Equal(new[] { "jump", "coin", "coin", "slide", "bomb", "winClap" }, played.ConvertAll(c => c.name));
+        Assert.False(run.activeSelf);
+
+        p.ShowGameOverUI(); // no free revive: the paid offer
+        Assert.True(res.activeSelf);
+        GameDataManager.setVal(G_DataType.EVT_CurrentResurrectionCoidCost, 30);
+        run.SetActive(true);
+        p.ShowGameOverUI();
+        Assert.True(!run.activeSelf && over.activeSelf);
+    }
+}

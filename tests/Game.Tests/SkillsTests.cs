@@ -1,0 +1,348 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class SkillsTests
+{
+    // A pickup (type, num) or, with a PropSpawnType, a prop (type, duration) prefab.
+    static SpawnBase Spawn<T>(int id, T type, int num, int dataId = 0)
+    {
+        GameObject go = Prefab("Spawn" + id, typeof(SphereCollider), type is PickUpType ? typeof(PickupSpawn) : typeof(PropSpawn));
+        go.collider.isTrigger = true;
+        SpawnBase s = go.GetComponent<SpawnBase>();
+        s.spawnID = id;
+        if (s is PropSpawn prop) { prop.propType = (PropSpawnType)(object)type; prop.duration = num; }
+        else ((PickupSpawn)s).pickupDatas = new[] { new PickupData { id = dataId, num = num, type = (PickUpType)(object)type } };
+        return s;
+    }
+
+    static GameObject Place(SpawnType t, int id, Vector3 pos)
+    {
+        GameObject go = SpawnManager.Instance.GetSpawnObject(t, id);
+        go.transform.position = pos;
+        go.SetActive(true);
+        return go;
+    }
+
+    static int Coins() { return PlayerPrefs.GetInt("PickUp_COIN_MOVE"); }
+
+    static GameObject Prefab(string name, params Type[] comps)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        foreach (Type t in comps) go.AddComponent(t);
+        return go;
+    }
+
+    // Level mode whose target is pickups of id 1.
+    static void LevelMode()
+    {
+        Master.isLevelMode = true;
+        GameObject go = new GameObject("Level");
+        go.AddComponent<ModelLevelManager>().levelMessage = new ModelLevelMessage { levelType = 1, targetIds = new[] { 1 }, finishNum = 100 };
+        go.AddComponent<LevelModelManager>().Initialize();
+    }
+
+    [Fact]
+    public void Coin_CountedOncePooledAndLevelTarget()
+    {
+        TestScene.Player();
+        LevelMode();
+        SpawnManager.Instance.pickups = new SpawnBase[] { Spawn(1, PickUpType.COIN_MOVE, 1) };
+        GameObject coin = Place(SpawnType.收集物, 1, new Vector3(0, 1, 5));
+        Engine.Run(1f);
+        Assert.Equal(1, Coins());
+        Assert.Equal(1f, DynamicData.RunScore - DynamicData.RunDistance, 3);
+        Assert.Equal(1, GameDataManager.getVali(G_DataType.CUR_LEVEL_TARGET_NUM));
+        Assert.False(coin.activeSelf);
+        Engine.Run(0.5f);
+        Assert.Equal(1, Coins());
+    }
+
+    [Fact]
+    public void Magnet_PullsNearCoinWithoutTouch()
+    {
+        PlayerControl p = TestScene.Player();
+        SpawnManager.Instance.pickups = new SpawnBase[] { Spawn(1, PickUpType.COIN_MOVE, 1) };
+        GameObject near = Place(SpawnType.收集物, 1, new Vector3(5, 1, 6));
+        GameObject far = Place(SpawnType.收集物, 1, new Vector3(5, 1, 80));
+        p.GetComponent<SkillControl>().UseMagnet(10);
+        Engine.Run(0.5f);
+        Assert.Equal(1, Coins());
+        Assert.False(near.activeSelf);
+        Assert.True(far.activeSelf);
+    }
+
+    [Fact]
+    public void PickupGroup_OnePerFrameHideAndElectricSlot()
+    {
+        TestScene.Player();
+        SpawnManager sm = SpawnManager.Instance;
+        sm.pickups = new SpawnBase[] { Spawn(1, PickUpType.COIN_MOVE, 1), Spawn(7, PickUpType.ELECTRIC, 2, 3) };
+        GameObject g = new GameObject("Group");
+        g.transform.position = new Vector3(8, 0, 40);
+        PickupSpawnGroup group = g.AddComponent<PickupSpawnGroup>();
+        group.position = new[] { new Vector3(0, 1, 0), new Vector3(0, 1, 3), new Vector3(0, 1, 6) };
+        group.ShowPickup();
+        for (int n = 1; n <= 3; n++) { Assert.Equal(n, g.transform.childCount); Engine.Step(); }
+        Assert.Equal(new Vector3(8, 1, 43), group.pickupArr[1].transform.position);
+        GameObject first = group.pickupArr[0];
+        for (int i = 0; i < 3; i++) group.HidePickup(i);
+        Assert.True(group.pickupArr[0] == null && first.transform.parent == sm.transform && !first.activeSelf);
+
+        // level mode: one slot holds the electric item; collecting it stores it by id
+        LevelMode();
+        g.AddComponent<ElectricManager>().electricItemIds = new[] { 7 };
+        ElectricManager.instance.dropRate = 1f;
+        g.transform.position = new Vector3(0, 0, 30);
+        group.ShowPickup();
+        Engine.Run(0.1f);
+        Assert.Single(Array.FindAll(group.pickupArr, o => o.GetComponent<PickupSpawn>().spawnID == 7));
+        Engine.Run(2.5f);
+        Assert.Equal(2, PlayerPrefs.GetInt("PickUp_ELECTRIC_3"));
+        Assert.Equal(2, Coins());
+    }
+
+    [Fact]
+    public void Props_MagnetShieldPetSkillItemFlyer()
+    {
+        PlayerControl p = TestScene.Player();
+        p.playerAttribute.propTimeAdd = 0.2f;
+        SkillControl sc = p.GetComponent<SkillControl>();
+        sc.ShieldPrefab = new GameObject("Shield");
+        Resources.Register("Players/Pets/Pet_3", Prefab("Pet_3", typeof(PetModelController)));
+        GameObject road = Prefab("RainbowRoad");
+        new GameObject("Rainbow").AddComponent<RainbowManger>().rainbowRoad = road;
+        Camera.main.gameObject.AddComponent<CameraEffects>();
+        var events = new List<string>();
+        GameEventDispatcher.addListener(PickUpPropEvent.Name, (s, e) => events.Add("prop" + ((PickUpPropEvent)e).propType));
+        GameEventDispatcher.addListener(PickUpPetEvent.Name, (s, e) => events.Add("pet" + ((PickUpPetEvent)e).petId));
+        SpawnManager.Instance.props = new SpawnBase[] { Spawn(1, PropSpawnType.Magnet, 0), Spawn(2, PropSpawnType.Shield, 5),
+            Spawn(3, PropSpawnType.PetItem, 3), Spawn(4, PropSpawnType.SkillItem, 0), Spawn(5, PropSpawnType.Flyer, 4) };
+        GameObject magnet = Place(SpawnType.道具, 1, new Vector3(0, 1, 4));
+        for (int i = 2; i <= 5; i++) Place(SpawnType.道具, i, new Vector3(0, 1, 4 * i));
+        Engine.Run(0.3f);
+        Assert.True(p.character.isMagnet);
+        Assert.Equal(12f, sc.magnetDuration, 3); // default 10 s * (1 + 0.2)
+        Assert.Same(SpawnManager.Instance.transform, magnet.transform.parent);
+        Engine.Run(0.3f);
+        Assert.True(p.character.isShield);
+        Assert.Equal(6f, sc.shieldDuration, 3);
+        Engine.Run(0.6f);
+        Assert.Equal(2, GameDataManager.getVali(G_DataType.Data_Current_Pet));
+        Assert.True(p.playerContainer.isHavePet);
+        Assert.Equal(new[] { "pet2", "prop4" }, events);
+        Assert.True(p.character.isFly && p.character.isInvicinble && road.activeSelf);
+        Engine.Run(6f);
+        Assert.False(p.character.isFly || road.activeSelf || p.character.isShield);
+    }
+
+    [Fact]
+    public void PetSkills_ShowThenSkillAndTimers()
+    {
+        PlayerControl p = TestScene.Player();
+        SkillControl sc = p.GetComponent<SkillControl>();
+        sc.MagnetEffectPrefab = new GameObject("MagnetFx");
+        GameEventDispatcher.dispatcherEvent(null, new UsePetSkillEvent(SkillType.MAGNET, 3)); // skills off: ignored
+        Assert.Equal(GameState.Running, Master.GameState);
+
+        SkillManager.Instance.canUseSkill = true;
+        GameEventDispatcher.dispatcherEvent(null, new UsePetSkillEvent(SkillType.MAGNET, 3));
+        Assert.Equal(GameState.Pause, Master.GameState);
+        Engine.Run(5f);
+        sc.onSkillStartAniOver(); // the show's animation event
+        Engine.Step();
+        Assert.Equal(GameState.Running, Master.GameState);
+        Assert.True(p.character.isMagnet);
+        Engine.Run(3.1f);
+        Assert.False(p.character.isMagnet);
+
+        // cleaning obstacles plays the CG through SkillManager, then spawns the cleaner
+        sc.CleanObstaclePrefab = new GameObject("Cleaner");
+        sc.skillShowCamera = Prefab("SkillCam");
+        GameEventDispatcher.dispatcherEvent(null, new UsePetSkillEvent(SkillType.CLEANOBSTACLE, 0));
+        Assert.True(sc.skillShowCamera.activeSelf);
+        Engine.Run(2f);
+        Assert.False(sc.skillShowCamera.activeSelf);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType(typeof(Transform)), t => t.name == "Cleaner(Clone)");
+
+        // the driver ride starts at once and ends after its duration
+        GameObject driver = Prefab("Driver_2");
+        driver.AddComponent<DriverModelController>().playerDriverBoneTrans = driver.transform;
+        Resources.Register("Players/Driver/Driver_2", driver);
+        GameEventDispatcher.dispatcherEvent(null, new UsePetSkillEvent(SkillType.RIDE_DRIVER, 2));
+        Assert.True(p.character.isRide && p.playerContainer.isDriver && Master.GameState == GameState.Running);
+        Engine.Run(2.1f);
+        Assert.False(p.character.isRide || p.playerContainer.isDriver);
+    }
+
+    [Fact]
+    public void RolesAndStore_ParseShippedData()
+    {
+        TestScene.Reset();
+        List<RoleModel> roles = new ParserUtil().parserRoles();
+        Assert.Equal(new[] { 1, 2, 3 }, roles.ConvertAll(r => r.ID));
+        Assert.Equal("1", roles[2].attr5);
+        StoreItemModel item = new ParserUtil().parserStoreItems()[0];
+        Assert.Equal((int)ItemID.HUASHENGGAO, item.ID);
+        Assert.Equal("500", item.price);
+    }
+
+    [Fact]
+    public void RoleStats_InitCritsAndFreeRevive()
+    {
+        PlayerControl p = TestScene.Player();
+        Assert.False(RoleManager.instance.PlayerResurrectAdd(0));
+        PlayerPrefs.SetInt("CurrentRole", 2);
+        PlayerAttribute a = p.playerAttribute;
+        a.Init();
+        Assert.Equal(new[] { 15f, 0.25f, 2f, 0.1f }, new[] { a.attackForce, a.criticalRate, a.criticalDamage, a.propTimeAdd });
+        UnityEngine.Random.seed = 1;
+        int crits = 0;
+        bool crit = false;
+        for (int i = 0; i < 400; i++, crits += crit ? 1 : 0)
+            Assert.Equal(15f, a.GetAttackDamage(ref crit) / (crit ? 2f : 1f));
+        Assert.InRange(crits, 70, 130);
+        Assert.Equal(3, GameDataManager.getCurrentRoleId());
+        Assert.True(RoleManager.instance.PlayerResurrectAdd(0));
+        Assert.False(RoleManager.instance.PlayerResurrectAdd(1));
+    }
+
+    [Fact]
+    public void PlayerFlags_InitCoinsCostItemsNewbieAndDoubleCoin()
+    {
+        TestScene.Reset();
+        GameObject go = new GameObject("Flags");
+        go.AddComponent<ItemManager>();
+        PlayerFlags f = go.AddComponent<PlayerFlags>();
+        f.Init();
+        Assert.False(f.isDoubleCoin);
+        f.singleRoundCoin = 50;
+        Assert.Equal(50, f.singleRoundCoin);
+        f.AddCostItem(ItemID.HUASHENGGAO, 2);
+        f.AddCostItem(1, 3);
+        Assert.Equal(5, f.costItems[1].Count);
+        Assert.True(f.isNewbie());
+        f.PlayGameNum = 3;
+        Assert.False(f.isNewbie());
+        PlayerPrefs.SetInt("Item_1", 1); // bought through the store
+        f.Init();
+        Assert.True(f.isDoubleCoin);
+        Assert.Equal(0, f.singleRoundCoin);
+        Assert.Empty(f.costItems);
+    }
+
+    [Fact]
+    public void OtherPickups_BounceSpinPowerUp()
+    {
+        PlayerControl p = TestScene.Player();
+        GameObject award = new GameObject("Award");
+        award.AddComponent<SphereCollider>().isTrigger = true;
+        award.AddComponent<MoveToTarget>().MoveTo(new Vector3(0, 0, 50));
+        Assert.False(award.GetComponent<Collider>().enabled);
+        Engine.Run(0.5f);
+        Assert.InRange(award.transform.position.y, 14f, 16f);
+        Engine.Run(0.55f);
+        Assert.True(award.GetComponent<Collider>().enabled && award.transform.position.z > 49f);
+        Engine.Run(2f);
+        Assert.True(award == null);
+
+        GameObject gold = new GameObject("Gold");
+        gold.AddComponent<GoldRot>();
+        Engine.Run(0.25f);
+        Assert.InRange(gold.transform.localEulerAngles.y, 95f, 105f);
+        gold.SendMessage("OnBecameInvisible");
+        Engine.Run(0.25f);
+        Assert.InRange(gold.transform.localEulerAngles.y, 95f, 105f);
+
+        GameObject power = TestScene.Box("PowerUp", new Vector3(0, 1, p.trans.position.z + 4), Vector3.one, true);
+        power.AddComponent<PowerUp>();
+        Engine.Run(0.5f);
+        Assert.False(power.activeSelf);
+    }
+
+    [Fact]
+    public void LevelEditing_SerializeDeserializeInfoAndProp()
+    {
+        TestScene.Reset();
+        new GameObject("Spawns").AddComponent<SpawnManager>().pickups = new SpawnBase[] { Prefab("Coin", typeof(PickupSpawn)).GetComponent<PickupSpawn>() };
+        PickupSpawnGroup manual = new GameObject("Manual").AddComponent<PickupSpawnGroup>();
+        GameObject g = manual.gameObject;
+        manual.spawnGroupType = SpawnGroupType.手动;
+        for (int i = 0; i < 2; i++) new GameObject("c").transform.parent = g.transform;
+        g.transform.GetChild(1).localPosition = new Vector3(1, 0, 2);
+        manual.Serialize();
+        Assert.Equal(new[] { Vector3.zero, new Vector3(1, 0, 2) }, manual.position);
+        Assert.Equal(0, g.transform.childCount);
+        manual.Deserialize();
+        Assert.Equal(new Vector3(1, 0, 2), g.transform.GetChild(1).localPosition);
+
+        PickupSpawnGroup spline = new GameObject("Spline").AddComponent<PickupSpawnGroup>();
+        SpawnCreater creater = spline.gameObject.AddComponent<SpawnCreater>();
+        Vector3[] points = { Vector3.zero, new Vector3(0, 0, 6), new Vector3(0, 0, 12) };
+        foreach (Vector3 v in points) { Transform t = new GameObject("point").transform; t.parent = creater.transform; t.localPosition = v; }
+        spline.Serialize();
+        Assert.Equal(points, creater.splinePointsPos);
+        Assert.Equal(5, spline.position.Length); // spacing 3 along 12 units
+        Assert.Equal(points[2], spline.position[4]);
+        Assert.Equal(points, spline.GetInfo().splinePointsPos);
+
+        PropSpawn prop = (PropSpawn)Spawn(1, PropSpawnType.Magnet, 7), copy = (PropSpawn)Spawn(1, PropSpawnType.Magnet, 0);
+        prop.transform.localPosition = new Vector3(1, 2, 3);
+        copy.DeSerialize(prop.Serialize());
+        Assert.Equal(new Vector3(1, 2, 3), copy.transform.localPosition);
+        Assert.Equal(7f, copy.duration);
+    }
+
+    [Fact]
+    public void Rule_UnsetDataKeysDefaults()
+    {
+        TestScene.Reset();
+        foreach (G_DataType k in Enum.GetValues(typeof(G_DataType)))
+        {
+            bool pet = k == G_DataType.BingPet || k == G_DataType.Data_Current_Pet || k == G_DataType.InGamePet;
+            Assert.Equal(pet ? -1 : 0, GameDataManager.getVali(k));
+            Assert.Equal(GameDataManager.getVali(k), GameDataManager.getVali(k, false));
+        }
+        Assert.Equal(-1, GameDataManager.getCurrentPetIndex());
+    }
+
+    [Fact]
+    public void Rule_PoolReusesAndCleanReturnsActive()
+    {
+        TestScene.Player();
+        SpawnManager sm = SpawnManager.Instance;
+        sm.pickups = new SpawnBase[] { Spawn(1, PickUpType.COIN_MOVE, 1), Spawn(2, PickUpType.COIN_MOVE, 50) };
+        Assert.Null(sm.GetSpawnObject(SpawnType.收集物, 9));
+        Assert.False(sm.GetSpawnObject(SpawnType.收集物, 2).activeSelf);
+        GameObject a = Place(SpawnType.收集物, 1, new Vector3(20, 1, 3));
+        sm.AddObjectToPool(a);
+        Assert.Equal(new Vector3(20, 1, 3), a.transform.position);
+        Assert.NotSame(a, sm.GetSpawnObject(SpawnType.收集物, 2)); // other id: new object
+        Assert.Same(a, Place(SpawnType.收集物, 1, new Vector3(20, 1, 9)));
+        sm.AddObjectToPool(new GameObject("Bullet")); // no SpawnBase: kept, never handed out
+        sm.Clean();
+        Assert.False(a.activeSelf);
+        Assert.Same(a, sm.GetSpawnObject(SpawnType.收集物, 1));
+    }
+
+    [Fact]
+    public void Rule_ParserFailures()
+    {
+        TestScene.Reset();
+        string row = "<item id=\"{0}\" name=\"A\" price=\"0\" skill=\"\" description=\"\" attr1=\"\" attr2=\"\" attr3=\"\" attr4=\"\" {1}/>";
+        Func<string, List<RoleModel>> parse = items =>
+        {
+            Resources.Register("data/roles", new TextAsset("<itemslist><items>" + items + "</items></itemslist>"));
+            return new ParserUtil().parserRoles();
+        };
+        Assert.Single(parse(string.Format(row, 4, "attr5=\"\"")));
+        Assert.Empty(parse(""));
+        Assert.Throws<NullReferenceException>(() => parse(string.Format(row, 4, "")));
+        Assert.Throws<FormatException>(() => parse(string.Format(row, "x", "attr5=\"\"")));
+        Assert.Throws<InvalidCastException>(() => parse("<!-- c -->"));
+        Resources.Register("data/store", new TextAsset("<list/>"));
+        Assert.Throws<NullReferenceException>(() => new ParserUtil().parserStoreItems());
+    }
+}
