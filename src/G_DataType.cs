@@ -14,6 +14,5 @@ public enum G_DataType
     LEVEL_KILLNUM_NUM,
     NEW_RECORD_FLAG,
     NPC_ID,
-    NPC_SCORE,
-    REVIVE_TIMES
+    NPC_SCORE
 }

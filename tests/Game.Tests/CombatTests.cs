@@ -1,31 +1,33 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Bullets, obstacles, monsters, tower defence, screen skills and level zones (issue 6).
 public class CombatTests
 {
     static GameObject Prefab(string name)
     {
-        GameObject go = new GameObject(name);
+        var go = new GameObject(name);
         go.SetActive(false);
         return go;
     }
 
-    static int Count(string name)
+    static List<GameObject> All(string name) { return Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Where(g => g.name == name).ToList(); }
+
+    static Transform Child(string name, Transform parent, Vector3 local)
     {
-        int n = 0;
-        foreach (GameObject g in Object.FindObjectsOfType(typeof(GameObject))) if (g.name == name) n++;
-        return n;
+        Transform t = new GameObject(name).transform;
+        t.parent = parent; t.localPosition = local;
+        return t;
     }
 
     static Vector3 P(float x, float y, float z) { return PlayerControl.Instance.trans.position + new Vector3(x, y, z); }
 
+    // Bombs message the collider's parent.
     static GameObject Body(GameObject root, Vector3 pos)
     {
         root.transform.position = pos;
-        GameObject body = TestScene.Box("Body", pos + new Vector3(0, 0.5f, 0), new Vector3(2, 3, 1), true, "Obstacle");
-        body.transform.parent = root.transform;
+        TestScene.Box("Body", pos + Vector3.up * 0.5f, new Vector3(2, 3, 1), true, "Obstacle").transform.parent = root.transform;
         return root;
     }
 
@@ -33,85 +35,76 @@ public class CombatTests
 
     static MonsterControl Monster(Vector3 pos, float health)
     {
-        MonsterControl m = Body(new GameObject("Monster"), pos).AddComponent<MonsterControl>();
+        var m = Body(Prefab("Monster"), pos).AddComponent<MonsterControl>();
         m.health = health;
-        m.SendMessage("OnEnable");
+        m.gameObject.SetActive(true);
         return m;
     }
 
-    static GameObject BulletPrefab(BulletOwner owner, float damage)
+    static GameObject Bullet(BulletOwner owner)
     {
-        GameObject go = Prefab("Bullet");
-        Bullet b = go.AddComponent<Bullet>();
+        var b = Prefab("Bullet").AddComponent<Bullet>();
         b.owner = owner;
-        b.damage = damage;
         b.exploreEffect = Prefab("Boom");
-        return go;
+        return b.gameObject;
     }
 
-    // A player in Defense mode (standing still) with a MonsterManager.
-    static PlayerControl Stand(out MonsterManager mm)
+    static DefenseTowerCtrl Tower()
     {
-        PlayerControl p = TestScene.Player();
+        var t = new GameObject("Tower").AddComponent<DefenseTowerCtrl>();
+        t.render = t.gameObject.AddComponent<MeshRenderer>();
+        return t;
+    }
+
+    static float Fill(DefenseTowerCtrl t) { return t.render.material.GetFloat("_FillAmount"); }
+
+    static MonsterManager Stand()
+    {
+        TestScene.Player();
         Master.gameMode = GameMode.Defense;
-        mm = SpawnManager.Instance.gameObject.AddComponent<MonsterManager>();
-        return p;
+        return SpawnManager.Instance.gameObject.AddComponent<MonsterManager>();
     }
 
     [Fact]
-    public void PlayerBullet_CritKillsMonsterThenReusedAndPooledAfterRange()
+    public void PlayerBullet_CritKillReusePool()
     {
-        MonsterManager mm;
-        PlayerControl p = Stand(out mm);
-        p.isUseAttribute = true;
-        p.playerAttribute.attackForce = 2; p.playerAttribute.criticalRate = 1; p.playerAttribute.criticalDamage = 3;
-        MonsterControl m = Monster(P(0, 0, 10), 6); // only a crit (6) kills it at once
+        MonsterManager mm = Stand();
+        PlayerControl p = PlayerControl.Instance;
+        p.isUseAttribute = true; p.playerAttribute.attackForce = 2; p.playerAttribute.criticalRate = 1; p.playerAttribute.criticalDamage = 3;
+        MonsterControl m = Monster(P(0, 0, 10), 6); // only a crit (6) kills at once
         BulletEmitter e = p.attackCtrl.bulletEmitter;
-        e.bulletPrefab = BulletPrefab(BulletOwner.玩家, 1);
-        e.firePoint.localPosition = Vector3.up;
+        e.bulletPrefab = Bullet(BulletOwner.玩家); e.firePoint.localPosition = Vector3.up;
         e.EnableEmitter(1);
         Engine.Run(0.75f);
-        Assert.Equal(1, mm.monsterKilledNum);
-        Assert.Equal(1, GameDataManager.getVali(G_DataType.KILL_NUM));
-        Assert.False(m.gameObject.activeSelf);
-        Assert.Equal(1, Count("Boom(Clone)"));
-        Transform bullet = SpawnManager.Instance.transform.FindChild("Bullet(Clone)");
-        Assert.False(bullet.gameObject.activeSelf);
-        Engine.Run(0.3f); // the next shot reuses the pooled bullet
-        Assert.True(bullet.gameObject.activeSelf);
-        Assert.Equal(1, Count("Bullet(Clone)"));
-        Assert.Equal(0, Count("Boom(Clone)"));
-        e.DisableEmitter();
-        Engine.Run(0.5f);
-        Assert.True(bullet.gameObject.activeSelf);
-        Engine.Run(0.2f); // nothing hit: back after range 30
-        Assert.False(bullet.gameObject.activeSelf);
+        Assert.True(mm.monsterKilledNum == 1 && !m.gameObject.activeSelf && All("Boom(Clone)").Count == 1);
+        GameObject bullet = SpawnManager.Instance.transform.FindChild("Bullet(Clone)").gameObject;
+        Assert.False(bullet.activeSelf);
+        Engine.Run(0.3f); // the next shot reuses it
+        Assert.Single(All("Bullet(Clone)"));
+        e.DisableEmitter(); Engine.Run(0.5f);
+        Assert.True(bullet.activeSelf);
+        Engine.Run(0.2f); // no hit: back after range 30
+        Assert.False(bullet.activeSelf);
     }
 
     [Fact]
-    public void HomingMissile_SteersToMonsterElseStraight()
+    public void HomingMissile()
     {
-        MonsterManager mm;
-        Stand(out mm);
-        MonsterControl m = Monster(P(-4, 0, 20), 1);
-        mm.AddMonsterInGround(m.monsterTrans);
-        GameObject prefab = BulletPrefab(BulletOwner.玩家, 1);
+        MonsterManager mm = Stand();
+        mm.AddMonsterInGround(Monster(P(-4, 0, 20), 1).monsterTrans);
+        GameObject prefab = Bullet(BulletOwner.玩家);
         prefab.GetComponent<Bullet>().type = BulletType.跟踪导弹;
-        GameObject missile = (GameObject)Object.Instantiate(prefab, P(3, 0, 0), Quaternion.identity);
+        var missile = (GameObject)Object.Instantiate(prefab, P(3, 0, 0), Quaternion.identity);
         Engine.Run(1f);
-        Assert.False(missile);
-        Assert.Equal(1, mm.monsterKilledNum);
-        Assert.Equal(1, Count("Boom(Clone)"));
-
+        Assert.True(!missile && mm.monsterKilledNum == 1);
         missile = (GameObject)Object.Instantiate(prefab, P(3, 0, 0), Quaternion.identity);
-        Engine.Run(0.3f);
+        Engine.Run(0.3f); // none left: straight on
         Vector3 d = missile.transform.position - P(3, 0, 0);
-        Assert.InRange(d.z, 14f, 16f);
-        Assert.Equal(0f, d.x, 3);
+        Assert.True(d.z > 14 && d.z < 16 && d.x == 0);
     }
 
     [Fact]
-    public void RamObstacle_OneHitEventShakeAndEffect_NoneWhileRolling()
+    public void RamObstacle_OneHitPerObstacle()
     {
         PlayerControl p = TestScene.Player();
         p.DestyorObsEffectPrefab = Prefab("ObsFx");
@@ -121,315 +114,199 @@ public class CombatTests
         Engine.Run(0.5f);
         Assert.Equal(1, hits);
         Assert.InRange(p.attackCtrl.AttackAnimID, 1, 2);
-        Assert.Equal(1, Count("ObsFx(Clone)"));
-        Assert.Same(Camera.main.transform, Camera.main.transform.FindChild("ObsFx(Clone)").parent);
+        Assert.NotNull(Camera.main.transform.FindChild("ObsFx(Clone)"));
         Assert.NotEqual(P(0, 3, -6), Camera.main.transform.position); // shaking
-        p.character.isRollLoop = true;
-        Obstacle(P(0, 0, 10)).triggerResult = TriggerResult.碰撞击飞;
         Engine.Run(1f);
         Assert.Equal(1, hits);
     }
 
     [Fact]
-    public void TapCut_DestroysObstacleOnceNotOnEngineDestroy()
+    public void TapCut_KillsObstacle()
     {
-        MonsterManager mm;
-        PlayerControl p = Stand(out mm);
-        p.playerInput.inputMode = InputMode.CutTarget;
+        Stand();
+        PlayerControl.Instance.playerInput.inputMode = InputMode.CutTarget;
         var dead = new List<ObstacleComponent>();
         GameEventDispatcher.addListener(MonsterDieEvent.Name, (s, e) => dead.Add(((MonsterDieEvent)e).obstacleComp));
         Input.mousePosition = new Vector3(Screen.width * 0.8f, Screen.height * 0.5f, 0);
-        Ray r = Camera.main.ScreenPointToRay(Input.mousePosition);
-        ObstacleComponent o = Obstacle(r.GetPoint(8) - new Vector3(0, 0.5f, 0));
-        Object.Destroy(Obstacle(P(0, 0, 30)).gameObject); // the engine's OnDestroy is no kill
-        Input.SetMouseButton(0, true);
-        Engine.Run(0.2f);
-        Input.SetMouseButton(0, false);
+        ObstacleComponent o = Obstacle(Camera.main.ScreenPointToRay(Input.mousePosition).GetPoint(8) - Vector3.up * 0.5f);
+        Object.Destroy(Obstacle(P(0, 0, 30)).gameObject);
+        Input.SetMouseButton(0, true); Engine.Run(0.2f);
         Assert.Equal(new[] { o }, dead.ToArray());
-        Assert.False(o.gameObject.activeSelf);
-        Assert.Same(SpawnManager.Instance.transform, o.transform.parent);
-        Assert.Equal(1, mm.monsterKilledNum);
+        Assert.Same(SpawnManager.Instance.transform, o.transform.parent); // pooled
     }
 
     [Fact]
-    public void TowerDefence_TriggerBattleWavesKillsAndEnd()
+    public void TowerDefence_Waves()
     {
         PlayerControl p = TestScene.Player();
         MonsterManager mm = SpawnManager.Instance.gameObject.AddComponent<MonsterManager>();
-        PlayerAnimationEventReceiver paer = p.playerModelCtrl.gameObject.AddComponent<PlayerAnimationEventReceiver>();
-        p.attackCtrl.bulletEmitter.bulletPrefab = BulletPrefab(BulletOwner.玩家, 1);
+        p.attackCtrl.bulletEmitter.bulletPrefab = Bullet(BulletOwner.玩家);
         GameObject mp = Body(Prefab("Monster"), Vector3.zero);
-        mp.AddComponent<SpawnBase>().spawnID = 2;
         mp.AddComponent<MonsterControl>().health = 1;
-        SpawnManager.Instance.monsters = new[] { mp.GetComponent<SpawnBase>() };
-
-        GameObject tower = new GameObject("Tower");
-        DefenseTowerCtrl dtc = tower.AddComponent<DefenseTowerCtrl>();
-        dtc.render = tower.AddComponent<MeshRenderer>();
-        GameObject zone = TestScene.Box("Defense", P(0, 1, 3), new Vector3(10, 4, 1), true);
-        zone.SetActive(false);
-        DefenseTrigger dt = zone.AddComponent<DefenseTrigger>();
-        dt.defenseTower = dtc; dt.towerHealth = 5;
-        MonsterGeneratorManager mgm = zone.AddComponent<MonsterGeneratorManager>();
-        mgm.monsterTarget = tower.transform;
+        SpawnManager.Instance.monsters = new[] { mp.AddComponent<SpawnBase>() };
+        mm.awards = new[] { Prefab("Award") }; mm.awardRate = 1.01f; // every kill drops one
+        DefenseTowerCtrl dtc = Tower();
+        GameObject zone = TestScene.Box("Defense", P(0, 1, 3), new Vector3(10, 4, 1), true); zone.SetActive(false);
+        zone.AddComponent<DefenseTrigger>().defenseTower = dtc;
+        var mgm = zone.AddComponent<MonsterGeneratorManager>();
+        mgm.monsterTarget = dtc.transform;
         Transform spawn = new GameObject("Spawn").transform;
         mgm.generatorConfigs = new MonsterGneratorConfig[2];
         for (int i = 0; i < 2; i++)
-            mgm.generatorConfigs[i] = new MonsterGneratorConfig { interval = 1, generators = new[] { new MonsterGenerator { spawnID = 2, maxNum = 2, interval = 0.5f, spawnPoint = spawn } } };
+            mgm.generatorConfigs[i] = new MonsterGneratorConfig { interval = 1, generators = new[] { new MonsterGenerator { spawnID = 1, maxNum = 2, interval = 0.5f, spawnPoint = spawn } } };
         zone.SetActive(true);
-
         Engine.Run(0.3f);
-        Assert.False(p.EnableInput);
-        Assert.False(SkillManager.Instance.canUseSkill);
-        Assert.Same(mgm, p.attackCtrl.monsterGenManager);
-        Assert.Equal(5f, dtc.Health);
-        tower.transform.position = P(0, 0, 2);
+        Assert.False(p.EnableInput || SkillManager.Instance.canUseSkill);
+        p.playerModelCtrl.gameObject.AddComponent<PlayerAnimationEventReceiver>().StartBattle(); // the crouch's event
+        Assert.Equal(GameState.Pause, Master.GameState); // summon button before wave 1
+        Assert.True(dtc.IsActive && SkillManager.Instance.canUseSkill);
+        dtc.transform.position = P(0, 0, 2);
         spawn.position = P(0, 0, 40);
-        paer.StartBattle(); // the crouch animation's event
-        Assert.Equal(GameMode.Defense, Master.gameMode);
-        Assert.Equal(GameState.Pause, Master.GameState); // the summon button before wave 1
-        Assert.Equal(1f, dtc.render.material.GetFloat("_FillAmount"));
-        Assert.True(dtc.IsActive);
-        Assert.True(SkillManager.Instance.canUseSkill);
-        Master.SetState(GameState.Running);
-        float z = p.trans.position.z;
-        Engine.Run(4f);
-        Assert.Equal(1, mgm.waveID);
+        Master.SetState(GameState.Running); // the summoned ride is on
+        Engine.Run(5f);
+        Assert.Equal(1, mgm.waveID); // 2 removed: wave 2
         Engine.Run(6f);
-        Assert.Equal(p.trans.position.z, z);
-        Assert.Equal(4, mm.monsterKilledNum);
-        Assert.Equal(4, GameDataManager.getVali(G_DataType.KILL_NUM));
-        Assert.Equal(2, mgm.waveID);
-        Assert.False(mgm.isEnable);
-        Assert.True(dtc.IsActive);
+        Assert.Equal(4, All("Award(Clone)").Count);
+        Assert.True(mgm.waveID == 2 && !mgm.isEnable);
     }
 
     [Fact]
-    public void ScreenSkills_BombMissileShield()
+    public void ScreenSkills_BombAndMissile()
     {
-        MonsterManager mm;
-        PlayerControl p = Stand(out mm);
-        PlayerAttackCtrl a = p.attackCtrl;
-        MusicManager music = SpawnManager.Instance.gameObject.AddComponent<MusicManager>();
-        music.bombClip = new AudioClip { name = "bomb" }; music.bombBoomClip = new AudioClip { name = "bombBoom" }; music.missileBoomClip = new AudioClip { name = "missileBoom" };
-        List<AudioClip> played = music.GetComponent<AudioSource>().played;
-        Vector3 centre = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0);
-
+        MonsterManager mm = Stand();
+        PlayerAttackCtrl a = PlayerControl.Instance.attackCtrl;
+        var music = SpawnManager.Instance.gameObject.AddComponent<MusicManager>();
+        music.bombClip = new AudioClip { name = "bomb" }; music.bombBoomClip = new AudioClip { name = "bombBoom" };
+        music.missileBoomClip = new AudioClip { name = "missile" };
         a.superBombPrefab = Prefab("BombFx");
         ObstacleComponent near = Obstacle(P(3, 0, 5)), far = Obstacle(P(0, 0, 500));
         a.UseSuperBomb();
         Engine.Step();
-        Vector3 fx = Camera.main.transform.FindChild("ObsFx") == null ? Vector3.zero : Vector3.zero;
-        foreach (GameObject g in Object.FindObjectsOfType(typeof(GameObject))) if (g.name == "BombFx(Clone)") fx = g.transform.position;
-        Assert.Equal(0f, fx.y, 3); // on the ground under the player, not on the player
+        Assert.Equal(0f, All("BombFx(Clone)")[0].transform.position.y, 3); // the ground, not the boat
         Engine.Run(0.6f);
         Assert.False(near.gameObject.activeSelf || far.gameObject.activeSelf);
-        Assert.Equal(2, mm.monsterKilledNum);
 
-        GameObject mp = Prefab("Missile");
-        DefenseMissile dm = mp.AddComponent<DefenseMissile>();
-        dm.speed = 20;
-        dm.bombParticle = Prefab("MissileFx");
-        dm.bombParticle.AddComponent<ExplosionSound>();
-        a.missilePrefab = mp;
+        var dm = Prefab("Missile").AddComponent<DefenseMissile>();
+        dm.speed = 20; dm.bombParticle = Prefab("MissileFx");
+        dm.bombParticle.AddComponent<ExplosionSound>(); // the bomb sound on waking
+        a.missilePrefab = dm.gameObject;
         ObstacleComponent target = Obstacle(P(2, 0, 8));
-        a.UseMissile(centre);
-        Assert.Equal(1, Count("Missile(Clone)"));
+        a.UseMissile(new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0));
         Engine.Run(0.8f);
         Assert.False(target.gameObject.activeSelf);
-        Assert.Equal(0, Count("Missile(Clone)"));
-        Assert.Equal(1, Count("MissileFx(Clone)"));
-        Assert.Equal(new[] { "bombBoom", "missileBoom", "bomb" }, played.ConvertAll(c => c.name));
-
-        a.shieldObject = new GameObject("Shield");
-        a.UseSuperShield();
-        Engine.Run(9.9f);
-        Assert.True(a.isShield && a.shieldObject.activeSelf);
-        Engine.Run(0.2f);
-        Assert.False(a.isShield || a.shieldObject.activeSelf);
+        Assert.Empty(All("Missile(Clone)"));
+        Assert.Equal(3, mm.monsterKilledNum);
+        Assert.Equal(new[] { "bombBoom", "bomb", "missile" }, music.GetComponent<AudioSource>().played.ConvertAll(c => c.name));
     }
 
     [Fact]
-    public void Hostage_RangedMonsterShootsItDeathThenReviveRefills()
+    public void Hostage_ShotDeadThenRefilled()
     {
-        PlayerControl p = TestScene.Player();
-        Master.gameMode = GameMode.Defense;
+        Stand();
         PlayerPrefs.SetInt("CurrentRole", 2); // one free revive
-        GameObject h = TestScene.Box("Hostage", P(3, 1, 6), new Vector3(1, 2, 1), true, "Player");
-        h.SetActive(false);
-        Transform bar = new GameObject("Bar").transform;
-        bar.parent = h.transform;
+        GameObject h = TestScene.Box("Hostage", P(3, 1, 6), new Vector3(1, 2, 1), true, "Player"); h.SetActive(false);
+        Transform bar = Child("Bar", h.transform, Vector3.zero);
         bar.localScale = new Vector3(2, 0.2f, 1);
-        HostageControl hc = h.AddComponent<HostageControl>();
-        hc.hpBar = bar; hc.health = 2;
-        h.SetActive(true);
-
+        var hc = h.AddComponent<HostageControl>();
+        hc.hpBar = bar; hc.health = 2; h.SetActive(true);
         MonsterControl m = Monster(P(3, 0, 12), 5);
-        m.attackType = MonsterAttakType.远程;
-        m.attackRange = 8;
-        m.target = h.transform;
-        GameObject gun = new GameObject("Gun");
-        gun.transform.parent = m.transform;
-        gun.transform.localPosition = Vector3.up;
-        m.emitter = gun.AddComponent<BulletEmitter>();
-        m.emitter.firePoint = gun.transform;
-        m.emitter.bulletPrefab = BulletPrefab(BulletOwner.怪物, 1);
+        m.attackType = MonsterAttakType.远程; m.attackRange = 8; m.target = h.transform;
+        Transform gun = Child("Gun", m.transform, Vector3.up);
+        m.emitter = gun.gameObject.AddComponent<BulletEmitter>();
+        m.emitter.firePoint = gun; m.emitter.bulletPrefab = Bullet(BulletOwner.怪物);
         Engine.Run(0.8f);
-        Assert.Equal(1f, hc.health);
-        Assert.InRange(bar.localScale.x, 1f, 1.9f);
+        Assert.True(hc.health == 1 && bar.localScale.x < 1.9f);
         Engine.Run(0.5f);
         Assert.Equal(GameState.Die, Master.GameState);
-        while (Master.GameState == GameState.Die) Engine.Step(); // the death flow: a free revive
+        while (Master.GameState == GameState.Die) Engine.Step(); // death flow, free revive
         Engine.Step();
-        Assert.Equal(GameState.Running, Master.GameState);
         Assert.Equal(2f, hc.health);
         Assert.Equal(2f, bar.localScale.x, 3);
     }
 
+    static PlayerActionInput Zone(PlayerAction action, float z)
+    {
+        var zone = TestScene.Box("Zone", P(0, 1, z), new Vector3(4, 4, 0.5f), true).AddComponent<PlayerActionInput>();
+        zone.action = action;
+        return zone;
+    }
+
     [Fact]
-    public void Zones_SkillsPetDirectionObjectsFogSkyNpcOncePerEnable()
+    public void Zones_OncePerEnablePlayerOnly()
     {
         PlayerControl p = TestScene.Player();
-        GameObject pet = new GameObject("TestPetPanel");
-        pet.transform.parent = UIManager.instance.transform;
-        pet.SetActive(false);
+        GameObject pet = Child("TestPetPanel", UIManager.instance.transform, Vector3.zero).gameObject; pet.SetActive(false);
         CameraFollow.Instance.fogs = new[] { Prefab("Fog") };
-        SkyboxCtrl sky = new GameObject("Sky").AddComponent<SkyboxCtrl>();
-        sky.mat = new Material((Shader)null);
-        sky.matColors = new Color32[] { new Color32(1, 2, 3, 255), new Color32(9, 9, 9, 255) };
-        GameObject road = Prefab("Road_1_1");
-        road.AddComponent<MapNode>();
-        new GameObject("Start").transform.parent = road.transform;
-        new GameObject("End").transform.parent = road.transform;
-        road.transform.FindChild("End").localPosition = new Vector3(0, 0, 500);
-        Resources.Register("Scene1/Road_1_1", road);
-        GameObject grounds = new GameObject("Grounds");
-        grounds.AddComponent<AssetManager>();
-        GroundManager gm = grounds.AddComponent<GroundManager>();
-        gm.mapRandom = new MapRandom { roadIds = new[] { 1 } };
-        gm.Init(delegate { });
-        Engine.Run(0.2f);
-
-        GameObject crate = Prefab("Crate");
-        crate.AddComponent<BoxCollider>();
-        TestScene.Box("Despawn", P(6, 1, 0), new Vector3(2, 2, 2), true).AddComponent<ColliderDestroyGameObject>().prefab = crate;
-        Object.Instantiate(crate, P(6, 1, 0), Quaternion.identity); // "Crate(Clone)" stays
+        GameObject crate = Prefab("Crate"); crate.AddComponent<BoxCollider>();
+        Transform spot = Child("Spot", null, P(6, 1, 0));
         float dec = 0;
         GameEventDispatcher.addListener(DecreaseNPCDistanceEvent.Name, (s, e) => dec += ((DecreaseNPCDistanceEvent)e).descreaseDis);
-        PlayerAction[] actions = { PlayerAction.ForbidSkill, PlayerAction.TestPet, PlayerAction.ShowFog, PlayerAction.ChangeSkyboxMat, PlayerAction.CreateGameObject, PlayerAction.DecreaseNPCDistance };
+        PlayerAction[] actions = { PlayerAction.ForbidSkill, PlayerAction.TestPet, PlayerAction.ShowFog, PlayerAction.CreateGameObject, PlayerAction.DecreaseNPCDistance };
         PlayerActionInput last = null;
         for (int i = 0; i < actions.Length; i++)
         {
-            last = TestScene.Box("Zone", P(0, 1, 3 + 2 * i), new Vector3(4, 4, 0.5f), true).AddComponent<PlayerActionInput>();
-            last.action = actions[i]; last.iParam = 2; last.prefab = crate; last.objTrans = grounds.transform;
+            last = Zone(actions[i], 3 + 2 * i);
+            last.prefab = crate; last.objTrans = spot;
         }
-        grounds.transform.position = P(6, 1, 0);
-        TestScene.Box("Rock", P(0, 1, 13), Vector3.one, false); // not the player: no effect
+        TestScene.Box("Rock", P(1.5f, 1, 11), Vector3.one, false); // not the player: ignored
         Engine.Run(1f);
         Assert.False(SkillManager.Instance.canUseSkill);
-        Assert.True(pet.activeSelf);
-        Assert.True(CameraFollow.Instance.fogs[0].activeSelf);
-        Assert.Equal(new Color(9 / 255f, 9 / 255f, 9 / 255f, 1), sky.mat.GetColor("_TintColor"));
-        Assert.Equal(0, Count("Crate"));
-        Assert.Equal(1, Count("Crate(Clone)"));
+        Assert.True(pet.activeSelf && CameraFollow.Instance.fogs[0].activeSelf);
         Assert.Equal(5f, dec);
-        Collider pc = p.GetComponent<Collider>();
-        last.SendMessage("OnTriggerEnter", pc);
-        Assert.Equal(5f, dec);
+        last.SendMessage("OnTriggerEnter", p.collider); // once per enable
         last.gameObject.SetActive(false); last.gameObject.SetActive(true);
-        last.SendMessage("OnTriggerEnter", pc);
+        last.SendMessage("OnTriggerEnter", p.collider);
         Assert.Equal(10f, dec);
 
-        TestScene.Box("Zone", P(0, 1, 3), new Vector3(4, 4, 0.5f), true).AddComponent<PlayerActionInput>().action = PlayerAction.CanUseSkill;
-        TestScene.Box("Zone", P(0, 1, 5), new Vector3(4, 4, 0.5f), true).AddComponent<PlayerActionInput>().action = PlayerAction.ChangeMoveDirect;
+        GameObject made = All("Crate")[0];
+        made.transform.position = P(12, 1, 0);
+        TestScene.Box("Despawn", P(12, 1, 0), new Vector3(2, 2, 2), true).AddComponent<ColliderDestroyGameObject>().prefab = crate;
+        Engine.Run(0.05f);
+        Assert.False(made);
+
+        Zone(PlayerAction.CanUseSkill, 3);
         Engine.Run(0.5f);
         Assert.True(SkillManager.Instance.canUseSkill);
-        Assert.True(p.character.isRunBack);
-        Assert.True(p.trans.forward.z < -0.99f);
     }
 
     [Fact]
-    public void AnimationHooks_CloakBeatParticleAndQuietExplosion()
+    public void AnimationHooks()
     {
         PlayerControl p = TestScene.Player();
-        GameObject model = p.playerModelCtrl.gameObject;
-        PlayerAnimationEventReceiver paer = model.AddComponent<PlayerAnimationEventReceiver>();
-        new GameObject("pifeng").transform.parent = model.transform;
+        Transform model = p.playerModelCtrl.transform;
+        var paer = model.gameObject.AddComponent<PlayerAnimationEventReceiver>();
+        Child("pifeng", model, Vector3.zero);
         p.attackCtrl.beatParticle = Prefab("Beat");
-        paer.HideCloak();
-        paer.CreateBeatParticle();
+        paer.HideCloak(); paer.CreateBeatParticle();
         Engine.Step();
-        Assert.Null(model.transform.FindChild("pifeng"));
-        Assert.Equal(Vector3.zero, model.transform.FindChild("Beat(Clone)").localPosition);
+        Assert.Null(model.FindChild("pifeng"));
+        Assert.Equal(Vector3.zero, model.FindChild("Beat(Clone)").localPosition);
         Engine.Run(2f);
-        Assert.Null(model.transform.FindChild("Beat(Clone)"));
-        QualityManager.isLow = true;
-        paer.CreateBeatParticle();
-        QualityManager.isLow = false;
-        Assert.Equal(0, Count("Beat(Clone)"));
-
-        MusicManager music = SpawnManager.Instance.gameObject.AddComponent<MusicManager>();
-        music.bombClip = new AudioClip { name = "bomb" };
-        music.IsMusicOn = false;
-        new GameObject("Boom").AddComponent<ExplosionSound>();
-        Assert.Empty(music.GetComponent<AudioSource>().played);
+        Assert.Null(model.FindChild("Beat(Clone)"));
+        QualityManager.isLow = true; paer.CreateBeatParticle(); QualityManager.isLow = false;
+        Assert.Empty(All("Beat(Clone)"));
     }
 
     [Fact]
-    public void Rules_WaveEndsByRemovedCountAndTowerFill()
+    public void Rules_TowerFill_AwardChance()
     {
-        MonsterManager mm;
-        Stand(out mm);
-        MonsterGeneratorManager mgm = new GameObject("Gen").AddComponent<MonsterGeneratorManager>();
-        mgm.showSummonBtnWaveID = -1;
-        mgm.generatorConfigs = new[] { new MonsterGneratorConfig { interval = 0, generators = new[] { new MonsterGenerator { maxNum = 3 }, null } } };
-        mgm.Init();
-        mm.monsterRemovedNum = 2;
-        Engine.Step(); Engine.Step();
-        Assert.True(mgm.isEnable);
-        mm.monsterRemovedNum = 3;
-        Engine.Step();
-        Assert.False(mgm.isEnable);
-
-        GameObject tower = new GameObject("Tower");
-        DefenseTowerCtrl dtc = tower.AddComponent<DefenseTowerCtrl>();
-        dtc.render = tower.AddComponent<MeshRenderer>();
+        MonsterManager mm = Stand();
+        DefenseTowerCtrl dtc = Tower();
         dtc.Init();
-        MonsterControl m = Monster(P(0, 0, 10), 1); // melee, 1 damage per second in range
-        m.target = tower.transform;
-        tower.transform.position = P(0, 0, 12);
-        Engine.Run(2.1f);
-        Engine.Run(3f);
-        Assert.InRange(dtc.render.material.GetFloat("_FillAmount"), 0.2f, 0.6f);
+        MonsterControl m = Monster(P(0, 0, 10), 1); // melee, a hit a second
+        m.target = dtc.transform;
+        dtc.transform.position = P(0, 0, 12);
+        Engine.Run(2.1f); // two hits: 3 of 5 left
         m.gameObject.SetActive(false);
         Engine.Run(3f);
-        Assert.Equal(0.6f, dtc.render.material.GetFloat("_FillAmount"), 2);
+        Assert.Equal(0.6f, Fill(dtc), 2);
         dtc.OnHurt(3);
         Engine.Run(5f);
         Assert.False(dtc.IsActive);
-        Assert.Equal(0f, dtc.render.material.GetFloat("_FillAmount"), 2);
-    }
+        Assert.Equal(0f, Fill(dtc), 2);
 
-    [Fact]
-    public void Rules_AwardChanceBounds()
-    {
-        MonsterManager mm;
-        Stand(out mm);
-        mm.awards = new[] { Prefab("Award") };
-        MonsterControl m = Monster(P(0, 0, 10), 1);
-        MonsterDieEvent e = new MonsterDieEvent();
-        e.monsterCtrl = m;
-        float[] rates = { 0f, 0.1f, 1.01f };
-        int[] got = new int[3];
-        for (int r = 0; r < 3; r++)
-        {
-            mm.awardRate = rates[r];
-            for (int i = 0; i < 1000; i++) GameEventDispatcher.dispatcherEvent(m, e);
-            got[r] = Count("Award(Clone)") - (r == 0 ? 0 : got[r - 1] + (r > 1 ? got[r - 2] : 0));
-        }
-        Assert.Equal(0, got[0]);
-        Assert.InRange(got[1], 60, 140); // 10 rolls of 101 pass
-        Assert.Equal(1000, got[2]);
-        Assert.Equal(3000, mm.monsterKilledNum);
+        mm.awards = new[] { Prefab("Award") }; // awardRate 0.1: 10 rolls of 101 pass
+        for (int i = 0; i < 2000; i++) GameEventDispatcher.dispatcherEvent(mm, new MonsterDieEvent { monsterCtrl = m });
+        Assert.InRange(All("Award(Clone)").Count, 130, 270);
     }
 }

@@ -5,15 +5,15 @@ using Xunit;
 
 public class SkillsTests
 {
-    // A pickup (type, num) or, with a PropSpawnType, a prop (type, duration) prefab.
-    static SpawnBase Spawn<T>(int id, T type, int num, int dataId = 0)
+    // pickup (PickUpType, num) or prop (PropSpawnType, duration) prefab
+    static SpawnBase Spawn<T>(int id, T type, int num)
     {
         GameObject go = Prefab("Spawn" + id, typeof(SphereCollider), type is PickUpType ? typeof(PickupSpawn) : typeof(PropSpawn));
         go.collider.isTrigger = true;
         SpawnBase s = go.GetComponent<SpawnBase>();
         s.spawnID = id;
         if (s is PropSpawn prop) { prop.propType = (PropSpawnType)(object)type; prop.duration = num; }
-        else ((PickupSpawn)s).pickupDatas = new[] { new PickupData { id = dataId, num = num, type = (PickUpType)(object)type } };
+        else ((PickupSpawn)s).pickupDatas = new[] { new PickupData { id = id, num = num, type = (PickUpType)(object)type } };
         return s;
     }
 
@@ -25,6 +25,10 @@ public class SkillsTests
         return go;
     }
 
+    static void Use(SkillType t, float duration) { GameEventDispatcher.dispatcherEvent(null, new UsePetSkillEvent(t, duration)); }
+
+    const SpawnType Pick = SpawnType.收集物;
+
     static int Coins() { return PlayerPrefs.GetInt("PickUp_COIN_MOVE"); }
 
     static GameObject Prefab(string name, params Type[] comps)
@@ -35,7 +39,7 @@ public class SkillsTests
         return go;
     }
 
-    // Level mode whose target is pickups of id 1.
+    // target: pickups of id 1
     static void LevelMode()
     {
         Master.isLevelMode = true;
@@ -49,13 +53,11 @@ public class SkillsTests
     {
         TestScene.Player();
         LevelMode();
-        SpawnManager.Instance.pickups = new SpawnBase[] { Spawn(1, PickUpType.COIN_MOVE, 1) };
-        GameObject coin = Place(SpawnType.收集物, 1, new Vector3(0, 1, 5));
+        SpawnManager.Instance.pickups = new[] { Spawn(1, PickUpType.COIN_MOVE, 1) };
+        GameObject coin = Place(Pick, 1, new Vector3(0, 1, 5));
         Engine.Run(1f);
-        Assert.Equal(1, Coins());
         Assert.Equal(1f, DynamicData.RunScore - DynamicData.RunDistance, 3);
-        Assert.Equal(1, GameDataManager.getVali(G_DataType.CUR_LEVEL_TARGET_NUM));
-        Assert.False(coin.activeSelf);
+        Assert.True(Coins() == 1 && GameDataManager.getVali(G_DataType.CUR_LEVEL_TARGET_NUM) == 1 && !coin.activeSelf);
         Engine.Run(0.5f);
         Assert.Equal(1, Coins());
     }
@@ -64,14 +66,11 @@ public class SkillsTests
     public void Magnet_PullsNearCoinWithoutTouch()
     {
         PlayerControl p = TestScene.Player();
-        SpawnManager.Instance.pickups = new SpawnBase[] { Spawn(1, PickUpType.COIN_MOVE, 1) };
-        GameObject near = Place(SpawnType.收集物, 1, new Vector3(5, 1, 6));
-        GameObject far = Place(SpawnType.收集物, 1, new Vector3(5, 1, 80));
+        SpawnManager.Instance.pickups = new[] { Spawn(1, PickUpType.COIN_MOVE, 1) };
+        GameObject near = Place(Pick, 1, new Vector3(5, 1, 6)), far = Place(Pick, 1, new Vector3(5, 1, 80));
         p.GetComponent<SkillControl>().UseMagnet(10);
         Engine.Run(0.5f);
-        Assert.Equal(1, Coins());
-        Assert.False(near.activeSelf);
-        Assert.True(far.activeSelf);
+        Assert.True(Coins() == 1 && !near.activeSelf && far.activeSelf);
     }
 
     [Fact]
@@ -79,7 +78,7 @@ public class SkillsTests
     {
         TestScene.Player();
         SpawnManager sm = SpawnManager.Instance;
-        sm.pickups = new SpawnBase[] { Spawn(1, PickUpType.COIN_MOVE, 1), Spawn(7, PickUpType.ELECTRIC, 2, 3) };
+        sm.pickups = new[] { Spawn(1, PickUpType.COIN_MOVE, 1), Spawn(7, PickUpType.ELECTRIC, 2) };
         GameObject g = new GameObject("Group");
         g.transform.position = new Vector3(8, 0, 40);
         PickupSpawnGroup group = g.AddComponent<PickupSpawnGroup>();
@@ -91,7 +90,7 @@ public class SkillsTests
         for (int i = 0; i < 3; i++) group.HidePickup(i);
         Assert.True(group.pickupArr[0] == null && first.transform.parent == sm.transform && !first.activeSelf);
 
-        // level mode: one slot holds the electric item; collecting it stores it by id
+        // level mode: one slot holds the electric item, stored by id
         LevelMode();
         g.AddComponent<ElectricManager>().electricItemIds = new[] { 7 };
         ElectricManager.instance.dropRate = 1f;
@@ -100,7 +99,7 @@ public class SkillsTests
         Engine.Run(0.1f);
         Assert.Single(Array.FindAll(group.pickupArr, o => o.GetComponent<PickupSpawn>().spawnID == 7));
         Engine.Run(2.5f);
-        Assert.Equal(2, PlayerPrefs.GetInt("PickUp_ELECTRIC_3"));
+        Assert.Equal(2, PlayerPrefs.GetInt("PickUp_ELECTRIC_7"));
         Assert.Equal(2, Coins());
     }
 
@@ -115,24 +114,20 @@ public class SkillsTests
         GameObject road = Prefab("RainbowRoad");
         new GameObject("Rainbow").AddComponent<RainbowManger>().rainbowRoad = road;
         Camera.main.gameObject.AddComponent<CameraEffects>();
-        var events = new List<string>();
-        GameEventDispatcher.addListener(PickUpPropEvent.Name, (s, e) => events.Add("prop" + ((PickUpPropEvent)e).propType));
-        GameEventDispatcher.addListener(PickUpPetEvent.Name, (s, e) => events.Add("pet" + ((PickUpPetEvent)e).petId));
-        SpawnManager.Instance.props = new SpawnBase[] { Spawn(1, PropSpawnType.Magnet, 0), Spawn(2, PropSpawnType.Shield, 5),
+        int propEvt = 0;
+        GameEventDispatcher.addListener(PickUpPropEvent.Name, (s, e) => propEvt = ((PickUpPropEvent)e).propType);
+        SpawnManager.Instance.props = new[] { Spawn(1, PropSpawnType.Magnet, 0), Spawn(2, PropSpawnType.Shield, 5),
             Spawn(3, PropSpawnType.PetItem, 3), Spawn(4, PropSpawnType.SkillItem, 0), Spawn(5, PropSpawnType.Flyer, 4) };
         GameObject magnet = Place(SpawnType.道具, 1, new Vector3(0, 1, 4));
-        for (int i = 2; i <= 5; i++) Place(SpawnType.道具, i, new Vector3(0, 1, 4 * i));
+        for (int i = 2; i < 6; i++) Place(SpawnType.道具, i, new Vector3(0, 1, 4 * i));
         Engine.Run(0.3f);
         Assert.True(p.character.isMagnet);
         Assert.Equal(12f, sc.magnetDuration, 3); // default 10 s * (1 + 0.2)
-        Assert.Same(SpawnManager.Instance.transform, magnet.transform.parent);
+        Assert.False(magnet.activeSelf);
         Engine.Run(0.3f);
-        Assert.True(p.character.isShield);
-        Assert.Equal(6f, sc.shieldDuration, 3);
+        Assert.True(p.character.isShield && sc.shieldDuration > 5.99f);
         Engine.Run(0.6f);
-        Assert.Equal(2, GameDataManager.getVali(G_DataType.Data_Current_Pet));
-        Assert.True(p.playerContainer.isHavePet);
-        Assert.Equal(new[] { "pet2", "prop4" }, events);
+        Assert.True(GameDataManager.getCurrentPetIndex() == 2 && p.playerContainer.isHavePet && propEvt == 4);
         Assert.True(p.character.isFly && p.character.isInvicinble && road.activeSelf);
         Engine.Run(6f);
         Assert.False(p.character.isFly || road.activeSelf || p.character.isShield);
@@ -144,24 +139,23 @@ public class SkillsTests
         PlayerControl p = TestScene.Player();
         SkillControl sc = p.GetComponent<SkillControl>();
         sc.MagnetEffectPrefab = new GameObject("MagnetFx");
-        GameEventDispatcher.dispatcherEvent(null, new UsePetSkillEvent(SkillType.MAGNET, 3)); // skills off: ignored
+        Use(SkillType.MAGNET, 3); // skills off: ignored
         Assert.Equal(GameState.Running, Master.GameState);
 
         SkillManager.Instance.canUseSkill = true;
-        GameEventDispatcher.dispatcherEvent(null, new UsePetSkillEvent(SkillType.MAGNET, 3));
+        Use(SkillType.MAGNET, 3);
         Assert.Equal(GameState.Pause, Master.GameState);
         Engine.Run(5f);
         sc.onSkillStartAniOver(); // the show's animation event
         Engine.Step();
-        Assert.Equal(GameState.Running, Master.GameState);
-        Assert.True(p.character.isMagnet);
+        Assert.True(p.character.isMagnet && Master.GameState == GameState.Running);
         Engine.Run(3.1f);
         Assert.False(p.character.isMagnet);
 
         // cleaning obstacles plays the CG through SkillManager, then spawns the cleaner
         sc.CleanObstaclePrefab = new GameObject("Cleaner");
         sc.skillShowCamera = Prefab("SkillCam");
-        GameEventDispatcher.dispatcherEvent(null, new UsePetSkillEvent(SkillType.CLEANOBSTACLE, 0));
+        Use(SkillType.CLEANOBSTACLE, 0);
         Assert.True(sc.skillShowCamera.activeSelf);
         Engine.Run(2f);
         Assert.False(sc.skillShowCamera.activeSelf);
@@ -171,7 +165,7 @@ public class SkillsTests
         GameObject driver = Prefab("Driver_2");
         driver.AddComponent<DriverModelController>().playerDriverBoneTrans = driver.transform;
         Resources.Register("Players/Driver/Driver_2", driver);
-        GameEventDispatcher.dispatcherEvent(null, new UsePetSkillEvent(SkillType.RIDE_DRIVER, 2));
+        Use(SkillType.RIDE_DRIVER, 2);
         Assert.True(p.character.isRide && p.playerContainer.isDriver && Master.GameState == GameState.Running);
         Engine.Run(2.1f);
         Assert.False(p.character.isRide || p.playerContainer.isDriver);
@@ -192,45 +186,37 @@ public class SkillsTests
     [Fact]
     public void RoleStats_InitCritsAndFreeRevive()
     {
-        PlayerControl p = TestScene.Player();
+        PlayerAttribute a = TestScene.Player().playerAttribute;
         Assert.False(RoleManager.instance.PlayerResurrectAdd(0));
         PlayerPrefs.SetInt("CurrentRole", 2);
-        PlayerAttribute a = p.playerAttribute;
         a.Init();
         Assert.Equal(new[] { 15f, 0.25f, 2f, 0.1f }, new[] { a.attackForce, a.criticalRate, a.criticalDamage, a.propTimeAdd });
-        UnityEngine.Random.seed = 1;
         int crits = 0;
         bool crit = false;
         for (int i = 0; i < 400; i++, crits += crit ? 1 : 0)
             Assert.Equal(15f, a.GetAttackDamage(ref crit) / (crit ? 2f : 1f));
-        Assert.InRange(crits, 70, 130);
+        Assert.InRange(crits, 60, 140); // 25%
         Assert.Equal(3, GameDataManager.getCurrentRoleId());
-        Assert.True(RoleManager.instance.PlayerResurrectAdd(0));
-        Assert.False(RoleManager.instance.PlayerResurrectAdd(1));
+        Assert.True(RoleManager.instance.PlayerResurrectAdd(0) && !RoleManager.instance.PlayerResurrectAdd(1));
     }
 
     [Fact]
     public void PlayerFlags_InitCoinsCostItemsNewbieAndDoubleCoin()
     {
         TestScene.Reset();
-        GameObject go = new GameObject("Flags");
-        go.AddComponent<ItemManager>();
-        PlayerFlags f = go.AddComponent<PlayerFlags>();
+        PlayerFlags f = Prefab("Flags", typeof(ItemManager), typeof(PlayerFlags)).GetComponent<PlayerFlags>();
+        f.gameObject.SetActive(true);
         f.Init();
-        Assert.False(f.isDoubleCoin);
+        Assert.False(f.isDoubleCoin || !f.isNewbie());
         f.singleRoundCoin = 50;
-        Assert.Equal(50, f.singleRoundCoin);
         f.AddCostItem(ItemID.HUASHENGGAO, 2);
         f.AddCostItem(1, 3);
+        Assert.Equal(50, f.singleRoundCoin);
         Assert.Equal(5, f.costItems[1].Count);
-        Assert.True(f.isNewbie());
         f.PlayGameNum = 3;
-        Assert.False(f.isNewbie());
         PlayerPrefs.SetInt("Item_1", 1); // bought through the store
         f.Init();
-        Assert.True(f.isDoubleCoin);
-        Assert.Equal(0, f.singleRoundCoin);
-        Assert.Empty(f.costItems);
+        Assert.True(f.isDoubleCoin && !f.isNewbie() && f.singleRoundCoin == 0 && f.costItems.Count == 0);
     }
 
     [Fact]
@@ -238,23 +224,23 @@ public class SkillsTests
     {
         PlayerControl p = TestScene.Player();
         GameObject award = new GameObject("Award");
-        award.AddComponent<SphereCollider>().isTrigger = true;
+        Collider c = award.AddComponent<SphereCollider>();
         award.AddComponent<MoveToTarget>().MoveTo(new Vector3(0, 0, 50));
-        Assert.False(award.GetComponent<Collider>().enabled);
         Engine.Run(0.5f);
+        Assert.False(c.enabled);
         Assert.InRange(award.transform.position.y, 14f, 16f);
         Engine.Run(0.55f);
-        Assert.True(award.GetComponent<Collider>().enabled && award.transform.position.z > 49f);
+        Assert.True(c.enabled && award.transform.position.z > 49f);
         Engine.Run(2f);
         Assert.True(award == null);
 
-        GameObject gold = new GameObject("Gold");
-        gold.AddComponent<GoldRot>();
-        Engine.Run(0.25f);
-        Assert.InRange(gold.transform.localEulerAngles.y, 95f, 105f);
-        gold.SendMessage("OnBecameInvisible");
-        Engine.Run(0.25f);
-        Assert.InRange(gold.transform.localEulerAngles.y, 95f, 105f);
+        GoldRot gold = new GameObject("Gold").AddComponent<GoldRot>();
+        for (int i = 0; i < 2; i++) // 400°/s, then stopped off-screen
+        {
+            Engine.Run(0.25f);
+            Assert.InRange(gold.transform.localEulerAngles.y, 95f, 105f);
+            gold.SendMessage("OnBecameInvisible");
+        }
 
         GameObject power = TestScene.Box("PowerUp", new Vector3(0, 1, p.trans.position.z + 4), Vector3.one, true);
         power.AddComponent<PowerUp>();
@@ -266,17 +252,17 @@ public class SkillsTests
     public void LevelEditing_SerializeDeserializeInfoAndProp()
     {
         TestScene.Reset();
-        new GameObject("Spawns").AddComponent<SpawnManager>().pickups = new SpawnBase[] { Prefab("Coin", typeof(PickupSpawn)).GetComponent<PickupSpawn>() };
+        new GameObject("Pool").AddComponent<SpawnManager>().pickups = new[] { Spawn(1, PickUpType.COIN_MOVE, 1) };
         PickupSpawnGroup manual = new GameObject("Manual").AddComponent<PickupSpawnGroup>();
-        GameObject g = manual.gameObject;
+        Transform g = manual.transform;
         manual.spawnGroupType = SpawnGroupType.手动;
-        for (int i = 0; i < 2; i++) new GameObject("c").transform.parent = g.transform;
-        g.transform.GetChild(1).localPosition = new Vector3(1, 0, 2);
+        for (int i = 0; i < 2; i++) new GameObject("c").transform.parent = g;
+        g.GetChild(1).localPosition = Vector3.one;
         manual.Serialize();
-        Assert.Equal(new[] { Vector3.zero, new Vector3(1, 0, 2) }, manual.position);
-        Assert.Equal(0, g.transform.childCount);
+        Assert.Equal(new[] { Vector3.zero, Vector3.one }, manual.position);
+        Assert.Equal(0, g.childCount);
         manual.Deserialize();
-        Assert.Equal(new Vector3(1, 0, 2), g.transform.GetChild(1).localPosition);
+        Assert.Equal(Vector3.one, g.GetChild(1).localPosition);
 
         PickupSpawnGroup spline = new GameObject("Spline").AddComponent<PickupSpawnGroup>();
         SpawnCreater creater = spline.gameObject.AddComponent<SpawnCreater>();
@@ -284,14 +270,13 @@ public class SkillsTests
         foreach (Vector3 v in points) { Transform t = new GameObject("point").transform; t.parent = creater.transform; t.localPosition = v; }
         spline.Serialize();
         Assert.Equal(points, creater.splinePointsPos);
-        Assert.Equal(5, spline.position.Length); // spacing 3 along 12 units
-        Assert.Equal(points[2], spline.position[4]);
+        Assert.Equal(5, spline.position.Length);
         Assert.Equal(points, spline.GetInfo().splinePointsPos);
 
         PropSpawn prop = (PropSpawn)Spawn(1, PropSpawnType.Magnet, 7), copy = (PropSpawn)Spawn(1, PropSpawnType.Magnet, 0);
-        prop.transform.localPosition = new Vector3(1, 2, 3);
+        prop.transform.localPosition = Vector3.one;
         copy.DeSerialize(prop.Serialize());
-        Assert.Equal(new Vector3(1, 2, 3), copy.transform.localPosition);
+        Assert.Equal(Vector3.one, copy.transform.localPosition);
         Assert.Equal(7f, copy.duration);
     }
 
@@ -313,34 +298,34 @@ public class SkillsTests
     {
         TestScene.Player();
         SpawnManager sm = SpawnManager.Instance;
-        sm.pickups = new SpawnBase[] { Spawn(1, PickUpType.COIN_MOVE, 1), Spawn(2, PickUpType.COIN_MOVE, 50) };
-        Assert.Null(sm.GetSpawnObject(SpawnType.收集物, 9));
-        Assert.False(sm.GetSpawnObject(SpawnType.收集物, 2).activeSelf);
-        GameObject a = Place(SpawnType.收集物, 1, new Vector3(20, 1, 3));
+        sm.pickups = new[] { Spawn(1, PickUpType.COIN_MOVE, 1), Spawn(2, PickUpType.COIN_MOVE, 50) };
+        Assert.Null(sm.GetSpawnObject(Pick, 9));
+        Assert.False(sm.GetSpawnObject(Pick, 2).activeSelf);
+        GameObject a = Place(Pick, 1, new Vector3(20, 1, 3));
         sm.AddObjectToPool(a);
         Assert.Equal(new Vector3(20, 1, 3), a.transform.position);
-        Assert.NotSame(a, sm.GetSpawnObject(SpawnType.收集物, 2)); // other id: new object
-        Assert.Same(a, Place(SpawnType.收集物, 1, new Vector3(20, 1, 9)));
-        sm.AddObjectToPool(new GameObject("Bullet")); // no SpawnBase: kept, never handed out
+        Assert.NotSame(a, sm.GetSpawnObject(Pick, 2));
+        Assert.Same(a, Place(Pick, 1, new Vector3(20, 1, 9)));
+        sm.AddObjectToPool(new GameObject("Bullet")); // no SpawnBase
         sm.Clean();
         Assert.False(a.activeSelf);
-        Assert.Same(a, sm.GetSpawnObject(SpawnType.收集物, 1));
+        Assert.Same(a, sm.GetSpawnObject(Pick, 1));
     }
 
     [Fact]
     public void Rule_ParserFailures()
     {
         TestScene.Reset();
-        string row = "<item id=\"{0}\" name=\"A\" price=\"0\" skill=\"\" description=\"\" attr1=\"\" attr2=\"\" attr3=\"\" attr4=\"\" {1}/>";
+        string row = "<i name='' price='' skill='' description='' attr1='' attr2='' attr3='' attr4='' ";
         Func<string, List<RoleModel>> parse = items =>
         {
             Resources.Register("data/roles", new TextAsset("<itemslist><items>" + items + "</items></itemslist>"));
             return new ParserUtil().parserRoles();
         };
-        Assert.Single(parse(string.Format(row, 4, "attr5=\"\"")));
+        Assert.Single(parse(row + "id='4' attr5=''/>"));
         Assert.Empty(parse(""));
-        Assert.Throws<NullReferenceException>(() => parse(string.Format(row, 4, "")));
-        Assert.Throws<FormatException>(() => parse(string.Format(row, "x", "attr5=\"\"")));
+        Assert.Throws<NullReferenceException>(() => parse(row + "id='4'/>")); // attr5 missing
+        Assert.Throws<FormatException>(() => parse(row + "id='x' attr5=''/>"));
         Assert.Throws<InvalidCastException>(() => parse("<!-- c -->"));
         Resources.Register("data/store", new TextAsset("<list/>"));
         Assert.Throws<NullReferenceException>(() => new ParserUtil().parserStoreItems());

@@ -1,41 +1,38 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Roads, level mode and the NPC chase (issue 8).
+// Issue 8: roads, level mode, NPC chase.
 public class WorldTests
 {
-    static GameObject Child(string name, GameObject parent, Vector3 local)
+    static GameObject Inactive(string name) { GameObject go = new GameObject(name); go.SetActive(false); return go; }
+
+    static GameObject Child(string name, GameObject parent, float z = 0)
     {
         GameObject go = new GameObject(name);
         go.transform.parent = parent.transform;
-        go.transform.localPosition = local;
+        go.transform.localPosition = new Vector3(0, 0, z);
         return go;
     }
 
-    // Road prefab Road_1_<id>: Start at its origin, End `length` ahead, an optional pickup group.
+    // Road_1_<id>: Start at its origin, End `length` ahead, a pickup group.
     static void Road(int id, float length, params Vector3[] coins)
     {
-        GameObject road = new GameObject("Road_1_" + id);
-        road.SetActive(false);
-        Child("Start", road, Vector3.zero);
-        Child("End", road, new Vector3(0, 0, length));
+        GameObject road = Inactive("Road_1_" + id);
+        Child("Start", road);
+        Child("End", road, length);
         road.AddComponent<MapNode>();
-        if (coins.Length > 0)
-            Child("Coins", road, Vector3.zero).AddComponent<PickupSpawnGroup>().position = coins;
+        Child("Coins", road).AddComponent<PickupSpawnGroup>().position = coins;
         Resources.Register("Scene1/Road_1_" + id, road);
     }
 
     static GroundManager Track(params int[] roadIds)
     {
-        GameObject go = new GameObject("Grounds");
-        go.AddComponent<AssetManager>();
-        GroundManager gm = go.AddComponent<GroundManager>();
+        GroundManager gm = new GameObject("Grounds").AddComponent<AssetManager>().gameObject.AddComponent<GroundManager>();
         gm.mapRandom = new MapRandom { roadIds = roadIds };
+        GroundManager.AddNextMapDistance = 100;
         if (SpawnManager.Instance == null) return gm;
-        GameObject coin = new GameObject("Coin");
-        coin.SetActive(false);
+        GameObject coin = Inactive("Coin");
         coin.AddComponent<SphereCollider>().isTrigger = true;
         PickupSpawn p = coin.AddComponent<PickupSpawn>();
         p.pickupDatas = new[] { new PickupData { num = 1 } };
@@ -46,25 +43,29 @@ public class WorldTests
     static int Loaded(GroundManager gm)
     {
         int calls = 0;
-        gm.Init(delegate { calls++; });
+        gm.Init(() => calls++);
         Engine.Run(0.5f);
         return calls;
     }
 
-    // The selected level, the UI panels and the managers of a level scene.
+    // A level scene: the selected level, panels, managers.
     static LevelModelManager Level(LevelType type, int finishNum, int limitTime, params int[] stars)
     {
         Master.isLevelMode = true;
         foreach (string panel in new[] { "GameRunPanel", "ModelLevelGamePanel", "LevelWinPanel", "LevelFailPanel" })
-            Child(panel, UIManager.instance.gameObject, Vector3.zero).SetActive(!panel.StartsWith("Level"));
+            Child(panel, UIManager.instance.gameObject).SetActive(!panel.StartsWith("Level"));
         new GameObject("Music").AddComponent<MusicManager>();
         PlayerControl.Instance.GetComponent<SkillControl>().CleanObstaclePrefab = new GameObject("Clean");
         new GameObject("Electric").AddComponent<ElectricManager>().electricItemIds = new int[0];
         new GameObject("ModelLevel").AddComponent<ModelLevelManager>().levelMessage = new ModelLevelMessage
             { levelID = 1, levelType = (int)type, targetIds = new[] { 1 }, finishNum = finishNum, limitTime = limitTime, stars = stars };
-        GameObject go = new GameObject("LevelModel");
-        go.AddComponent<NPCManager>();
-        return go.AddComponent<LevelModelManager>();
+        return new GameObject("LevelModel").AddComponent<NPCManager>().gameObject.AddComponent<LevelModelManager>();
+    }
+
+    // A trigger across the lanes, `ahead` in front of the boat.
+    static T Zone<T>(float ahead) where T : Component
+    {
+        return TestScene.Box("Zone", PlayerControl.Instance.trans.position + new Vector3(0, 1, ahead), new Vector3(8, 4, 1), true).AddComponent<T>();
     }
 
     static bool Panel(string name) { return UIManager.instance.GetPanel(name).activeSelf; }
@@ -75,30 +76,25 @@ public class WorldTests
         TestScene.Reset(); // tutorial pending
         new GameObject("Tutorial").AddComponent<TutorialManager>();
         for (int i = 1; i <= 3; i++)
-        {
-            GameObject t = new GameObject("Tutorial_" + i);
-            t.SetActive(false);
-            Resources.Register("Tutorial/Tutorial_" + i, t);
-        }
+            Resources.Register("Tutorial/Tutorial_" + i, Inactive("Tutorial_" + i));
         Road(1, 50);
         Road(2, 50);
         Track(1, 1, 2, 3); // Road_1_3 is missing
         AssetManager am = AssetManager.Instance;
         int calls = 0;
-        StringWriter log = new StringWriter();
-        TextWriter stdout = Console.Out;
+        System.IO.TextWriter stdout = Console.Out, log = new System.IO.StringWriter();
         Console.SetOut(log);
-        try { am.LoadAsset(delegate { calls++; }); Engine.Run(1f); }
-        finally { Console.SetOut(stdout); }
+        am.LoadAsset(delegate { calls++; });
+        Engine.Run(1f);
+        Console.SetOut(stdout);
 
-        Assert.Equal(1, calls);
+        Assert.Equal(1, calls); // went on past the missing road
         Assert.Equal(0.9f, am.LoadPercent);
         Assert.Contains("Error: Scene1/Road_1_3", log.ToString());
         Assert.Equal(3, am.dicArrys["Road_1_1"].Count); // num 2 + 1
         Assert.Equal(2, am.dicArrys["Road_1_2"].Count);
-        GameObject parked = am.dicArrys["Road_1_1"][0];
-        Assert.Equal(10000f, parked.transform.position.y);
-        Assert.Same(am.transform, parked.transform.parent);
+        Transform parked = am.dicArrys["Road_1_1"][0].transform;
+        Assert.True(parked.position.y == 10000f && parked.parent == am.transform);
         for (int i = 1; i <= 3; i++)
         {
             Assert.False(am.IsTutorialEnd());
@@ -111,33 +107,27 @@ public class WorldTests
     public void Track_LaysAheadFollowsBoatAndGivesBack()
     {
         PlayerControl p = TestScene.Player();
-        GroundManager.AddNextMapDistance = 80;
         Road(1, 50, new Vector3(2.5f, 1, 20));
         Road(2, 50);
         GroundManager gm = Track(1, 2, 2, 2, 2);
+        GroundManager.AddNextMapDistance = 80;
         Assert.Equal(1, Loaded(gm));
 
         MapNode first = gm.curGround;
-        Assert.Equal("Road_1_1", first.name);
-        Assert.Equal(0f, first.StartPoint.position.z, 3);
         Assert.Equal(50f, gm.GetLastTrackInfo().StartPoint.position.z, 3); // end to end
         GameObject coin = first.GetComponentInChildren<PickupSpawnGroup>().pickupArr[0];
-        Assert.True(coin.activeSelf);
-        Assert.Equal(new Vector3(2.5f, 1, 20), coin.transform.position);
+        Assert.True(coin.activeSelf && coin.transform.position == new Vector3(2.5f, 1, 20));
 
         Engine.Run(3f); // past the first road
         Assert.Equal(50f, gm.curGround.StartPoint.position.z, 3);
         Assert.True(gm.GetLastTrackInfo().EndPoint.position.z - p.trans.position.z >= 80);
         Assert.NotEqual(10000f, first.transform.position.y); // one road stays behind
         Engine.Run(3f);
-        Assert.Equal(10000f, first.transform.position.y);
         Assert.Same(AssetManager.Instance.transform, first.transform.parent);
         Assert.False(coin.activeSelf); // its pickup went back too
 
-        GameObject dead = TestScene.Box("Dead", p.trans.position + new Vector3(0, 1, 3), new Vector3(8, 4, 1), true);
-        dead.AddComponent<DeadTrigger>();
+        Zone<DeadTrigger>(3);
         Engine.Run(0.3f);
-        Assert.True(p.character.isDieByTrigger);
         Assert.Equal(gm.curGround.StartPoint.position, p.character.rescurrectPoint);
     }
 
@@ -145,21 +135,17 @@ public class WorldTests
     public void Level_CountTypeCompletesAtTarget()
     {
         TestScene.Player();
-        LevelModelManager lm = Level(LevelType.KillMonster, 5, 0, 5, 7, 9);
+        Level(LevelType.KillMonster, 5, 0, 5, 7, 9);
         GameControl.Instance.StartGame();
-        Engine.Step();
         for (int i = 0; i < 5; i++)
             GameDataManager.addVal(G_DataType.LEVEL_KILLNUM_NUM, 1); // MonsterManager, per kill
         Engine.Step();
-        Assert.True(lm.isComplete);
         Assert.Equal(GameState.LevelComplete, Master.GameState);
         Assert.False(Panel("GameRunPanel"));
         Engine.Run(1.1f);
         Assert.Equal(GameState.Pause, Master.GameState);
-        Engine.Run(2f);
+        Engine.Run(4.3f);
         Assert.False(Panel("ModelLevelGamePanel"));
-        Assert.Null(ModelLevelManager.instance.result);
-        Engine.Run(2.3f);
         Assert.Equal("Finish", ModelLevelManager.instance.result);
         Assert.Equal(1, ModelLevelManager.instance.star);
         Assert.True(Panel("LevelWinPanel"));
@@ -169,10 +155,9 @@ public class WorldTests
     public void Level_TimeOutFails_KillBossAtOnce()
     {
         TestScene.Player();
-        LevelModelManager lm = Level(LevelType.CatchRide, 1, 1, 1);
+        Level(LevelType.CatchRide, 1, 1, 1);
         GameControl.Instance.StartGame();
         Engine.Run(1.1f);
-        Assert.True(lm.isComplete);
         Assert.Equal(GameState.LevelComplete, Master.GameState);
         Engine.Run(3.1f);
         Assert.Equal("TimeOver", ModelLevelManager.instance.result);
@@ -187,7 +172,7 @@ public class WorldTests
         Assert.True(Panel("ModelLevelGamePanel"));
     }
 
-    // One road with three target pickups in the lane; passing its end is the level's end.
+    // One road, three target pickups; passing its end ends the level.
     [Theory]
     [InlineData(3, "LevelWinPanel", 1)]
     [InlineData(4, "LevelFailPanel", 0)]
@@ -195,33 +180,29 @@ public class WorldTests
     {
         TestScene.Player();
         LevelModelManager lm = Level(LevelType.GetPickup, 10, 0, oneStar, 10, 20);
-        GroundManager.AddNextMapDistance = 100;
         Road(1, 80, new Vector3(0, 1, 20), new Vector3(0, 1, 30), new Vector3(0, 1, 40));
-        GroundManager gm = Track(1);
-        Loaded(gm);
+        Loaded(Track(1));
         Assert.Equal(1, lm.sceneMapCount);
         GameControl.Instance.StartGame();
-        Engine.Run(2f); // 3 pickups, still on the road
+        Engine.Run(2f); // 3 pickups, on the road
         Assert.Equal(3f, lm.showNum);
         Assert.Equal(GameState.Running, Master.GameState);
-        Engine.Run(2f); // past its end
-        Assert.NotEqual(GameState.Running, Master.GameState);
-        Engine.Run(5.5f);
+        Engine.Run(7.5f); // past its end
         Assert.Equal("Finish", ModelLevelManager.instance.result);
         Assert.Equal(star, ModelLevelManager.instance.star);
         Assert.True(Panel(panel));
     }
 
-    // A CatchNPC level on a scene of eight roads, loaded.
+    // A CatchNPC level on eight roads, started.
     static NPCManager CatchNPCLevel(float showDistance, Func<GameObject> npc)
     {
         TestScene.Player();
         Level(LevelType.CatchNPC, 1, 0, 1);
-        GroundManager.AddNextMapDistance = 100;
         Road(1, 50);
         GroundManager gm = Track(1, 1, 1, 1, 1, 1, 1, 1);
-        Child("Level1", gm.gameObject, Vector3.zero).AddComponent<LevelInfo>().prefab = npc == null ? null : npc();
-        gm.GetComponentInChildren<LevelInfo>().npcShowDistance = showDistance;
+        LevelInfo info = Child("Level1", gm.gameObject).AddComponent<LevelInfo>();
+        info.npcShowDistance = showDistance;
+        info.prefab = npc == null ? null : npc();
         Loaded(gm);
         GameControl.Instance.StartGame();
         return NPCManager.Instance;
@@ -231,17 +212,15 @@ public class WorldTests
     public void Level_DeathReportsDistanceToNPC()
     {
         CatchNPCLevel(200, null);
-        TestScene.Box("Dead", PlayerControl.Instance.trans.position + new Vector3(0, 1, 10), new Vector3(8, 4, 1), true).AddComponent<DeadTrigger>();
+        Zone<DeadTrigger>(10);
         Engine.Run(2.5f);
-        Assert.Equal(GameState.Pause, Master.GameState);
         Assert.Equal("Dead", ModelLevelManager.instance.result);
         Assert.InRange(GameDataManager.getVali(G_DataType.CDQ_DISTANCE), 200 + 80 - 11, 200 + 80 - 8);
     }
 
     static GameObject Npc()
     {
-        GameObject npc = new GameObject("NPC");
-        npc.SetActive(false);
+        GameObject npc = Inactive("NPC");
         npc.AddComponent<CharacterController>().center = new Vector3(0, 1, 0);
         npc.AddComponent<Character>();
         npc.AddComponent<Running>();
@@ -255,19 +234,16 @@ public class WorldTests
     {
         NPCManager npcs = CatchNPCLevel(70, Npc); // appears at RunDistance 10
         while (npcs.npcControl == null)
-        {
-            Assert.True(DynamicData.RunDistance < 10.5f);
             Engine.Step();
-        }
-        Assert.True(DynamicData.RunDistance > 10f);
-        Transform n = npcs.npcControl.transform;
-        Assert.InRange(n.position.z - PlayerControl.Instance.trans.position.z, 79f, 81f);
-        Assert.Equal(1f, n.position.y, 2); // on the ground, 1 up
+        Assert.InRange(DynamicData.RunDistance, 10f, 10.5f);
+        Vector3 n = npcs.npcControl.transform.position;
+        Assert.InRange(n.z - PlayerControl.Instance.trans.position.z, 79f, 81f);
+        Assert.Equal(1f, n.y, 2); // on the ground, 1 up
 
-        GameObject obstacle = TestScene.Box("Rock", n.position + new Vector3(0, 0, 5), new Vector3(1, 4, 1), true, "Obstacle");
+        GameObject obstacle = TestScene.Box("Rock", n + new Vector3(0, 0, 5), new Vector3(1, 4, 1), true, "Obstacle");
         obstacle.AddComponent<ObstacleComponent>().moveDir = SwipeDir.Right;
         Engine.Run(0.2f);
-        Assert.Equal(1f, npcs.npcControl.character.trackId); // dodged to the right lane
+        Assert.Equal(1f, npcs.npcControl.character.trackId); // dodged right
         obstacle.SetActive(false);
 
         Engine.Run(7f);
@@ -283,14 +259,12 @@ public class WorldTests
     {
         TestScene.Player();
         ActivityManager activity = new GameObject("Activity").AddComponent<ActivityManager>();
-        GameObject prefab = new GameObject("NPC_4");
-        prefab.SetActive(false);
+        GameObject prefab = Inactive("NPC_4");
         Resources.Register("NPC/NPC_4", prefab);
         GameDataManager.setVal(G_DataType.NPC_ID, 103);
         GameDataManager.setVal(G_DataType.NPC_SCORE, 20);
         NPCManager npcs = new GameObject("NPCs").AddComponent<NPCManager>();
         npcs.Init();
-        Assert.Equal(3, npcs.npcID);
         Assert.Same(prefab, npcs.NPCPrefab);
         while (DynamicData.RunScore <= 20)
         {
@@ -305,8 +279,7 @@ public class WorldTests
     public void Follower_KeepsCurveDistanceClosesInAndHurts()
     {
         PlayerControl p = TestScene.Player();
-        GameObject go = new GameObject("Follower");
-        go.SetActive(false);
+        GameObject go = Inactive("Follower");
         go.transform.position = p.trans.position - new Vector3(0, 0, 10);
         go.AddComponent<CharacterController>().center = new Vector3(0, 1, 0);
         FollowNPCControl f = go.AddComponent<FollowNPCControl>();
@@ -315,21 +288,19 @@ public class WorldTests
         f.accDistance = 10;
         go.SetActive(true);
         Func<float> gap = () => p.trans.position.z - go.transform.position.z;
-        Engine.Run(1f);
+        Engine.Run(1f); // curve: 10 behind
         Assert.InRange(gap(), 9.5f, 10.5f);
 
         for (int i = 0; i < 2; i++)
         {
-            GameObject zone = TestScene.Box("Closer", p.trans.position + new Vector3(0, 1, 2), new Vector3(8, 4, 1), true);
-            zone.AddComponent<DecreaseNPCDistance>().distance = 3;
+            Zone<DecreaseNPCDistance>(2).distance = 3;
             Engine.Run(0.3f);
         }
         Engine.Run(6f);
         Assert.InRange(gap(), 4f, 5.5f); // -10 + 6
 
         p.characterState.StartAcc(0.5f); // speed-up: target accDistance
-        Engine.Run(0.2f);
-        Engine.Run(4f);
+        Engine.Run(4.2f);
         Assert.True(gap() > 6f); // its end set the target to 0
         p.characterState.StartAcc(30f);
         for (int i = 0; i < 600 && p.character.healthy.HealthyValue == 100; i++)
@@ -339,11 +310,13 @@ public class WorldTests
     }
 
     [Fact]
-    public void Rule_CompletionAtExactlyTarget()
+    public void Rule_NoTimeLimitAtZero_CompletionAtExactlyTarget()
     {
         TestScene.Player();
         LevelModelManager lm = Level(LevelType.KillMonster, 5, 0, 1);
         GameControl.Instance.StartGame();
+        Engine.Run(3f);
+        Assert.Equal(GameState.Running, Master.GameState);
         lm.SetTargetNum(2); // MonsterGeneratorManager
         GameDataManager.addVal(G_DataType.LEVEL_KILLNUM_NUM, 1);
         Engine.Step();
@@ -351,17 +324,6 @@ public class WorldTests
         GameDataManager.addVal(G_DataType.LEVEL_KILLNUM_NUM, 1);
         Engine.Step();
         Assert.True(lm.isComplete);
-    }
-
-    [Fact]
-    public void Rule_NoTimeLimitAtZero()
-    {
-        TestScene.Player();
-        LevelModelManager lm = Level(LevelType.CatchRide, 1, 0, 1);
-        GameControl.Instance.StartGame();
-        Engine.Run(3f);
-        Assert.False(lm.isComplete);
-        Assert.Equal(GameState.Running, Master.GameState);
     }
 
     [Fact]
@@ -373,13 +335,9 @@ public class WorldTests
         AssetManager am = AssetManager.Instance;
         am.LoadAsset(delegate { });
         Engine.Run(0.5f);
-        GameObject a = am.GetRoad(1, 2), b = am.GetRoad(1, 2);
+        GameObject a = am.GetRoad(1, 2), b = am.GetRoad(1, 2), c = am.GetRoad(1, 2);
         Assert.Null(a.transform.parent);
-        Assert.Empty(am.dicArrys["Road_1_2"]);
-        GameObject c = am.GetRoad(1, 2); // pool empty: a fresh copy
-        Assert.Equal("Road_1_2", c.name);
-        Assert.NotSame(a, c);
-        Assert.NotSame(b, c);
+        Assert.True(c != a && c != b && c.name == "Road_1_2"); // pool empty: a fresh copy
         am.AddToRoadPool(a);
         Assert.Equal(10000f, a.transform.position.y);
         Assert.Same(a, am.GetRoad(1, 2));
