@@ -28,7 +28,7 @@ public class ChildRobotCtrl : MonoBehaviour
         if (!isMove)
             return;
         PlayerControl player = PlayerControl.Instance;
-        // 玩家当前跑道中心，再偏 lane 条跑道
+        // 玩家所在处的第 lane 条跑道
         Vector3 target = player.trans.position + player.trans.right * (lane - player.character.trackId) * player.roadWidth + Vector3.up * height;
         Vector3 dir = target - transform.position;
         float step = curSpeed * Time.deltaTime;

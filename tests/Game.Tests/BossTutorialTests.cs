@@ -5,7 +5,7 @@ using static UnityEngine.Engine;
 using static Xunit.Assert;
 using S = RobotBossCtrl.RobotBossState;
 
-// Issues 7 (boss, tap enemies) and 9 (tutorial, quality, curve and fog, sky, slow motion).
+// Issue 7 (boss, tap enemies), issue 9 (tutorial, quality, curve, sky, slow motion).
 public class BossTutorialTests
 {
     // A UI panel recording its messages.
@@ -21,14 +21,14 @@ public class BossTutorialTests
 
     static Rec Panel(string name)
     {
-        Transform t = new GameObject(name).transform;
+        var t = new GameObject(name).transform;
         t.parent = UIManager.instance.transform;
         return t.gameObject.AddComponent<Rec>();
     }
 
     static PlayerControl Still()
     {
-        PlayerControl p = TestScene.Player();
+        var p = TestScene.Player();
         p.currentSpeed = p.characterState.speed = 0;
         return p;
     }
@@ -51,19 +51,19 @@ public class BossTutorialTests
     {
         Still();
         hands = Panel("GameRunPanel");
-        BossCtrl ctrl = new GameObject("Stage").AddComponent<BossCtrl>();
+        var ctrl = new GameObject("Stage").AddComponent<BossCtrl>();
         ctrl.actions = new[] { action };
-        GameObject boss = TestScene.Box("Boss", new Vector3(0, 4, 40), Vector3.one * 4, false, "Item");
+        var boss = TestScene.Box("Boss", new Vector3(0, 4, 40), Vector3.one * 4, false, "Item");
         boss.transform.parent = ctrl.transform;
         boss.AddComponent<Animator>().Play("idle");
-        RobotBossCtrl b = boss.AddComponent<RobotBossCtrl>();
-        GameObject child = TestScene.Box("Child", Vector3.zero, Vector3.one * 2, false, "Item");
+        var b = boss.AddComponent<RobotBossCtrl>();
+        var child = TestScene.Box("Child", Vector3.zero, Vector3.one * 2, false, "Item");
         child.SetActive(false);
         child.AddComponent<ChildRobotCtrl>();
         b.ChildPrefabs = b.ChildBombPrefabs = new[] { b.MisslePrefab = child };
         b.missleBornTr = boss.transform;
         b.throwChildParticle = new GameObject("Throw");
-        (b.beHurtParticle = new GameObject("Hurt")).SetActive(false);
+        b.beHurtParticle = new GameObject("Hurt");
         b.childPoses = new Transform[3];
         for (int i = 0; i < 3; i++)
             (b.childPoses[i] = new GameObject("Hand").transform).position = new Vector3(i * 3 - 3, 1, 38);
@@ -71,13 +71,13 @@ public class BossTutorialTests
         return b;
     }
 
-    // To the first attack; the middle hand empty, AttackRight throws the right child.
+    // First attack; the middle hand emptied, AttackRight throws the right child.
     static GameObject Throw(RobotBossCtrl boss)
     {
         Run(2.1f);
         Object.Destroy(boss.childRobots[1]);
         boss.childRobots[1] = null;
-        GameObject right = boss.childRobots[2];
+        var right = boss.childRobots[2];
         boss.AttackRight();
         return right;
     }
@@ -85,8 +85,8 @@ public class BossTutorialTests
     [Fact]
     public void Boss_Attacks()
     {
-        RobotBossCtrl boss = Boss();
-        Animator anim = boss.GetComponent<Animator>();
+        var boss = Boss();
+        var anim = boss.GetComponent<Animator>();
         Run(0.9f);
         Null(boss.childRobots[0]);
         Run(0.2f); // half the cooldown
@@ -107,8 +107,8 @@ public class BossTutorialTests
     [Fact]
     public void TapWindow_TapKillsChild()
     {
-        RobotBossCtrl boss = Boss();
-        GameObject right = Throw(boss);
+        var boss = Boss();
+        var right = Throw(boss);
         float z = right.transform.position.z;
         Run(1f);
         InRange(Time.timeScale, 0.1f, 0.5f);
@@ -125,9 +125,9 @@ public class BossTutorialTests
     [Fact]
     public void Boss_HurtAndKill()
     {
-        RobotBossCtrl boss = Boss("1_2_5");
+        var boss = Boss("1_2_5");
         boss.Health = 2;
-        GameObject right = Throw(boss);
+        var right = Throw(boss);
         Run(1.6f);
         Tap(right.transform.position);
         Step();
@@ -149,12 +149,12 @@ public class BossTutorialTests
         Equal(1, GameDataManager.getVali(G_DataType.LEVEL_KILLNUM_NUM));
     }
 
-    // An inactive enemy with its clips and a child to fling.
+    // An inactive enemy with clips and a child.
     static T Enemy<T>(float z) where T : MonoBehaviour
     {
-        GameObject go = TestScene.Box("Enemy", new Vector3(3, 1, z), Vector3.one * 2, false);
+        var go = TestScene.Box("Enemy", new Vector3(3, 1, z), Vector3.one * 2, false);
         go.SetActive(false);
-        Animation ani = go.AddComponent<Animation>();
+        var ani = go.AddComponent<Animation>();
         foreach (string n in new[] { "JumpFromWater", "AwaitLocal", "AwaitJump", "DeadFly" }) ani.AddClip(new AnimationClip { name = n, length = 0.5f }, n);
         new GameObject("Body").transform.parent = go.transform;
         T t = go.AddComponent<T>();
@@ -168,8 +168,8 @@ public class BossTutorialTests
     {
         Tap(e.transform.position);
         True(e.GetComponent<Animation>().IsPlaying("DeadFly"));
-        Transform child = e.transform.GetChild(0);
-        Vector3 start = child.position;
+        var child = e.transform.GetChild(0);
+        var start = child.position;
         Run(2.1f);
         True(Vector3.Distance(start, start = child.position) > 5);
         Run(0.5f);
@@ -180,7 +180,7 @@ public class BossTutorialTests
     public void TapAttack_JumpThenFling()
     {
         Still();
-        TapAttack t = Enemy<TapAttack>(30);
+        var t = Enemy<TapAttack>(30);
         t.JumpFromWater = t.ani["JumpFromWater"].clip;
         t.gap = 10;
         t.gameObject.SetActive(true);
@@ -201,9 +201,9 @@ public class BossTutorialTests
     {
         Still();
         PlayerPrefs.SetInt("Tutorial", 1);
-        Rec ui = Panel("TutorialPanel");
+        var ui = Panel("TutorialPanel");
         TutorialManager.Instance.ShowTutorial(Gesture.LEFTUP, null);
-        TapAttackLocal t = Enemy<TapAttackLocal>(300);
+        var t = Enemy<TapAttackLocal>(300);
         t.gameObject.SetActive(true);
         Step();
         True(t.ani.IsPlaying("AwaitJump"));
@@ -219,17 +219,17 @@ public class BossTutorialTests
     [Fact]
     public void Tutorial_PromptsTipAndEnd()
     {
-        PlayerControl p = TestScene.Player();
+        var p = TestScene.Player();
         PlayerPrefs.SetInt("Tutorial", 1);
         DynamicData.RunDistance = 0;
-        Rec ui = Panel("TutorialPanel");
+        var ui = Panel("TutorialPanel");
         Panel("ModelLevelGamePanel").gameObject.SetActive(false);
-        TutorialShow show = Zone<TutorialShow>(p);
+        var show = Zone<TutorialShow>(p);
         Run(0.5f);
         show.transform.position = p.trans.position + Vector3.up; // once per enable
         Input.PressKey(KeyCode.D);
         Run(0.5f);
-        Equal(0f, p.character.trackId); // not the prompt's swipe: dropped
+        Equal(0f, p.character.trackId); // dropped
         Input.PressKey(KeyCode.A);
         Step();
         Equal(-1f, p.character.trackId);
@@ -271,10 +271,10 @@ public class BossTutorialTests
     public void Curve_OffsetDistanceFog()
     {
         TestScene.Reset();
-        Material m = new Material(Shader.Find("Standard"));
-        GameObject go = new GameObject("Curve");
+        var m = new Material(Shader.Find("Standard"));
+        var go = new GameObject("Curve");
         go.SetActive(false);
-        CurveViewManager c = go.AddComponent<CurveViewManager>();
+        var c = go.AddComponent<CurveViewManager>();
         c.materials = new[] { m };
         c.range = c.damp = c.distance = 1;
         go.SetActive(c.showFog = true);
@@ -292,14 +292,14 @@ public class BossTutorialTests
     [Fact]
     public void Sky_FollowTintTexture()
     {
-        PlayerControl p = TestScene.Player();
-        SkyboxCtrl sky = new GameObject("Sky").AddComponent<SkyboxCtrl>();
-        SkyBoxSet set = sky.gameObject.AddComponent<SkyBoxSet>();
-        Material mat = sky.mat = set.mat = new Material(Shader.Find("Sky"));
+        var p = TestScene.Player();
+        var sky = new GameObject("Sky").AddComponent<SkyboxCtrl>();
+        var set = sky.gameObject.AddComponent<SkyBoxSet>();
+        var mat = sky.mat = set.mat = new Material(Shader.Find("Sky"));
         sky.matColors = new[] { new Color32(255, 0, 0, 255), new Color32(0, 0, 255, 255) };
         set.skyBoxs = new[] { new Texture2D(), new Texture2D() };
         (set.groundsManager = sky.gameObject.AddComponent<GroundManager>()).SceneID = 2;
-        PlayerActionInput zone = Zone<PlayerActionInput>(p);
+        var zone = Zone<PlayerActionInput>(p);
         zone.action = PlayerAction.ChangeSkyboxMat;
         zone.iParam = 2;
         Run(0.5f);
@@ -310,9 +310,9 @@ public class BossTutorialTests
     [Fact]
     public void SlowMotion_DownUpAndReset()
     {
-        PlayerControl p = Still();
-        CameraEffects fx = Camera.main.gameObject.AddComponent<CameraEffects>();
-        StartFalloff zone = Zone<StartFalloff>(p);
+        var p = Still();
+        var fx = Camera.main.gameObject.AddComponent<CameraEffects>();
+        var zone = Zone<StartFalloff>(p);
         float min = 1;
         for (int i = 0; i < 300; i++, min = Mathf.Min(min, Time.timeScale)) Step();
         InRange(min, 0.49f, 0.51f);
@@ -331,13 +331,13 @@ public class BossTutorialTests
     [Fact]
     public void Rule_CooldownClamp()
     {
-        RobotBossCtrl boss = Boss();
+        var boss = Boss();
         boss.RecoverSpeed = 0.5f;
-        float[] cds = new float[4];
-        for (int i = 0; i < 4; i++)
+        var cds = new List<float>();
+        while (cds.Count < 4)
         {
             Run(boss.attackCD + 0.05f); // one attack
-            cds[i] = boss.attackCD;
+            cds.Add(boss.attackCD);
         }
         Equal(new[] { 1.5f, 1f, 0.8f, 0.8f }, cds);
     }
@@ -345,16 +345,16 @@ public class BossTutorialTests
     [Fact]
     public void Rule_BossActionParsing()
     {
-        BossAction a = new BossAction("3_1.5_2");
+        var a = new BossAction("3_1.5_2");
         Equal(new[] { 3f, 1.5f, 2f }, new[] { a.attackNum, a.attackCD, a.recoverTime });
     }
 
     [Fact]
     public void Rule_TapWindowEnemyCount()
     {
-        RobotBossCtrl boss = Boss();
+        var boss = Boss();
         Throw(boss);
-        GameObject left = boss.childRobots[0];
+        var left = boss.childRobots[0];
         boss.AttackLeft();
         Equal(2, boss.enemyNum);
         Run(1.6f);
@@ -362,7 +362,7 @@ public class BossTutorialTests
         Step();
         Equal(new[] { "hand2" }, hands.got);
         True(boss.enemyNum == 1 && boss.state == S.WaitTap && Time.timeScale == 0.01f);
-        Run(3f); // PlayerAttackTime real seconds
+        Run(3f); // PlayerAttackTime
         True(boss.state == S.Attack && Time.timeScale == 1);
     }
 }
