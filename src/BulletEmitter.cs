@@ -43,7 +43,7 @@ public class BulletEmitter : MonoBehaviour
             return;
         turnAngle += turnSpeed * Time.deltaTime;
         fireTime += Time.deltaTime;
-        if (fireTime < fireInterval / Mathf.Max(level, 1))
+        if (fireTime < fireInterval / level)
             return;
         fireTime = 0;
         switch (type)

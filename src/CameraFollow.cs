@@ -26,7 +26,6 @@ public class CameraFollow : MonoBehaviour {
     void LateUpdate()
     {
         PlayerControl player = PlayerControl.Instance;
-        if (player == null || player.characterState == null) return;
         Transform target = player.trans;
         if (isMissionComplete)
         {
@@ -53,8 +52,7 @@ public class CameraFollow : MonoBehaviour {
 
     public void ShowFog(int id)
     {
-        if (id < fogs.Length)
-            fogs[id].SetActive(true);
+        fogs[id].SetActive(true);
     }
 
     public void SetCompleteAnimID(int id)

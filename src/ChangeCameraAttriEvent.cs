@@ -5,10 +5,7 @@ public class ChangeCameraAttriEvent : GameEvent
 {
     new public const string Name = "CHANGE_CAMERA_ATTRI_EVT";
 
-    public float[] attri;
-
     public ChangeCameraAttriEvent(float a, float b, float c, float d) : base(Name)
     {
-        attri = new float[] { a, b, c, d };
     }
 }

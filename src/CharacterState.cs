@@ -32,10 +32,7 @@ public class CharacterState : MonoBehaviour
 
     public virtual void Move() { }
 
-    public virtual void UpdateSpeedMultiper(float target = 1f)
-    {
-        speedMultiplier = target;
-    }
+    public virtual void UpdateSpeedMultiper(float target) { }
 
     public virtual void UpdateLate()
     {

@@ -5,11 +5,8 @@ using UnityEngine;
 /// </summary>
 public class DriverModelController : MonoBehaviour {
     public Transform playerDriverBoneTrans;
-    [HideInInspector]
-    public CharacterControl owner;
 
     public void init(CharacterControl _owner)
     {
-        owner = _owner;
     }
 }

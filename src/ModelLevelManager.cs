@@ -9,7 +9,6 @@ public class ModelLevelManager : MonoBehaviour
 	public ModelLevelMessage levelMessage;//当前关卡，由选关设置
 	public string result;//本关结果：Finish、TimeOver、Dead
 	public int star;//得到的星数，0为失败
-	public float resultNum;//结束时的进度
 
 	void Awake()
 	{
@@ -40,23 +39,22 @@ public class ModelLevelManager : MonoBehaviour
 		}
 		if (levelMessage.levelType >= (int)LevelType.KillBoss)
 			num = Mathf.Max(num, 1);
-		ShowResult("Finish", showNum, num);
+		ShowResult("Finish", num);
 	}
 
 	public void GameTimeOver(float showNum)
 	{
-		ShowResult("TimeOver", showNum, 0);
+		ShowResult("TimeOver", 0);
 	}
 
 	public void GameDead(float showNum)
 	{
-		ShowResult("Dead", showNum, 0);
+		ShowResult("Dead", 0);
 	}
 
-	private void ShowResult(string res, float showNum, int starNum)
+	private void ShowResult(string res, int starNum)
 	{
 		result = res;
-		resultNum = showNum;
 		star = starNum;
 		UIManager.instance.ShowPanel(star > 0 ? "LevelWinPanel" : "LevelFailPanel");
 	}

@@ -27,8 +27,6 @@ public class UIManager : MonoBehaviour {
         GameObject panel = GetPanel(panelName);
         if (panel != null)
             panel.SetActive(true);
-        else
-            Debug.LogWarning("UIManager: no panel " + panelName);
     }
 
     public void HidePanel(string panelName, bool flag = true)

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Default = 0, Loop = 2, PingPong = 4, ClampForever = 8 }
 
     public class AnimationClip : Object
     {
@@ -14,7 +14,6 @@ namespace UnityEngine
 
     public class AnimationState
     {
-        public string name;
         public AnimationClip clip;
         public float time, speed = 1f;
         public WrapMode wrapMode;
@@ -27,19 +26,10 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-        AnimationClip defaultClip;
         WrapMode wrap;
-
-        // setting the default clip also adds its state
-        public AnimationClip clip
-        {
-            get { return defaultClip; }
-            set { defaultClip = value; if (value != null && !states.ContainsKey(value.name)) AddClip(value, value.name); }
-        }
 
         public WrapMode wrapMode
         {
-            get { return wrap; }
             set { wrap = value; foreach (AnimationState s in states.Values) s.wrapMode = value; }
         }
 
@@ -47,10 +37,9 @@ namespace UnityEngine
 
         public void AddClip(AnimationClip clip, string newName)
         {
-            states[newName] = new AnimationState { name = newName, clip = clip, wrapMode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : wrap };
+            states[newName] = new AnimationState { clip = clip, wrapMode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : wrap };
         }
 
-        public bool Play() { return defaultClip != null && Play(defaultClip.name); }
         public bool Play(string animation)
         {
             AnimationState s = this[animation];
@@ -70,13 +59,11 @@ namespace UnityEngine
             return s != null && s.enabled && (s.wrapMode == WrapMode.Loop || s.wrapMode == WrapMode.PingPong || s.wrapMode == WrapMode.ClampForever
                                               || (Time.time - s.startTime) * s.speed < s.length);
         }
-        public bool isPlaying { get { foreach (string n in states.Keys) if (IsPlaying(n)) return true; return false; } }
     }
 
     public struct AnimatorStateInfo
     {
         internal string state;
-        public float normalizedTime;
 
         public bool IsName(string name) { return state == name; }
     }
@@ -85,16 +72,11 @@ namespace UnityEngine
     {
         readonly Dictionary<string, object> param = new Dictionary<string, object>();
         string state = "";
-        public float speed = 1f;
 
         public void SetTrigger(string name) { param[name] = true; }
-        public void ResetTrigger(string name) { param[name] = false; }
-        public void SetBool(string name, bool value) { param[name] = value; }
         public bool GetBool(string name) { object v; return param.TryGetValue(name, out v) && v is bool b && b; }
         public void SetInteger(string name, int value) { param[name] = value; }
         public int GetInteger(string name) { object v; return param.TryGetValue(name, out v) && v is int i ? i : 0; }
-        public void SetFloat(string name, float value) { param[name] = value; }
-        public float GetFloat(string name) { object v; return param.TryGetValue(name, out v) && v is float f ? f : 0f; }
 
         // sets the current state (the host plays the state machine)
         public void Play(string stateName, int layer = -1) { state = stateName; }

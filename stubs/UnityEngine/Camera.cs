@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 
         // Unity 4 name of fieldOfView

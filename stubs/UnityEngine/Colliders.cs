@@ -49,7 +49,6 @@ namespace UnityEngine
         public float height = 2f;
         // the last Move's downward part was stopped by a non-trigger collider (any layer)
         public bool isGrounded { get; private set; }
-        public CollisionFlags collisionFlags { get; private set; }
 
         internal override Shape GetShape()
         {
@@ -70,14 +69,9 @@ namespace UnityEngine
             if (Step(new Vector3(0, motion.y, 0), others, hits)) flags |= motion.y < 0 ? CollisionFlags.Below : CollisionFlags.Above;
             if (Step(new Vector3(motion.x, 0, motion.z), others, hits)) flags |= CollisionFlags.Sides;
             isGrounded = (flags & CollisionFlags.Below) != 0;
-            collisionFlags = flags;
-            Shape me = GetShape();
             foreach (Collider c in hits)
             {
-                Vector3 pa, pb;
-                Shape.Separation(me, c.GetShape(), out pa, out pb);
-                var hit = new ControllerColliderHit { controller = this, collider = c, point = pb, normal = (pa - pb).normalized,
-                                                      moveDirection = motion.normalized, moveLength = motion.magnitude };
+                var hit = new ControllerColliderHit { collider = c };
                 gameObject.SendMessage("OnControllerColliderHit", hit, SendMessageOptions.DontRequireReceiver);
             }
             return flags;
@@ -112,12 +106,6 @@ namespace UnityEngine
 
     public class ControllerColliderHit
     {
-        public CharacterController controller;
         public Collider collider;
-        public Vector3 point, normal, moveDirection;
-        public float moveLength;
-
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 }

@@ -8,20 +8,10 @@ namespace UnityEngine
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
-        public static Color white { get { return new Color(1, 1, 1); } }
-        public static Color black { get { return new Color(0, 0, 0); } }
-        public static Color red { get { return new Color(1, 0, 0); } }
-        public static Color green { get { return new Color(0, 1, 0); } }
         public static Color blue { get { return new Color(0, 0, 1); } }
         public static Color yellow { get { return new Color(1, 0.92156863f, 0.015686275f); } }
-        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f); } }
-        public static Color clear { get { return new Color(0, 0, 0, 0); } }
 
         public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
-        public override string ToString()
-        {
-            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-        }
     }
 
     public struct Color32
@@ -29,11 +19,5 @@ namespace UnityEngine
         public byte r, g, b, a;
 
         public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-
-        public static implicit operator Color32(Color c)
-        {
-            return new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
-        }
-        static byte B(float f) { return (byte)Mathf.RoundToInt(Mathf.Clamp01(f) * 255f); }
     }
 }

@@ -8,9 +8,7 @@ namespace UnityEngine
         public static void Log(object message) { Console.WriteLine(message); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 }

@@ -112,10 +112,8 @@ namespace UnityEngine
         }
 
         public Collider collider { get { return GetComponent<Collider>(); } }
-        public Renderer renderer { get { return GetComponent<Renderer>(); } }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             int n = Messages.Send(this, methodName, value);

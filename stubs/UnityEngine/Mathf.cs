@@ -19,7 +19,6 @@ namespace UnityEngine
         public static float Max(float a, float b) { return a > b ? a : b; }
         public static int Max(int a, int b) { return a > b ? a : b; }
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
-        public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
         public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
@@ -28,10 +27,6 @@ namespace UnityEngine
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
         {
             return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-        }
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
         }
         // critically damped spring, approximated as in Unity
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
@@ -61,14 +56,10 @@ namespace UnityEngine
     {
         static System.Random rng = new System.Random();
 
-        // the host may fix the sequence
-        public static int seed { set { rng = new System.Random(value); } }
-
         // max excluded
         public static int Range(int min, int max) { return max > min ? rng.Next(min, max) : min; }
         // max included
         public static float Range(float min, float max) { return min + (max - min) * (float)(rng.Next(0, (1 << 24) + 1) / (double)(1 << 24)); }
         public static int RandomRange(int min, int max) { return Range(min, max); }
-        public static float RandomRange(float min, float max) { return Range(min, max); }
     }
 }

@@ -34,23 +34,13 @@ namespace UnityEngine
                 if (!s.Ray(origin, dir, out t) || t > maxDistance || (found && t >= hitInfo.distance)) continue;
                 found = true;
                 Vector3 p = origin + dir * t;
-                hitInfo = new RaycastHit { point = p, distance = t, collider = c, normal = s.Normal(p) };
+                hitInfo = new RaycastHit { point = p, distance = t, collider = c };
             }
             return found;
         }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
             return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit h;
-            return Raycast(origin, direction, out h, maxDistance, layerMask);
-        }
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit h;
-            return Raycast(ray.origin, ray.direction, out h, maxDistance, layerMask);
         }
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
@@ -147,16 +137,6 @@ namespace UnityEngine
             return (pa - pb).magnitude - A.r - B.r;
         }
 
-        public Vector3 Normal(Vector3 p)
-        {
-            if (!IsBox) return (p - Closest(p)).normalized;
-            Vector3 q = p - a;
-            float fx = Mathf.Abs(q.x) / Mathf.Max(ext.x, 1e-6f), fy = Mathf.Abs(q.y) / Mathf.Max(ext.y, 1e-6f), fz = Mathf.Abs(q.z) / Mathf.Max(ext.z, 1e-6f);
-            if (fx >= fy && fx >= fz) return new Vector3(Math.Sign(q.x), 0, 0);
-            if (fy >= fz) return new Vector3(0, Math.Sign(q.y), 0);
-            return new Vector3(0, 0, Math.Sign(q.z));
-        }
-
         // first entry distance along a unit direction
         public bool Ray(Vector3 o, Vector3 v, out float t)
         {
@@ -215,13 +195,13 @@ namespace UnityEngine
 
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
 
-        public Vector3 direction { get { return dir; } set { dir = value.normalized; } }
+        public Vector3 direction { get { return dir; } }
         public Vector3 GetPoint(float distance) { return origin + dir * distance; }
     }
 
     public struct RaycastHit
     {
-        public Vector3 point, normal;
+        public Vector3 point;
         public float distance;
         public Collider collider;
 
@@ -232,13 +212,8 @@ namespace UnityEngine
     {
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
                                            "Player", "Obstacle", "Ground", "Item" };
-        public int value;
-
-        public static implicit operator int(LayerMask m) { return m.value; }
-        public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
 
         // Default 0, Player 8, Obstacle 9, Ground 10, Item 11; -1 for unknown names
         public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] ?? "" : ""; }
     }
 }

@@ -9,8 +9,6 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) { return ints.TryGetValue(key, out int v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { ints[key] = value; }
-        public static bool HasKey(string key) { return ints.ContainsKey(key); }
-        public static void DeleteKey(string key) { ints.Remove(key); }
         public static void DeleteAll() { ints.Clear(); }
         public static void Save() { }
     }

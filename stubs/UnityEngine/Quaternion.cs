@@ -36,7 +36,6 @@ namespace UnityEngine
                 float ez = (float)Math.Atan2(2f * (w * z + x * y), 1f - 2f * (x * x + z * z));
                 return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
             }
-            set { this = Euler(value); }
         }
         static float Wrap(float a) { a %= 360f; return a < 0f ? a + 360f : a; }
 
@@ -90,15 +89,6 @@ namespace UnityEngine
             var u = new Vector3(q.x, q.y, q.z);
             Vector3 t = 2f * Vector3.Cross(u, v);
             return v + q.w * t + Vector3.Cross(u, t);
-        }
-
-        public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-        public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-        public override bool Equals(object o) { return o is Quaternion q && x == q.x && y == q.y && z == q.z && w == q.w; }
-        public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
-        public override string ToString()
-        {
-            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
         }
     }
 }

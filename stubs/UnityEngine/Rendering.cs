@@ -29,8 +29,6 @@ namespace UnityEngine
             colors = new Dictionary<string, Color>(source.colors);
         }
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) { float v; floats.TryGetValue(name, out v); return v; }
         public void SetVector(string name, Vector4 value) { vectors[name] = value; }
@@ -62,7 +60,6 @@ namespace UnityEngine
                 }
                 return instance;
             }
-            set { sharedMaterial = instance = value; instanceFor = System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         }
     }
 

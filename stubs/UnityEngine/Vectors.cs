@@ -9,7 +9,6 @@ namespace UnityEngine
         public float x, y, z;
 
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
@@ -18,7 +17,6 @@ namespace UnityEngine
         public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
         public static Vector3 right { get { return new Vector3(1, 0, 0); } }
         public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
-        public static Vector3 back { get { return new Vector3(0, 0, -1); } }
 
         public float sqrMagnitude { get { return x * x + y * y + z * z; } }
         public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
@@ -26,7 +24,6 @@ namespace UnityEngine
         {
             get { float m = magnitude; return m > 1e-5f ? this / m : zero; }
         }
-        public void Normalize() { this = normalized; }
 
         public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
         public static Vector3 Cross(Vector3 a, Vector3 b)
@@ -60,23 +57,7 @@ namespace UnityEngine
 
         public Vector2(float x, float y) { this.x = x; this.y = y; }
 
-        public static Vector2 zero { get { return new Vector2(0, 0); } }
-        public float sqrMagnitude { get { return x * x + y * y; } }
-        public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
-
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
-        public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-        public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-        public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-        public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-        public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).sqrMagnitude < 1e-10f; }
-        public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
-        public override bool Equals(object o) { return o is Vector2 v && x == v.x && y == v.y; }
-        public override int GetHashCode() { return HashCode.Combine(x, y); }
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
-        }
     }
 
     public struct Vector4
@@ -86,10 +67,5 @@ namespace UnityEngine
         public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
         public static implicit operator Vector4(Vector3 v) { return new Vector4(v.x, v.y, v.z, 0f); }
-        public static implicit operator Vector3(Vector4 v) { return new Vector3(v.x, v.y, v.z); }
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
-        }
     }
 }
