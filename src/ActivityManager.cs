@@ -14,6 +14,13 @@ public class ActivityManager : MonoBehaviour
 		Instance = this;
 	}
 
+	//NPC玩法：每个跑动帧看分数是否超过NPC
+	void Update()
+	{
+		if (Master.GameState == GameState.Running && IsGameMode(GameModel.NPC))
+			NPCManager.Instance.ActivityLogic();
+	}
+
 	public bool IsGameMode(GameModel mode)
 	{
 		return gameModel == mode;

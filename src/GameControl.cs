@@ -52,7 +52,10 @@ public class GameControl : MonoBehaviour {
         DynamicData.RunScore = 0f;
         DynamicData.RunTime = 0f;
         DynamicData.UsePropTime = 0f;
+        GameDataManager.setVal(G_DataType.EVT_CurrentResurrectionCoidCost, 0);//本局复活次数
         if (isLevelMode)
             LevelModelManager.Instance.Initialize();
+        if (ActivityManager.Instance != null && ActivityManager.Instance.IsGameMode(GameModel.NPC))
+            NPCManager.Instance.Init();
     }
 }

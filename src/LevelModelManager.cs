@@ -41,6 +41,8 @@ public class LevelModelManager : MonoBehaviour
 	/// </summary>
 	public void Initialize ()
 	{
+		GameDataManager.setVal(G_DataType.LEVEL_KILLNUM_NUM,0);
+		GameDataManager.setVal(G_DataType.CUR_LEVEL_TARGET_NUM,0);
 		// Without a ModelLevelManager, targetNum is set to 1 so the level ends almost at once, for
 		// testing.
 		if (ModelLevelManager.instance != null) 

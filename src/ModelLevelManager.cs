@@ -27,14 +27,16 @@ public class ModelLevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 按进度评星，不到1星为失败；计数关卡（杀Boss、抓NPC、骑乘、杀怪）只在完成时结束，至少1星
+	/// 按进度评星，不到1星为失败；计数关卡（杀Boss、抓NPC、骑乘、杀怪）只在完成时结束，至少1星；
+	/// 杀Boss、抓NPC、骑乘显示的是用时，用时不超过标准才得星
 	/// </summary>
 	public void GameFinish(float showNum)
 	{
 		int num = 0;
+		bool byTime = levelMessage.levelType >= (int)LevelType.KillBoss && levelMessage.levelType <= (int)LevelType.CatchRide;
 		foreach (int s in levelMessage.getStarCondition())
 		{
-			if (showNum >= s)
+			if (byTime ? showNum <= s : showNum >= s)
 				num++;
 		}
 		if (levelMessage.levelType >= (int)LevelType.KillBoss)

@@ -60,6 +60,8 @@ public class ObstacleComponent : MonoBehaviour
         MonsterDieEvent e = new MonsterDieEvent();
         e.obstacleComp = this;
         GameEventDispatcher.dispatcherEvent(this, e);
+        if (GameControl.Instance.isLevelMode)
+            LevelModelManager.Instance.CompareTarget(LevelType.GetObstacle, GetComponent<SpawnBase>().spawnID);
         SpawnManager.Instance.AddObjectToPool(gameObject);
     }
 }

@@ -189,6 +189,7 @@ public class PlayerAttackCtrl : MonoBehaviour {
                     // 2.
                     AttackAnimID = Random.Range(1, 3);
                     GameEventDispatcher.dispatcherEvent(this, new CharacterHitEvent(playerControl));
+                    obsCom.OnDestroy();//撞飞即消灭
                 }
             }
         }

@@ -247,6 +247,9 @@ public class SkillControl : MonoBehaviour {
 			break;
 		case SkillType.RIDE_AIRSHIP:
 			playerContainer.StartRideAirShip();
+			// 骑乘关卡：骑上飞船和骑上坐骑一样算一次
+			if (GameControl.Instance.isLevelMode && LevelModelManager.Instance.CompareTarget(LevelType.CatchRide))
+				GameDataManager.addVal(G_DataType.LEVEL_KILLNUM_NUM, 1);
 			// Cleaning obstacles and airship rides skip the paused skill show. Every other handled
 			// type pauses until onSkillShowOver.
 			isSkillCG = false;
@@ -263,6 +266,9 @@ public class SkillControl : MonoBehaviour {
 		rideTime = 0f;
 		rideDuration = duration;
 		playerContainer.startRide ();
+		// 骑乘关卡的进度和杀boss一样记在 LEVEL_KILLNUM_NUM
+		if (GameControl.Instance.isLevelMode && LevelModelManager.Instance.CompareTarget(LevelType.CatchRide))
+			GameDataManager.addVal(G_DataType.LEVEL_KILLNUM_NUM, 1);
 	}
 	public void EndRideDriver() {
 		Debug.Log("EndRideDriver");
