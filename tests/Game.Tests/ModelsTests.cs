@@ -23,8 +23,7 @@ public class ModelsTests
     [Fact]
     public void Boot_IntroThenRunningWithPanels()
     {
-        PlayerControl p = TestScene.Player();
-        Master.SetState(GameState.None);
+        PlayerControl p = TestScene.Scene();
         Master.isLevelMode = true;
         GameObject gc = GameControl.Instance.gameObject;
         GameObject loading = Child("LoadGameScenePanel", gc), run = Child("GameRunPanel", gc, false), level = Child("ModelLevelGamePanel", gc, false);
@@ -37,16 +36,11 @@ public class ModelsTests
         Child("Start", road);
         Child("End", road).transform.localPosition = new Vector3(0, 0, 100);
         road.AddComponent<MapNode>();
-        StartCGCtrl cg = new GameObject("StartCG").AddComponent<StartCGCtrl>();
-        cg.CGAnim = cg.camTargetAnim = new AnimationClip { name = "CG", length = 2f };
-        cg.anim = cg.camTarget = cg.gameObject.AddComponent<Animation>(); // one clip for both
-        cg.anim.AddClip(cg.CGAnim, "CG");
-        GameObject sc = Child("StartCamera", cg.gameObject);
+        StartCGCtrl cg = TestScene.Intro();
+        cg.CGAnim.length = 2f;
+        GameObject sc = cg.startCamera.gameObject;
         sc.transform.position = new Vector3(0, 5, 20);
-        cg.startCamera = sc.AddComponent<Camera>();
-        LookAtTarget look = sc.AddComponent<LookAtTarget>();
-        look.enabled = false;
-        look.target = cg.transform;
+        LookAtTarget look = sc.GetComponent<LookAtTarget>();
         cg.startScene = new[] { Child("Scene1", gc), Child("Scene2", gc, false) };
         Camera main = Camera.main;
         GameControl.Instance.enabled = true;

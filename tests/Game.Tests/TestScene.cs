@@ -14,6 +14,7 @@ public static class TestScene
         Master.gameMode = GameMode.NormalRun;
         Master.isLevelMode = false;
         DynamicData.RunDistance = DynamicData.RunScore = DynamicData.RunTime = DynamicData.UsePropTime = 0;
+        GroundManager.AddNextMapDistance = 150f;
     }
 
     public static GameObject Box(string name, Vector3 pos, Vector3 size, bool trigger, string layer = null)
@@ -34,9 +35,55 @@ public static class TestScene
         return go;
     }
 
-    // Resets, then builds managers, camera, ground and player; Start/Init have run and the model is
-    // loaded (ShipsControl.Init, the part of GameControl.Start that concerns the player). Tutorial done.
+    // The scene with its player model loaded by ShipsControl.Init, as GameControl.Start does, for tests of
+    // one part of the run; Running.
     public static PlayerControl Player()
+    {
+        PlayerControl player = Scene(GameState.Running);
+        player.playerContainer.Init(null);
+        return player;
+    }
+
+    // The scene's intro: its Animation with a short clip, the cut-scene camera looking at it.
+    public static StartCGCtrl Intro()
+    {
+        StartCGCtrl cg = new GameObject("StartCG").AddComponent<StartCGCtrl>();
+        cg.CGAnim = cg.camTargetAnim = new AnimationClip { name = "CG", length = 0.5f };
+        cg.anim = cg.camTarget = cg.gameObject.AddComponent<Animation>(); // one clip for both
+        cg.anim.AddClip(cg.CGAnim, "CG");
+        GameObject sc = Child("StartCamera", cg.gameObject);
+        cg.startCamera = sc.AddComponent<Camera>();
+        LookAtTarget look = sc.AddComponent<LookAtTarget>();
+        look.enabled = false;
+        look.target = cg.transform;
+        return cg;
+    }
+
+    // The game's own start on a scene from Scene(): GameControl.Start builds the player, lays the roads of the
+    // scene's GroundManager (a plain road when the test lays none) and plays the intro, which starts the run.
+    public static PlayerControl Start()
+    {
+        if (GroundManager.Instance == null)
+        {
+            GameObject road = new GameObject("Road_1_1");
+            road.SetActive(false);
+            Child("Start", road);
+            Child("End", road).transform.localPosition = new Vector3(0, 0, 100);
+            road.AddComponent<MapNode>();
+            Resources.Register("Scene1/Road_1_1", road);
+            new GameObject("Grounds").AddComponent<AssetManager>().gameObject.AddComponent<GroundManager>().mapRandom = new MapRandom { roadIds = new[] { 1 } };
+        }
+        if (StartCGCtrl.Instance == null)
+            Intro();
+        GameControl.Instance.enabled = true;
+        for (int i = 0; i < 600 && !Master.IsGameRun; i++)
+            Engine.Step();
+        return PlayerControl.Instance;
+    }
+
+    // Resets, then builds managers, camera, ground and player and steps one frame in `state`; GameControl
+    // waits (Start() lets it run). Tutorial done.
+    public static PlayerControl Scene(GameState state = GameState.None)
     {
         Reset();
         PlayerPrefs.SetInt("Tutorial", 0);
@@ -89,9 +136,8 @@ public static class TestScene
         ships.DriverContainer = Child("Driver", container);
         go.SetActive(true);
 
-        Master.SetState(GameState.Running);
+        Master.SetState(state);
         Engine.Step();
-        player.playerContainer.Init(null);
         return player;
     }
 }
