@@ -247,12 +247,12 @@ public class SkillControl : MonoBehaviour {
 			break;
 		case SkillType.RIDE_AIRSHIP:
 			playerContainer.StartRideAirShip();
-			// 骑乘关卡：骑上飞船和骑上坐骑一样算一次
-			if (GameControl.Instance.isLevelMode && LevelModelManager.Instance.CompareTarget(LevelType.CatchRide))
-				GameDataManager.addVal(G_DataType.LEVEL_KILLNUM_NUM, 1);
 			// Cleaning obstacles and airship rides skip the paused skill show. Every other handled
 			// type pauses until onSkillShowOver.
 			isSkillCG = false;
+			// 骑乘关卡：骑上飞船和骑上坐骑一样算一次
+			if (GameControl.Instance.isLevelMode && LevelModelManager.Instance.CompareTarget(LevelType.CatchRide))
+				GameDataManager.addVal(G_DataType.LEVEL_KILLNUM_NUM, 1);
 			break;
 		default:
 			return;

@@ -109,8 +109,9 @@ public class PlayerTests
     [Fact]
     public void DeadTrigger_FreeReviveThenRevivePanel()
     {
-        PlayerControl p = TestScene.Player();
+        PlayerControl p = TestScene.Scene();
         PlayerPrefs.SetInt("CurrentRole", 2); // the role with one free revive
+        GameDataManager.setVal(G_DataType.EVT_CurrentResurrectionCoidCost, 1); // used in the last run
         GameObject panel = new GameObject("ResurrectPanel");
         panel.transform.parent = UIManager.instance.transform;
         panel.SetActive(false);
@@ -120,6 +121,7 @@ public class PlayerTests
         GameObject point = new GameObject("RevivePoint");
         point.transform.position = new Vector3(0, 0, 5);
         TestScene.Box("Dead", new Vector3(0, 1, 20), new Vector3(10, 4, 1), true).AddComponent<DeadTrigger>().rescurrectPoint = point.transform;
+        TestScene.Start();
         Key(KeyCode.D);
         Engine.Run(1.5f);
         Assert.Equal(GameState.Die, Master.GameState);

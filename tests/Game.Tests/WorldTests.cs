@@ -134,11 +134,16 @@ public class WorldTests
     [Fact]
     public void Level_CountTypeCompletesAtTarget()
     {
-        TestScene.Player();
-        Level(LevelType.KillMonster, 5, 0, 5, 7, 9);
-        GameControl.Instance.StartGame();
-        for (int i = 0; i < 5; i++)
-            GameDataManager.addVal(G_DataType.LEVEL_KILLNUM_NUM, 1); // MonsterManager, per kill
+        TestScene.Scene();
+        Level(LevelType.CatchRide, 1, 0, 10, 5, 2); // seconds for 1, 2, 3 stars
+        GameDataManager.setVal(G_DataType.LEVEL_KILLNUM_NUM, 1); // left by the last level
+        GameObject driver = Inactive("Driver_2");
+        driver.AddComponent<DriverModelController>().playerDriverBoneTrans = driver.transform;
+        Resources.Register("Players/Driver/Driver_2", driver);
+        TestScene.Start();
+        Engine.Run(3f);
+        Assert.Equal(GameState.Running, Master.GameState);
+        GameEventDispatcher.dispatcherEvent(null, new UsePetSkillEvent(SkillType.RIDE_DRIVER, 10)); // boards at 3 s
         Engine.Step();
         Assert.Equal(GameState.LevelComplete, Master.GameState);
         Assert.False(Panel("GameRunPanel"));
@@ -147,25 +152,25 @@ public class WorldTests
         Engine.Run(4.3f);
         Assert.False(Panel("ModelLevelGamePanel"));
         Assert.Equal("Finish", ModelLevelManager.instance.result);
-        Assert.Equal(1, ModelLevelManager.instance.star);
+        Assert.Equal(2, ModelLevelManager.instance.star);
         Assert.True(Panel("LevelWinPanel"));
     }
 
     [Fact]
     public void Level_TimeOutFails_KillBossAtOnce()
     {
-        TestScene.Player();
+        TestScene.Scene();
         Level(LevelType.CatchRide, 1, 1, 1);
-        GameControl.Instance.StartGame();
+        TestScene.Start();
         Engine.Run(1.1f);
         Assert.Equal(GameState.LevelComplete, Master.GameState);
         Engine.Run(3.1f);
         Assert.Equal("TimeOver", ModelLevelManager.instance.result);
         Assert.True(Panel("LevelFailPanel"));
 
-        TestScene.Player();
+        TestScene.Scene();
         Level(LevelType.KillBoss, 1, 1, 1);
-        GameControl.Instance.StartGame();
+        TestScene.Start();
         Engine.Run(1.1f);
         Assert.Equal(GameState.Pause, Master.GameState);
         Assert.Equal("TimeOver", ModelLevelManager.instance.result);
@@ -178,12 +183,12 @@ public class WorldTests
     [InlineData(4, "LevelFailPanel", 0)]
     public void Level_ScoreTypeJudgedAtLevelEnd(int oneStar, string panel, int star)
     {
-        TestScene.Player();
+        TestScene.Scene();
         LevelModelManager lm = Level(LevelType.GetPickup, 10, 0, oneStar, 10, 20);
         Road(1, 80, new Vector3(0, 1, 20), new Vector3(0, 1, 30), new Vector3(0, 1, 40));
-        Loaded(Track(1));
+        Track(1);
+        TestScene.Start();
         Assert.Equal(1, lm.sceneMapCount);
-        GameControl.Instance.StartGame();
         Engine.Run(2f); // 3 pickups, on the road
         Assert.Equal(3f, lm.showNum);
         Assert.Equal(GameState.Running, Master.GameState);
@@ -196,15 +201,14 @@ public class WorldTests
     // A CatchNPC level on eight roads, started.
     static NPCManager CatchNPCLevel(float showDistance, Func<GameObject> npc)
     {
-        TestScene.Player();
-        Level(LevelType.CatchNPC, 1, 0, 1);
+        TestScene.Scene();
+        Level(LevelType.CatchNPC, 1, 0, 5, 4, 3);
         Road(1, 50);
         GroundManager gm = Track(1, 1, 1, 1, 1, 1, 1, 1);
         LevelInfo info = Child("Level1", gm.gameObject).AddComponent<LevelInfo>();
         info.npcShowDistance = showDistance;
         info.prefab = npc == null ? null : npc();
-        Loaded(gm);
-        GameControl.Instance.StartGame();
+        TestScene.Start();
         return NPCManager.Instance;
     }
 
@@ -252,25 +256,26 @@ public class WorldTests
         Assert.True(npcs.npcControl.IsCatch);
         Assert.Equal(1, GameDataManager.getVali(G_DataType.LEVEL_KILLNUM_NUM));
         Assert.True(LevelModelManager.Instance.isComplete);
+        Engine.Run(5.3f);
+        Assert.Equal(1, ModelLevelManager.instance.star); // caught after the 1-star time
     }
 
     [Fact]
     public void NPCActivity_CatchWhenScorePassed()
     {
-        TestScene.Player();
-        ActivityManager activity = new GameObject("Activity").AddComponent<ActivityManager>();
+        TestScene.Scene();
+        ActivityManager activity = new GameObject("Activity").AddComponent<ActivityManager>(); // GameModel.NPC
         GameObject prefab = Inactive("NPC_4");
         Resources.Register("NPC/NPC_4", prefab);
         GameDataManager.setVal(G_DataType.NPC_ID, 103);
         GameDataManager.setVal(G_DataType.NPC_SCORE, 20);
         NPCManager npcs = new GameObject("NPCs").AddComponent<NPCManager>();
-        npcs.Init();
+        TestScene.Start();
         Assert.Same(prefab, npcs.NPCPrefab);
         while (DynamicData.RunScore <= 20)
         {
             Assert.Equal(-1, activity.catchNPCID);
             Engine.Step();
-            npcs.ActivityLogic();
         }
         Assert.Equal(3, activity.catchNPCID);
     }
@@ -312,18 +317,38 @@ public class WorldTests
     [Fact]
     public void Rule_NoTimeLimitAtZero_CompletionAtExactlyTarget()
     {
-        TestScene.Player();
-        LevelModelManager lm = Level(LevelType.KillMonster, 5, 0, 1);
-        GameControl.Instance.StartGame();
-        Engine.Run(3f);
+        PlayerControl p = TestScene.Scene();
+        LevelModelManager lm = Level(LevelType.KillMonster, 2, 0, 1);
+        SpawnManager.Instance.gameObject.AddComponent<MonsterManager>();
+        TestScene.Start();
+        Engine.Run(2f);
         Assert.Equal(GameState.Running, Master.GameState);
-        lm.SetTargetNum(2); // MonsterGeneratorManager
-        GameDataManager.addVal(G_DataType.LEVEL_KILLNUM_NUM, 1);
-        Engine.Step();
-        Assert.False(lm.isComplete);
-        GameDataManager.addVal(G_DataType.LEVEL_KILLNUM_NUM, 1);
-        Engine.Step();
-        Assert.True(lm.isComplete);
+        for (int kills = 1; kills <= 2; kills++)
+        {
+            GameObject m = new GameObject("Monster");
+            m.AddComponent<MonsterControl>().health = 1;
+            TestScene.Box("Body", p.trans.position + new Vector3(0, 1, 20), Vector3.one, true, "Obstacle").transform.parent = m.transform;
+            p.attackCtrl.UseSuperBomb(); // the bomb button
+            Engine.Run(0.6f);
+            Assert.Equal(kills == 2, lm.isComplete);
+        }
+    }
+
+    [Fact]
+    public void Level_GetObstacleCountsDestroyedTargets()
+    {
+        PlayerControl p = TestScene.Scene();
+        LevelModelManager lm = Level(LevelType.GetObstacle, 10, 0, 1);
+        GameDataManager.setVal(G_DataType.CUR_LEVEL_TARGET_NUM, 3); // left by the last level
+        TestScene.Start();
+        for (int id = 1; id <= 2; id++) // target 1 and another, both rammed
+        {
+            GameObject rock = TestScene.Box("Rock", p.trans.position + new Vector3(0, 1, 10 * id), new Vector3(2, 3, 1), true, "Obstacle");
+            rock.AddComponent<SpawnBase>().spawnID = id;
+            rock.AddComponent<ObstacleComponent>().triggerResult = TriggerResult.碰撞击飞;
+        }
+        Engine.Run(2f);
+        Assert.Equal(1f, lm.showNum);
     }
 
     [Fact]
