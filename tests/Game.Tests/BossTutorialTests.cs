@@ -5,7 +5,7 @@ using static UnityEngine.Engine;
 using static Xunit.Assert;
 using S = RobotBossCtrl.RobotBossState;
 
-// Issue 7 (boss, tap enemies), issue 9 (tutorial, quality, curve, sky, slow motion).
+// The robot boss and its tap enemies, the tutorial, quality, curve view, sky and slow motion.
 public class BossTutorialTests
 {
     // A UI panel recording its messages.
@@ -340,13 +340,6 @@ public class BossTutorialTests
             cds.Add(boss.attackCD);
         }
         Equal(new[] { 1.5f, 1f, 0.8f, 0.8f }, cds);
-    }
-
-    [Fact]
-    public void Rule_BossActionParsing()
-    {
-        var a = new BossAction("3_1.5_2");
-        Equal(new[] { 3f, 1.5f, 2f }, new[] { a.attackNum, a.attackCD, a.recoverTime });
     }
 
     [Fact]

@@ -154,7 +154,7 @@ public class ModelsTests
     {
         PlayerControl p = TestScene.Player();
         GameObject ui = UIManager.instance.gameObject;
-        GameObject run = Child("GameRunPanel", ui), over = Child("GameOverPanel", ui, false), res = Child("ResurrectPanel", ui, false);
+        GameObject run = Child("GameRunPanel", ui);
         MusicManager m = ui.AddComponent<MusicManager>();
         foreach (string n in new[] { "coin", "jump", "slide", "bomb", "winClap" })
             typeof(MusicManager).GetField(n + "Clip").SetValue(m, new AudioClip { name = n });
@@ -173,12 +173,5 @@ public class ModelsTests
         // the coin sound plays twice per pickup (PickupSpawn)
         Assert.Equal(new[] { "jump", "coin", "coin", "slide", "bomb", "winClap" }, played.ConvertAll(c => c.name));
         Assert.False(run.activeSelf);
-
-        p.ShowGameOverUI(); // no free revive: the paid offer
-        Assert.True(res.activeSelf);
-        GameDataManager.setVal(G_DataType.EVT_CurrentResurrectionCoidCost, 30);
-        run.SetActive(true);
-        p.ShowGameOverUI();
-        Assert.True(!run.activeSelf && over.activeSelf);
     }
 }

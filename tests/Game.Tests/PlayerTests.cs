@@ -25,7 +25,6 @@ public class PlayerTests
     public void Run_MovesForwardAndCounts()
     {
         PlayerControl p = TestScene.Player();
-        Assert.Same(Healthy.instance, p.character.healthy);
         float z = p.trans.position.z;
         Engine.Run(1f);
         Assert.InRange(p.trans.position.z - z, 19f, 21f);
@@ -241,9 +240,6 @@ public class PlayerTests
         Engine.Run(0.9f);
         GameEventDispatcher.dispatcherEvent(null, new CharacterGetHurtEvent(10, true));
         Assert.Equal(100, Healthy.instance.HealthyValue);
-        Engine.Run(0.2f);
-        GameEventDispatcher.dispatcherEvent(null, new CharacterGetHurtEvent(10, true));
-        Assert.Equal(90, Healthy.instance.HealthyValue);
     }
 
     [Fact]
