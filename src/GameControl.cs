@@ -25,23 +25,17 @@ public class GameControl : MonoBehaviour {
         PlayerControl.Instance.playerContainer.Init(OnPlayerCreated);
     }
 
-    // 主角模型建好后再铺路，路铺好后播开场动画（没有开场动画的场景直接开始）
+    // 主角模型建好后再铺路，路铺好后播开场动画
     private void OnPlayerCreated()
     {
         GroundManager.Instance.Init(OnGroundLoaded);
     }
 
+    // 游戏场景总有开场动画，动画结束时调 StartGame
     private void OnGroundLoaded()
     {
-        if (StartCGCtrl.Instance != null)
-        {
-            StartCGCtrl.Instance.SetStartScene(GroundManager.Instance.SceneID);
-            StartCGCtrl.Instance.StartCG();
-        }
-        else
-        {
-            StartGame();
-        }
+        StartCGCtrl.Instance.SetStartScene(GroundManager.Instance.SceneID);
+        StartCGCtrl.Instance.StartCG();
     }
 
     public void StartGame()
