@@ -55,13 +55,15 @@ namespace UnityEngine
         // pairs (trigger involved) that overlapped after the last frame
         static HashSet<(Collider, Collider)> overlapping = new HashSet<(Collider, Collider)>(new PairComparer());
 
-        // after each frame: a pair with a trigger that starts to overlap sends OnTriggerEnter to both objects.
+        // after each frame: a pair with a trigger that starts to overlap sends OnTriggerEnter to both objects,
+        // only where one of the two moves as a body (a CharacterController, or a Rigidbody on its object or an ancestor).
         // Colliders on one object or on an object and its ancestor never pair (as parts of one body).
         internal static void UpdateTriggers()
         {
             List<Collider> live = Live();
             var shapes = new Shape[live.Count];
-            for (int i = 0; i < live.Count; i++) shapes[i] = live[i].GetShape();
+            var bodies = new bool[live.Count];
+            for (int i = 0; i < live.Count; i++) { shapes[i] = live[i].GetShape(); bodies[i] = IsBody(live[i]); }
             var now = new HashSet<(Collider, Collider)>(new PairComparer());
             var entered = new List<(Collider, Collider)>();
             for (int i = 0; i < live.Count; i++)
@@ -69,6 +71,7 @@ namespace UnityEngine
                 {
                     Collider a = live[i], b = live[j];
                     if (!a.isTrigger && !b.isTrigger) continue;
+                    if (!bodies[i] && !bodies[j]) continue;
                     if (Related(a.transform, b.transform)) continue;
                     if (Shape.Separation(shapes[i], shapes[j]) >= 0f) continue;
                     now.Add((a, b));
@@ -80,6 +83,13 @@ namespace UnityEngine
                 a.gameObject.SendMessage("OnTriggerEnter", b, SendMessageOptions.DontRequireReceiver);
                 b.gameObject.SendMessage("OnTriggerEnter", a, SendMessageOptions.DontRequireReceiver);
             }
+        }
+
+        static bool IsBody(Collider c)
+        {
+            if (c is CharacterController) return true;
+            for (Transform t = c.transform; !ReferenceEquals(t, null); t = t.parent) if (t.GetComponent<Rigidbody>() != null) return true;
+            return false;
         }
 
         internal static bool Related(Transform a, Transform b)

@@ -240,7 +240,12 @@ public class BossTutorialTests
 
         Master.isLevelMode = true;
         new GameObject("Level").AddComponent<LevelModelManager>().enabled = false;
-        Zone<TutorialEnd>(p);
+        var end = Zone<TutorialEnd>(p);
+        end.transform.position -= Vector3.forward * 5;
+        TestScene.Box("Coin", end.transform.position, Vector3.one * 0.5f, true); // a coin in the zone: no end
+        Run(0.5f);
+        True(TutorialManager.Instance.IsTutorial);
+        end.transform.position = p.trans.position + Vector3.up;
         Run(0.5f);
         False(TutorialManager.Instance.IsTutorial || ui.gameObject.activeSelf);
         Equal(0, PlayerPrefs.GetInt("Tutorial"));
@@ -313,6 +318,10 @@ public class BossTutorialTests
         var p = Still();
         var fx = Camera.main.gameObject.AddComponent<CameraEffects>();
         var zone = Zone<StartFalloff>(p);
+        zone.transform.position += new Vector3(0, -1, 5); // on the floor, ahead: nothing until the boat is in it
+        Run(0.5f);
+        Equal(1f, Time.timeScale);
+        zone.transform.position -= Vector3.forward * 5;
         float min = 1;
         for (int i = 0; i < 300; i++, min = Mathf.Min(min, Time.timeScale)) Step();
         InRange(min, 0.49f, 0.51f);

@@ -237,7 +237,7 @@ public class CombatTests
         PlayerControl p = TestScene.Player();
         GameObject pet = Child("TestPetPanel", UIManager.instance.transform, Vector3.zero).gameObject; pet.SetActive(false);
         CameraFollow.Instance.fogs = new[] { Prefab("Fog") };
-        GameObject crate = Prefab("Crate"); crate.AddComponent<BoxCollider>();
+        GameObject crate = Prefab("Crate"); crate.AddComponent<BoxCollider>(); crate.AddComponent<Rigidbody>();
         Transform spot = Child("Spot", null, P(6, 1, 0));
         float dec = 0;
         GameEventDispatcher.addListener(DecreaseNPCDistanceEvent.Name, (s, e) => dec += ((DecreaseNPCDistanceEvent)e).descreaseDis);
@@ -248,7 +248,7 @@ public class CombatTests
             last = Zone(actions[i], 3 + 2 * i);
             last.prefab = crate; last.objTrans = spot;
         }
-        TestScene.Box("Rock", P(1.5f, 1, 11), Vector3.one, false); // not the player: ignored
+        TestScene.Box("Rock", P(1.5f, 1, 11), Vector3.one, false).AddComponent<Rigidbody>(); // not the player: ignored
         Engine.Run(1f);
         Assert.False(SkillManager.Instance.canUseSkill);
         Assert.True(pet.activeSelf && CameraFollow.Instance.fogs[0].activeSelf);
