@@ -7,7 +7,12 @@ public class KillMosterEvent : GameEvent
 {
     new public const string Name = "KILL_MONSTER_EVENT";
 
+    public Vector3 pos;
+    public bool isMonster;
+
     public KillMosterEvent(Vector3 pos, bool isMonster) : base(Name)
     {
+        this.pos = pos;
+        this.isMonster = isMonster;
     }
 }

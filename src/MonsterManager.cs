@@ -71,7 +71,13 @@ public class MonsterManager : MonoBehaviour
                 // 随机生成一个Award
                 int ran = UnityEngine.Random.Range(0, awards.Length);
                 if (awards[ran] != null)
-                    GameObject.Instantiate(awards[ran], pos, awards[ran].transform.rotation);
+                {
+                    GameObject award = GameObject.Instantiate(awards[ran], pos, awards[ran].transform.rotation) as GameObject;
+                    // 弹到玩家身上，落地后被拾取
+                    MoveToTarget move = award.GetComponent<MoveToTarget>();
+                    if (move != null)
+                        move.MoveTo(PlayerControl.Instance.transform.position);
+                }
             }
         }
     }

@@ -5,7 +5,10 @@ public class PickUpPetEvent : GameEvent
 {
     new public const string Name = "PICK_UP_PET_EVT";
 
+    public int petId;
+
     public PickUpPetEvent(int _petId) : base(Name)
     {
+        petId = _petId;
     }
 }

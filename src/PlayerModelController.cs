@@ -34,6 +34,17 @@ public class PlayerModelController : MonoBehaviour {
         SetTrigger("FlyByPet");
     }
 
+    // Use_Skill 动作的动画事件发到模型上，交给主角的技能控制
+    public void onSkillStartAniStart()
+    {
+        SkillManager.Instance.skillControl.onSkillStartAniStart();
+    }
+
+    public void onSkillStartAniOver()
+    {
+        SkillManager.Instance.skillControl.onSkillStartAniOver();
+    }
+
     // 没有 Animator 的模型（静态网格）不播动作
     private void SetTrigger(string trigger)
     {

@@ -185,15 +185,16 @@ public class ShipsControl : MonoBehaviour {
         if (driverModelCtrl != null)
         {
             driverModelCtrl.init(PlayerControl.Instance);
-            // The original parent is remembered only once, so a second startRide while already
-            // riding does not overwrite it with the driver bone.
+            // The original parent and the pet's old position are remembered only once, so a
+            // second startRide while already riding does not overwrite them with the ride's.
             if (tempPlayerParent == null)
+            {
                 tempPlayerParent = PlayerContainer.transform.parent;
+                tempPetConPos = PetContainer.transform.localPosition;
+            }
             PlayerContainer.transform.parent = driverModelCtrl.playerDriverBoneTrans;
             PlayerContainer.transform.localPosition = Vector3.zero;
-            // The pet's old position is saved before lifting it one unit, and endRide puts it
-            // back.
-            tempPetConPos = PetContainer.transform.localPosition;
+            // The pet is lifted one unit, and endRide puts it back.
             PetContainer.transform.localPosition += Vector3.up;
             playerModelCtrl.startDriver();
         }

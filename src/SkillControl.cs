@@ -322,6 +322,17 @@ public class SkillControl : MonoBehaviour {
 	/// 障碍物变金币
 	/// </summary>
 	public void ObstacleToGold () {
+		// 清屏范围内前方的障碍物，原地换成金币（收集物 1），障碍物像被打掉一样离开跑道
+		Collider[] targets = Physics.OverlapSphere(trans.position, PlayerControl.Instance.attackCtrl.clearAroundRange, 1 << LayerMask.NameToLayer("Obstacle"));
+		foreach (Collider target in targets) {
+			ObstacleComponent obstacle = target.transform.parent != null ? target.transform.parent.GetComponent<ObstacleComponent>() : null;
+			if (obstacle == null || trans.InverseTransformPoint(obstacle.transform.position).z < 0) continue;
+			GameObject gold = SpawnManager.Instance.GetSpawnObject(SpawnType.收集物, 1);
+			gold.transform.position = obstacle.transform.position;
+			gold.SetActive(true);
+			gold.GetComponent<PickupSpawn>().Init();
+			obstacle.OnDestroy();
+		}
 		endSkill (SkillType.OBSTACLE_TO_GOLD);
 	}
 	

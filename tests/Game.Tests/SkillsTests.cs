@@ -146,11 +146,29 @@ public class SkillsTests
         Use(SkillType.MAGNET, 3);
         Assert.Equal(GameState.Pause, Master.GameState);
         Engine.Run(5f);
-        sc.onSkillStartAniOver(); // the show's animation event
+        p.playerModelCtrl.gameObject.SendMessage("onSkillStartAniOver"); // the show's animation event, on the model
         Engine.Step();
         Assert.True(p.character.isMagnet && Master.GameState == GameState.Running);
         Engine.Run(3.1f);
         Assert.False(p.character.isMagnet);
+
+        // obstacles ahead turn into coins in place and leave the road; the boat collects them
+        SpawnManager.Instance.pickups = new[] { Spawn(1, PickUpType.COIN_MOVE, 1) };
+        Func<float, GameObject> rock = dz =>
+        {
+            GameObject r = new GameObject("Rock");
+            r.transform.position = p.trans.position + new Vector3(0, 1, dz);
+            TestScene.Box("Body", r.transform.position, Vector3.one, true, "Obstacle").transform.parent = r.transform;
+            r.AddComponent<ObstacleComponent>();
+            return r;
+        };
+        GameObject ahead = rock(30), behind = rock(-10);
+        Use(SkillType.OBSTACLE_TO_GOLD, 0);
+        p.playerModelCtrl.gameObject.SendMessage("onSkillStartAniOver");
+        Engine.Step();
+        Assert.True(!ahead.activeSelf && behind.activeSelf && Coins() == 0);
+        Engine.Run(2f);
+        Assert.Equal(1, Coins());
 
         // cleaning obstacles plays the CG through SkillManager, then spawns the cleaner
         sc.CleanObstaclePrefab = new GameObject("Cleaner");
@@ -165,10 +183,14 @@ public class SkillsTests
         GameObject driver = Prefab("Driver_2");
         driver.AddComponent<DriverModelController>().playerDriverBoneTrans = driver.transform;
         Resources.Register("Players/Driver/Driver_2", driver);
+        Transform pet = p.playerContainer.PetContainer.transform;
+        Vector3 petAt = pet.localPosition;
         Use(SkillType.RIDE_DRIVER, 2);
+        Use(SkillType.RIDE_DRIVER, 2); // again while riding
         Assert.True(p.character.isRide && p.playerContainer.isDriver && Master.GameState == GameState.Running);
         Engine.Run(2.1f);
         Assert.False(p.character.isRide || p.playerContainer.isDriver);
+        Assert.Equal(petAt, pet.localPosition);
     }
 
     [Fact]
@@ -223,16 +245,24 @@ public class SkillsTests
     public void OtherPickups_BounceSpinPowerUp()
     {
         PlayerControl p = TestScene.Player();
-        GameObject award = new GameObject("Award");
-        Collider c = award.AddComponent<SphereCollider>();
-        award.AddComponent<MoveToTarget>().MoveTo(new Vector3(0, 0, 50));
-        Engine.Run(0.5f);
-        Assert.False(c.enabled);
-        Assert.InRange(award.transform.position.y, 14f, 16f);
-        Engine.Run(0.55f);
-        Assert.True(c.enabled && award.transform.position.z > 49f);
-        Engine.Run(2f);
-        Assert.True(award == null);
+        Master.gameMode = GameMode.Defense; // the boat stands at its tower
+        MonsterManager mm = SpawnManager.Instance.gameObject.AddComponent<MonsterManager>();
+        GameObject prefab = Spawn(1, PickUpType.COIN_MOVE, 1).gameObject;
+        prefab.AddComponent<MoveToTarget>();
+        prefab.transform.position = Vector3.down * 100;
+        prefab.SetActive(true);
+        mm.awards = new[] { prefab }; mm.awardRate = 1.01f;
+        GameObject monster = new GameObject("Monster");
+        monster.transform.position = p.trans.position + new Vector3(0, 0, 50);
+        TestScene.Box("Body", monster.transform.position, Vector3.one, true, "Obstacle").transform.parent = monster.transform;
+        monster.AddComponent<MonsterControl>();
+        p.attackCtrl.UseSuperBomb(); // the bomb button; kills at 0.5 s
+        Engine.Run(1f);
+        Transform award = Array.Find(UnityEngine.Object.FindObjectsOfType(typeof(Transform)), t => t.name == "Spawn1(Clone)") as Transform;
+        Assert.False(award.collider.enabled);
+        Assert.InRange(award.position.y, 14f, 16f);
+        Engine.Run(0.6f);
+        Assert.True(Coins() == 1 && !award.gameObject.activeSelf);
 
         GoldRot gold = new GameObject("Gold").AddComponent<GoldRot>();
         for (int i = 0; i < 2; i++) // 400°/s, then stopped off-screen
@@ -242,7 +272,7 @@ public class SkillsTests
             gold.SendMessage("OnBecameInvisible");
         }
 
-        GameObject power = TestScene.Box("PowerUp", new Vector3(0, 1, p.trans.position.z + 4), Vector3.one, true);
+        GameObject power = TestScene.Box("PowerUp", new Vector3(0, 1, p.trans.position.z), Vector3.one, true); // at the standing boat
         power.AddComponent<PowerUp>();
         Engine.Run(0.5f);
         Assert.False(power.activeSelf);
