@@ -33,7 +33,10 @@ public class ChildRobotCtrl : MonoBehaviour
         Vector3 dir = target - transform.position;
         float step = curSpeed * Time.deltaTime;
         if (dir.magnitude <= step)
-            Die();  // 没被点中，飞到玩家处消失
+        {
+            robotBossCtrl.enemyNum--;  // 没被点中，飞到玩家处消失，不再等玩家点击
+            Die();
+        }
         else
             transform.position += dir.normalized * step;
     }

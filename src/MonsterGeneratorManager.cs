@@ -45,6 +45,8 @@ public class MonsterGeneratorManager : MonoBehaviour
     {
         // Start on the first config; wave numbers shown to the player are waveID + 1.
         waveID = 0;
+        // The removed count starts at 0 for the first wave, as at every wave change.
+        MonsterManager.Instance.monsterRemovedNum = 0;
         for (int i = 0; i < generatorConfigs.Length; i++)
         {
             for (int j = 0; j < generatorConfigs[i].generators.Length; j++)
@@ -121,9 +123,11 @@ public class MonsterGeneratorManager : MonoBehaviour
                             {
                                 // After the last wave the manager disables itself; Init must be
                                 // called to run again.
+                                // The boat then turns back and runs on shooting.
                                 curConfig = null;
                                 isEnable = false;
                                 Debug.Log("塔防结束！");
+                                PlayerControl.Instance.RunBackAndFreeShoot();
                             }
                         }
                     }

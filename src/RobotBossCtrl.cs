@@ -148,7 +148,8 @@ public class RobotBossCtrl : MonoBehaviour
                 break;
             case RobotBossState.WaitTap:
                 // The tap window ends after PlayerAttackTime real seconds, or sooner once every
-                // thrown enemy has been tapped. After curAction.attackNum attacks the boss recovers.
+                // thrown enemy has been tapped or has reached the boat. After curAction.attackNum
+                // attacks the boss recovers.
                 if (upTime + PlayerAttackTime < Time.realtimeSinceStartup || enemyNum == 0)
                 {
                     Time.timeScale = 1;
@@ -170,6 +171,7 @@ public class RobotBossCtrl : MonoBehaviour
                     actionID++;
                     actionID %= bossActions.Length;
                     curAction = bossActions[actionID];
+                    UpdateAction();
                     attackNum = 0;
 
                     CreateChildRobots();
@@ -272,6 +274,7 @@ public class RobotBossCtrl : MonoBehaviour
                     childCtrl.Die();
                     // Only a tapped thrown child reaches this point, so enemyNum stays in step
                     // with the throws counted in ThrowChildRobot.
+                    // A missile is counted in AttackMissle and tapped the same way.
                     enemyNum--;
                     if (childCtrl == rightChildThrow)
                     {
@@ -381,6 +384,7 @@ public class RobotBossCtrl : MonoBehaviour
 
             // Counted before the throw so the WaitTap exit check sees it. UpdateInput decrements
             // it when the child is tapped.
+            // ChildRobotCtrl decrements it when the child reaches the boat untapped.
             enemyNum++;
             Instantiate(throwChildParticle, childRobots[dir].transform.position + Vector3.up * 1.8f, childRobots[dir].transform.rotation);
             childRobots[dir].transform.parent = null;
@@ -429,6 +433,7 @@ public class RobotBossCtrl : MonoBehaviour
     {
         ChildRobotCtrl child = (Instantiate(MisslePrefab, missleBornTr.position, missleBornTr.transform.rotation) as GameObject).GetComponent<ChildRobotCtrl>();
         child.robotBossCtrl = this;
+        enemyNum++;
         child.EnableMove(0, true);
     }
     void CreateMissle()

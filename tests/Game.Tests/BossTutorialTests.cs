@@ -52,7 +52,7 @@ public class BossTutorialTests
         Still();
         hands = Panel("GameRunPanel");
         var ctrl = new GameObject("Stage").AddComponent<BossCtrl>();
-        ctrl.actions = new[] { action };
+        ctrl.actions = action.Split(' ');
         var boss = TestScene.Box("Boss", new Vector3(0, 4, 40), Vector3.one * 4, false, "Item");
         boss.transform.parent = ctrl.transform;
         boss.AddComponent<Animator>().Play("idle");
@@ -78,7 +78,7 @@ public class BossTutorialTests
         Object.Destroy(boss.childRobots[1]);
         boss.childRobots[1] = null;
         var right = boss.childRobots[2];
-        boss.AttackRight();
+        boss.SendMessage("AttackRight");
         return right;
     }
 
@@ -98,9 +98,9 @@ public class BossTutorialTests
         boss.Phase2Duration = 0;
         Run(2f);
         InRange(anim.GetInteger("attackID"), 3, 4);
-        boss.AttackLeft();
+        boss.SendMessage("AttackLeft");
         True(boss.enemyNum == 1 && boss.state == S.MoveToPlayer);
-        boss.AttackMissle();
+        boss.SendMessage("AttackMissle");
         Equal(4, Object.FindObjectsOfType(typeof(ChildRobotCtrl)).Length);
     }
 
@@ -120,6 +120,12 @@ public class BossTutorialTests
         Equal(new[] { "hand1" }, hands.got);
         Step();
         Equal(S.Attack, boss.state);
+        boss.SendMessage("AttackMissle");
+        var missile = (Component)Single(Object.FindObjectsOfType(typeof(ChildRobotCtrl)), c => ((Component)c).transform.position == boss.transform.position);
+        Run(1.6f);
+        Tap(missile.transform.position);
+        Step();
+        True(missile == null && boss.enemyNum == 0 && boss.state == S.Attack);
     }
 
     [Fact]
@@ -331,7 +337,7 @@ public class BossTutorialTests
     [Fact]
     public void Rule_CooldownClamp()
     {
-        var boss = Boss();
+        var boss = Boss("3_2_0.5 3_1.5_3");
         boss.RecoverSpeed = 0.5f;
         var cds = new List<float>();
         while (cds.Count < 4)
@@ -340,6 +346,10 @@ public class BossTutorialTests
             cds.Add(boss.attackCD);
         }
         Equal(new[] { 1.5f, 1f, 0.8f, 0.8f }, cds);
+        boss.GetComponent<Animator>().Play("attack");
+        boss.SendMessage("AttackRight"); // the window times out, the boss recovers
+        Run(5.2f);
+        True(boss.state == S.Attack && boss.attackCD == 1.5f); // the second action's
     }
 
     [Fact]
@@ -353,16 +363,16 @@ public class BossTutorialTests
     public void Rule_TapWindowEnemyCount()
     {
         var boss = Boss();
-        Throw(boss);
+        boss.childPoses[2].position = new Vector3(3, 1, 6); // the right hand near the boat
+        var right = Throw(boss);
         var left = boss.childRobots[0];
-        boss.AttackLeft();
+        boss.SendMessage("AttackLeft");
         Equal(2, boss.enemyNum);
         Run(1.6f);
+        True(right == null && boss.enemyNum == 1 && boss.state == S.WaitTap); // reached the boat
         Tap(left.transform.position);
         Step();
         Equal(new[] { "hand2" }, hands.got);
-        True(boss.enemyNum == 1 && boss.state == S.WaitTap && Time.timeScale == 0.01f);
-        Run(3f); // PlayerAttackTime
-        True(boss.state == S.Attack && Time.timeScale == 1);
+        True(boss.enemyNum == 0 && boss.state == S.Attack && Time.timeScale == 1); // none left: closed
     }
 }

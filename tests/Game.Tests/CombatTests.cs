@@ -139,8 +139,18 @@ public class CombatTests
     public void TowerDefence_Waves()
     {
         PlayerControl p = TestScene.Player();
+        GameObject gc = GameControl.Instance.gameObject, road = Prefab("Road_1_1");
+        Child("Start", road.transform, Vector3.zero); Child("End", road.transform, Vector3.forward * 100);
+        road.AddComponent<MapNode>();
+        Resources.Register("Scene1/Road_1_1", road);
+        gc.AddComponent<AssetManager>();
+        gc.AddComponent<GroundManager>().mapRandom = new MapRandom { roadIds = new[] { 1, 1, 1 } };
+        GameControl.Instance.enabled = true;
+        Engine.Run(1.5f); // on the roads
         MonsterManager mm = SpawnManager.Instance.gameObject.AddComponent<MonsterManager>();
-        p.attackCtrl.bulletEmitter.bulletPrefab = Bullet(BulletOwner.玩家);
+        BulletEmitter e = p.attackCtrl.bulletEmitter;
+        e.bulletPrefab = Bullet(BulletOwner.玩家);
+        e.bulletPrefab.GetComponent<Bullet>().type = BulletType.跟踪导弹;
         GameObject mp = Body(Prefab("Monster"), Vector3.zero);
         mp.AddComponent<MonsterControl>().health = 1;
         SpawnManager.Instance.monsters = new[] { mp.AddComponent<SpawnBase>() };
@@ -157,7 +167,9 @@ public class CombatTests
         zone.SetActive(true);
         Engine.Run(0.3f);
         Assert.False(p.EnableInput || SkillManager.Instance.canUseSkill);
-        p.playerModelCtrl.gameObject.AddComponent<PlayerAnimationEventReceiver>().StartBattle(); // the crouch's event
+        GameObject model = p.playerModelCtrl.gameObject;
+        model.AddComponent<PlayerAnimationEventReceiver>();
+        model.SendMessage("StartBattle"); // the crouch's event
         Assert.Equal(GameState.Pause, Master.GameState); // summon button before wave 1
         Assert.True(dtc.IsActive && SkillManager.Instance.canUseSkill);
         dtc.transform.position = P(0, 0, 2);
@@ -168,6 +180,21 @@ public class CombatTests
         Engine.Run(6f);
         Assert.Equal(4, All("Award(Clone)").Count);
         Assert.True(mgm.waveID == 2 && !mgm.isEnable);
+        Assert.True(p.character.isRunBack && Master.gameMode == GameMode.NormalRun && e.type == BulletEmitterType.自由方向弹幕);
+        float z = p.trans.position.z;
+        Engine.Run(0.5f);
+        Assert.True(p.trans.position.z < z - 5); // turned back, running
+
+        zone.SetActive(false); zone.transform.position = P(0, 1, -3); zone.SetActive(true); // the next defence
+        Engine.Run(0.3f);
+        model.SendMessage("StartBattle");
+        dtc.transform.position = P(0, 0, -2);
+        spawn.position = P(0, 0, -40);
+        Master.SetState(GameState.Running);
+        Engine.Run(11f);
+        Assert.True(mgm.waveID == 2 && mm.monsterKilledNum == 8);
+        var bullets = (List<GameObject>)typeof(BulletEmitter).GetField("bullets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(e);
+        Assert.True(bullets.Count > 0 && bullets.TrueForAll(b => b)); // the missiles that hit are gone
     }
 
     [Fact]
