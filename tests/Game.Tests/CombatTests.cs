@@ -301,16 +301,17 @@ public class CombatTests
     {
         PlayerControl p = TestScene.Player();
         Transform model = p.playerModelCtrl.transform;
-        var paer = model.gameObject.AddComponent<PlayerAnimationEventReceiver>();
+        model.gameObject.AddComponent<PlayerAnimationEventReceiver>();
         Child("pifeng", model, Vector3.zero);
         p.attackCtrl.beatParticle = Prefab("Beat");
-        paer.HideCloak(); paer.CreateBeatParticle();
+        model.gameObject.SendMessage("HideCloak"); // the clips' animation events, on the model
+        model.gameObject.SendMessage("CreateBeatParticle");
         Engine.Step();
         Assert.Null(model.FindChild("pifeng"));
         Assert.Equal(Vector3.zero, model.FindChild("Beat(Clone)").localPosition);
         Engine.Run(2f);
         Assert.Null(model.FindChild("Beat(Clone)"));
-        QualityManager.isLow = true; paer.CreateBeatParticle(); QualityManager.isLow = false;
+        QualityManager.isLow = true; model.gameObject.SendMessage("CreateBeatParticle"); QualityManager.isLow = false;
         Assert.Empty(All("Beat(Clone)"));
     }
 
