@@ -5,7 +5,7 @@ using static UnityEngine.Engine;
 using static Xunit.Assert;
 using S = RobotBossCtrl.RobotBossState;
 
-// Issue 7 (boss, tap enemies), issue 9 (tutorial, quality, curve, sky, slow motion).
+// The robot boss and its tap enemies, the tutorial, quality, curve view, sky and slow motion.
 public class BossTutorialTests
 {
     // A UI panel recording its messages.
@@ -52,7 +52,7 @@ public class BossTutorialTests
         Still();
         hands = Panel("GameRunPanel");
         var ctrl = new GameObject("Stage").AddComponent<BossCtrl>();
-        ctrl.actions = new[] { action };
+        ctrl.actions = action.Split(' ');
         var boss = TestScene.Box("Boss", new Vector3(0, 4, 40), Vector3.one * 4, false, "Item");
         boss.transform.parent = ctrl.transform;
         boss.AddComponent<Animator>().Play("idle");
@@ -78,7 +78,7 @@ public class BossTutorialTests
         Object.Destroy(boss.childRobots[1]);
         boss.childRobots[1] = null;
         var right = boss.childRobots[2];
-        boss.AttackRight();
+        boss.SendMessage("AttackRight");
         return right;
     }
 
@@ -98,9 +98,9 @@ public class BossTutorialTests
         boss.Phase2Duration = 0;
         Run(2f);
         InRange(anim.GetInteger("attackID"), 3, 4);
-        boss.AttackLeft();
+        boss.SendMessage("AttackLeft");
         True(boss.enemyNum == 1 && boss.state == S.MoveToPlayer);
-        boss.AttackMissle();
+        boss.SendMessage("AttackMissle");
         Equal(4, Object.FindObjectsOfType(typeof(ChildRobotCtrl)).Length);
     }
 
@@ -120,6 +120,12 @@ public class BossTutorialTests
         Equal(new[] { "hand1" }, hands.got);
         Step();
         Equal(S.Attack, boss.state);
+        boss.SendMessage("AttackMissle");
+        var missile = (Component)Single(Object.FindObjectsOfType(typeof(ChildRobotCtrl)), c => ((Component)c).transform.position == boss.transform.position);
+        Run(1.6f);
+        Tap(missile.transform.position);
+        Step();
+        True(missile == null && boss.enemyNum == 0 && boss.state == S.Attack);
     }
 
     [Fact]
@@ -240,7 +246,12 @@ public class BossTutorialTests
 
         Master.isLevelMode = true;
         new GameObject("Level").AddComponent<LevelModelManager>().enabled = false;
-        Zone<TutorialEnd>(p);
+        var end = Zone<TutorialEnd>(p);
+        end.transform.position -= Vector3.forward * 5;
+        TestScene.Box("Coin", end.transform.position, Vector3.one * 0.5f, true); // a coin in the zone: no end
+        Run(0.5f);
+        True(TutorialManager.Instance.IsTutorial);
+        end.transform.position = p.trans.position + Vector3.up;
         Run(0.5f);
         False(TutorialManager.Instance.IsTutorial || ui.gameObject.activeSelf);
         Equal(0, PlayerPrefs.GetInt("Tutorial"));
@@ -313,6 +324,10 @@ public class BossTutorialTests
         var p = Still();
         var fx = Camera.main.gameObject.AddComponent<CameraEffects>();
         var zone = Zone<StartFalloff>(p);
+        zone.transform.position += new Vector3(0, -1, 5); // on the floor, ahead: nothing until the boat is in it
+        Run(0.5f);
+        Equal(1f, Time.timeScale);
+        zone.transform.position -= Vector3.forward * 5;
         float min = 1;
         for (int i = 0; i < 300; i++, min = Mathf.Min(min, Time.timeScale)) Step();
         InRange(min, 0.49f, 0.51f);
@@ -331,7 +346,7 @@ public class BossTutorialTests
     [Fact]
     public void Rule_CooldownClamp()
     {
-        var boss = Boss();
+        var boss = Boss("3_2_0.5 3_1.5_3");
         boss.RecoverSpeed = 0.5f;
         var cds = new List<float>();
         while (cds.Count < 4)
@@ -340,29 +355,26 @@ public class BossTutorialTests
             cds.Add(boss.attackCD);
         }
         Equal(new[] { 1.5f, 1f, 0.8f, 0.8f }, cds);
-    }
-
-    [Fact]
-    public void Rule_BossActionParsing()
-    {
-        var a = new BossAction("3_1.5_2");
-        Equal(new[] { 3f, 1.5f, 2f }, new[] { a.attackNum, a.attackCD, a.recoverTime });
+        boss.GetComponent<Animator>().Play("attack");
+        boss.SendMessage("AttackRight"); // the window times out, the boss recovers
+        Run(5.2f);
+        True(boss.state == S.Attack && boss.attackCD == 1.5f); // the second action's
     }
 
     [Fact]
     public void Rule_TapWindowEnemyCount()
     {
         var boss = Boss();
-        Throw(boss);
+        boss.childPoses[2].position = new Vector3(3, 1, 6); // the right hand near the boat
+        var right = Throw(boss);
         var left = boss.childRobots[0];
-        boss.AttackLeft();
+        boss.SendMessage("AttackLeft");
         Equal(2, boss.enemyNum);
         Run(1.6f);
+        True(right == null && boss.enemyNum == 1 && boss.state == S.WaitTap); // reached the boat
         Tap(left.transform.position);
         Step();
         Equal(new[] { "hand2" }, hands.got);
-        True(boss.enemyNum == 1 && boss.state == S.WaitTap && Time.timeScale == 0.01f);
-        Run(3f); // PlayerAttackTime
-        True(boss.state == S.Attack && Time.timeScale == 1);
+        True(boss.enemyNum == 0 && boss.state == S.Attack && Time.timeScale == 1); // none left: closed
     }
 }

@@ -139,8 +139,18 @@ public class CombatTests
     public void TowerDefence_Waves()
     {
         PlayerControl p = TestScene.Player();
+        GameObject gc = GameControl.Instance.gameObject, road = Prefab("Road_1_1");
+        Child("Start", road.transform, Vector3.zero); Child("End", road.transform, Vector3.forward * 100);
+        road.AddComponent<MapNode>();
+        Resources.Register("Scene1/Road_1_1", road);
+        gc.AddComponent<AssetManager>();
+        gc.AddComponent<GroundManager>().mapRandom = new MapRandom { roadIds = new[] { 1, 1, 1 } };
+        GameControl.Instance.enabled = true;
+        Engine.Run(1.5f); // on the roads
         MonsterManager mm = SpawnManager.Instance.gameObject.AddComponent<MonsterManager>();
-        p.attackCtrl.bulletEmitter.bulletPrefab = Bullet(BulletOwner.玩家);
+        BulletEmitter e = p.attackCtrl.bulletEmitter;
+        e.bulletPrefab = Bullet(BulletOwner.玩家);
+        e.bulletPrefab.GetComponent<Bullet>().type = BulletType.跟踪导弹;
         GameObject mp = Body(Prefab("Monster"), Vector3.zero);
         mp.AddComponent<MonsterControl>().health = 1;
         SpawnManager.Instance.monsters = new[] { mp.AddComponent<SpawnBase>() };
@@ -157,7 +167,9 @@ public class CombatTests
         zone.SetActive(true);
         Engine.Run(0.3f);
         Assert.False(p.EnableInput || SkillManager.Instance.canUseSkill);
-        p.playerModelCtrl.gameObject.AddComponent<PlayerAnimationEventReceiver>().StartBattle(); // the crouch's event
+        GameObject model = p.playerModelCtrl.gameObject;
+        model.AddComponent<PlayerAnimationEventReceiver>();
+        model.SendMessage("StartBattle"); // the crouch's event
         Assert.Equal(GameState.Pause, Master.GameState); // summon button before wave 1
         Assert.True(dtc.IsActive && SkillManager.Instance.canUseSkill);
         dtc.transform.position = P(0, 0, 2);
@@ -168,6 +180,21 @@ public class CombatTests
         Engine.Run(6f);
         Assert.Equal(4, All("Award(Clone)").Count);
         Assert.True(mgm.waveID == 2 && !mgm.isEnable);
+        Assert.True(p.character.isRunBack && Master.gameMode == GameMode.NormalRun && e.type == BulletEmitterType.自由方向弹幕);
+        float z = p.trans.position.z;
+        Engine.Run(0.5f);
+        Assert.True(p.trans.position.z < z - 5); // turned back, running
+
+        zone.SetActive(false); zone.transform.position = P(0, 1, -3); zone.SetActive(true); // the next defence
+        Engine.Run(0.3f);
+        model.SendMessage("StartBattle");
+        dtc.transform.position = P(0, 0, -2);
+        spawn.position = P(0, 0, -40);
+        Master.SetState(GameState.Running);
+        Engine.Run(11f);
+        Assert.True(mgm.waveID == 2 && mm.monsterKilledNum == 8);
+        var bullets = (List<GameObject>)typeof(BulletEmitter).GetField("bullets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(e);
+        Assert.True(bullets.Count > 0 && bullets.TrueForAll(b => b)); // the missiles that hit are gone
     }
 
     [Fact]
@@ -237,7 +264,7 @@ public class CombatTests
         PlayerControl p = TestScene.Player();
         GameObject pet = Child("TestPetPanel", UIManager.instance.transform, Vector3.zero).gameObject; pet.SetActive(false);
         CameraFollow.Instance.fogs = new[] { Prefab("Fog") };
-        GameObject crate = Prefab("Crate"); crate.AddComponent<BoxCollider>();
+        GameObject crate = Prefab("Crate"); crate.AddComponent<BoxCollider>(); crate.AddComponent<Rigidbody>();
         Transform spot = Child("Spot", null, P(6, 1, 0));
         float dec = 0;
         GameEventDispatcher.addListener(DecreaseNPCDistanceEvent.Name, (s, e) => dec += ((DecreaseNPCDistanceEvent)e).descreaseDis);
@@ -248,7 +275,7 @@ public class CombatTests
             last = Zone(actions[i], 3 + 2 * i);
             last.prefab = crate; last.objTrans = spot;
         }
-        TestScene.Box("Rock", P(1.5f, 1, 11), Vector3.one, false); // not the player: ignored
+        TestScene.Box("Rock", P(1.5f, 1, 11), Vector3.one, false).AddComponent<Rigidbody>(); // not the player: ignored
         Engine.Run(1f);
         Assert.False(SkillManager.Instance.canUseSkill);
         Assert.True(pet.activeSelf && CameraFollow.Instance.fogs[0].activeSelf);
@@ -274,16 +301,17 @@ public class CombatTests
     {
         PlayerControl p = TestScene.Player();
         Transform model = p.playerModelCtrl.transform;
-        var paer = model.gameObject.AddComponent<PlayerAnimationEventReceiver>();
+        model.gameObject.AddComponent<PlayerAnimationEventReceiver>();
         Child("pifeng", model, Vector3.zero);
         p.attackCtrl.beatParticle = Prefab("Beat");
-        paer.HideCloak(); paer.CreateBeatParticle();
+        model.gameObject.SendMessage("HideCloak"); // the clips' animation events, on the model
+        model.gameObject.SendMessage("CreateBeatParticle");
         Engine.Step();
         Assert.Null(model.FindChild("pifeng"));
         Assert.Equal(Vector3.zero, model.FindChild("Beat(Clone)").localPosition);
         Engine.Run(2f);
         Assert.Null(model.FindChild("Beat(Clone)"));
-        QualityManager.isLow = true; paer.CreateBeatParticle(); QualityManager.isLow = false;
+        QualityManager.isLow = true; model.gameObject.SendMessage("CreateBeatParticle"); QualityManager.isLow = false;
         Assert.Empty(All("Beat(Clone)"));
     }
 
