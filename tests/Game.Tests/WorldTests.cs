@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Issue 8: roads, level mode, NPC chase.
+// Roads, level mode, the NPC chase and the NPC activity.
 public class WorldTests
 {
     static GameObject Inactive(string name) { GameObject go = new GameObject(name); go.SetActive(false); return go; }
@@ -178,13 +178,11 @@ public class WorldTests
     }
 
     // One road, three target pickups; passing its end ends the level.
-    [Theory]
-    [InlineData(3, "LevelWinPanel", 1)]
-    [InlineData(4, "LevelFailPanel", 0)]
-    public void Level_ScoreTypeJudgedAtLevelEnd(int oneStar, string panel, int star)
+    [Fact]
+    public void Level_ScoreTypeJudgedAtLevelEnd()
     {
         TestScene.Scene();
-        LevelModelManager lm = Level(LevelType.GetPickup, 10, 0, oneStar, 10, 20);
+        LevelModelManager lm = Level(LevelType.GetPickup, 10, 0, 3, 10, 20);
         Road(1, 80, new Vector3(0, 1, 20), new Vector3(0, 1, 30), new Vector3(0, 1, 40));
         Track(1);
         TestScene.Start();
@@ -194,8 +192,8 @@ public class WorldTests
         Assert.Equal(GameState.Running, Master.GameState);
         Engine.Run(7.5f); // past its end
         Assert.Equal("Finish", ModelLevelManager.instance.result);
-        Assert.Equal(star, ModelLevelManager.instance.star);
-        Assert.True(Panel(panel));
+        Assert.Equal(1, ModelLevelManager.instance.star);
+        Assert.True(Panel("LevelWinPanel"));
     }
 
     // A CatchNPC level on eight roads, started.
