@@ -86,6 +86,7 @@ public class AssetManager : MonoBehaviour
 				if( go1 != null)
 				{
 					GameObject m_road1 = (GameObject)Instantiate(go1);
+					m_road1.SetActive(false);//铺路时 GetTutorialRoad 才激活
 					TutorialRoads[id-1] = m_road1;
 					idIndex=idIndex+1;
 					Debug.Log("Instantiate road:" + go1.name);

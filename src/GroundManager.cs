@@ -10,11 +10,13 @@ public class GroundManager : MonoBehaviour
 	public int SceneID = 1;//当前场景ID，从1开始
 	public MapRandom mapRandom;//当前场景的地图列表
 	public MapNode curGround;//玩家所在的路
+	public GameObject[] bossRoads;//场景的Boss关地图，按场景ID排列
 	private List<MapNode> grounds = new List<MapNode>();//已铺的路，按前进方向排列
 	private bool isLoaded;
 	private bool isReverse;//反向跑时后面的路接在上一段路的起点
 	private int mapIndex;//已铺的场景地图数
 	private MapNode levelEndGround;//关卡模式下场景的最后一段路
+	private bool isBossLevel;//杀Boss关卡，Boss路还没铺
 	private static GroundManager instance;
 
 	public static GroundManager Instance
@@ -32,8 +34,12 @@ public class GroundManager : MonoBehaviour
 	public void Init(OnAssetLoaded callBack)
 	{
 		AssetManager.Instance.SceneId = SceneID;
+		AssetManager.Instance.BossRoadList = bossRoads;
 		if (GameControl.Instance.isLevelMode)
+		{
 			LevelModelManager.Instance.sceneMapCount = mapRandom.roadIds.Length;
+			isBossLevel = ModelLevelManager.instance != null && ModelLevelManager.instance.getModelLevelMessage().levelType == (int)LevelType.KillBoss;
+		}
 		AssetManager.Instance.LoadAsset(delegate {
 			isLoaded = true;
 			UpdateGrounds();
@@ -61,7 +67,14 @@ public class GroundManager : MonoBehaviour
 		// 身后只留一段路，更早的还回路池
 		while (grounds.Count > 1 && IsPassed(grounds[1], playerPos))
 			RemoveGround(0);
+		MapNode lastGround = curGround;
 		curGround = grounds.Count > 1 && IsPassed(grounds[0], playerPos) ? grounds[1] : grounds[0];
+		if (curGround != lastGround && curGround.isCurve)
+		{//跑上曲线路，沿路上的曲线跑，跑完自己回到 Running
+			SplineRun splineRun = PlayerControl.Instance.GetComponent<SplineRun>();
+			splineRun.Reset(curGround.GetComponentInChildren<SplineController>());
+			GameEventDispatcher.dispatcherEvent(splineRun, new CharacterStateChangeEvent(CharacterStateType.SplineRun, PlayerControl.Instance));
+		}
 	}
 
 	private void AddGround()
@@ -71,9 +84,16 @@ public class GroundManager : MonoBehaviour
 		{//先铺教学关地图
 			road = AssetManager.Instance.GetTutorialRoad();
 		}
+		else if (isBossLevel && mapIndex == 1)
+		{//杀Boss关卡：场景的第一段路后面铺一次Boss路
+			isBossLevel = false;
+			road = AssetManager.Instance.GetBossRoad();
+		}
 		else
 		{
 			road = AssetManager.Instance.GetRoad(mapRandom.themeId, mapRandom.GetRoadId(mapIndex++));
+			if (road == null)
+				return;//没加载到的路跳过，接着铺下一个地图ID
 			if (GameControl.Instance.isLevelMode && mapIndex == mapRandom.roadIds.Length)
 				levelEndGround = road.GetComponent<MapNode>();
 		}

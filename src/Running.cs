@@ -9,7 +9,8 @@ public class Running : CharacterState
     public float rollDuration = 0.8f;
 
     private float y;        // 竖直速度
-    private float shift;    // 当前横向偏移（跑道单位）
+    [HideInInspector]
+    public float shift;     // 当前横向偏移（跑道单位），曲线跑完时由 SplineRun 接上
     private float groundY;  // 最后着地的高度，飞行高度从这里算
     private float rollTime;
 

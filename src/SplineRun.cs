@@ -180,6 +180,8 @@ public class SplineRun : CharacterState {
         if (updateTime > splineCtrl.Duration)
         {
             Debug.Log("dispatcherEvent Running");
+            // Running goes on from the lane offset reached on the spline.
+            playerCtrl.running.shift = shift;
             GameEventDispatcher.dispatcherEvent(this, new CharacterStateChangeEvent(CharacterStateType.Running, character.playerCtrl));
         }
         

@@ -175,33 +175,38 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Spline_FollowsAndReturnsToRunning()
+    public void Spline_CurveRoadThenRunningInItsLane()
     {
-        PlayerControl p = TestScene.Player();
+        PlayerControl p = TestScene.Scene();
         var anims = Anims();
+        WorldTests.Road(1, 20);
+        GameObject road = WorldTests.Road(2, 50); // a curve road to x 10, its spline's nodes
+        road.GetComponent<MapNode>().isCurve = true;
+        road.transform.FindChild("End").localPosition = new Vector3(10, 0, 50);
         GameObject spline = new GameObject("Spline");
-        foreach (Vector3 v in new[] { new Vector3(0, 0, 2), new Vector3(5, 0, 20), new Vector3(10, 0, 40) })
+        spline.transform.parent = road.transform;
+        foreach (Vector3 v in new[] { Vector3.zero, new Vector3(0, 0, 10), new Vector3(10, 0, 30), new Vector3(10, 0, 40), new Vector3(10, 0, 50) })
         {
             GameObject node = new GameObject("n");
             node.transform.position = v;
             node.transform.parent = spline.transform;
         }
-        SplineController sc = spline.AddComponent<SplineController>();
-        sc.Duration = 2f;
-        SplineRun sr = p.GetComponent<SplineRun>();
-        sr.Reset(sc);
-        GameEventDispatcher.dispatcherEvent(sr, new CharacterStateChangeEvent(CharacterStateType.SplineRun, p));
-        Assert.Same(sr, p.characterState);
-        Engine.Run(0.5f);
+        spline.AddComponent<SplineController>().Duration = 2.5f;
+        WorldTests.Track(1, 2, 1, 1);
+        TestScene.Start();
+        Engine.Run(1.2f);
+        Assert.Same(p.GetComponent<SplineRun>(), p.characterState);
         Key(KeyCode.W);
-        Engine.Run(0.95f);
-        Assert.Same(sr, p.characterState);
-        Assert.InRange(p.trans.position.x, 3f, 10f);
+        Key(KeyCode.D);
+        Engine.Run(1f);
+        Assert.Same(p.GetComponent<SplineRun>(), p.characterState);
+        Assert.InRange(p.trans.position.x, 8f, 13f);
         Assert.Equal(1, Count(anims, AnimatorEventType.Jump));
         Assert.Equal(1, Count(anims, AnimatorEventType.Fall_To_Ground));
-        Engine.Run(0.6f);
+        Engine.Run(1.5f);
         Assert.Same(p.running, p.characterState);
-        Assert.InRange(p.trans.position.z, 38f, 43f);
+        Engine.Run(1f);
+        Assert.Equal(12.5f, p.trans.position.x, 1); // one lane right of the exit, once
     }
 
     [Fact]

@@ -16,7 +16,7 @@ public class WorldTests
     }
 
     // Road_1_<id>: Start at its origin, End `length` ahead, a pickup group.
-    static void Road(int id, float length, params Vector3[] coins)
+    internal static GameObject Road(int id, float length, params Vector3[] coins)
     {
         GameObject road = Inactive("Road_1_" + id);
         Child("Start", road);
@@ -24,9 +24,10 @@ public class WorldTests
         road.AddComponent<MapNode>();
         Child("Coins", road).AddComponent<PickupSpawnGroup>().position = coins;
         Resources.Register("Scene1/Road_1_" + id, road);
+        return road;
     }
 
-    static GroundManager Track(params int[] roadIds)
+    internal static GroundManager Track(params int[] roadIds)
     {
         GroundManager gm = new GameObject("Grounds").AddComponent<AssetManager>().gameObject.AddComponent<GroundManager>();
         gm.mapRandom = new MapRandom { roadIds = roadIds };
@@ -106,12 +107,12 @@ public class WorldTests
     [Fact]
     public void Track_LaysAheadFollowsBoatAndGivesBack()
     {
-        PlayerControl p = TestScene.Player();
+        PlayerControl p = TestScene.Scene();
         Road(1, 50, new Vector3(2.5f, 1, 20));
         Road(2, 50);
-        GroundManager gm = Track(1, 2, 2, 2, 2);
+        GroundManager gm = Track(3, 1, 2, 3, 2, 2, 2); // Road_1_3 is missing, first and later
         GroundManager.AddNextMapDistance = 80;
-        Assert.Equal(1, Loaded(gm));
+        TestScene.Start();
 
         MapNode first = gm.curGround;
         Assert.Equal(50f, gm.GetLastTrackInfo().StartPoint.position.z, 3); // end to end
@@ -129,6 +130,68 @@ public class WorldTests
         Zone<DeadTrigger>(3);
         Engine.Run(0.3f);
         Assert.Equal(gm.curGround.StartPoint.position, p.character.rescurrectPoint);
+    }
+
+    // A first-time player: each tutorial road holds a tip or a prompt 10 into it.
+    [Fact]
+    public void Tutorial_TipsAndPromptsOnTheirRoads()
+    {
+        TestScene.Scene();
+        PlayerPrefs.SetInt("Tutorial", 1);
+        GameObject panel = Child("TutorialPanel", UIManager.instance.gameObject);
+        var got = panel.AddComponent<BossTutorialTests.Rec>().got;
+        for (int i = 1; i <= 3; i++)
+        {
+            GameObject road = Road(i, 50);
+            road.name = "Tutorial_" + i;
+            Resources.Register("Tutorial/Tutorial_" + i, road);
+            GameObject zone = TestScene.Box("Zone", new Vector3(0, 2.5f, 10), new Vector3(8, 4, 1), true);
+            zone.transform.parent = road.transform;
+            if (i == 2) zone.AddComponent<TutorialShow>();
+            else zone.AddComponent<TutorialShowTip>().textString = "" + i;
+        }
+        Road(4, 50);
+        Track(4);
+        TestScene.Start();
+        Engine.Run(2f);
+        Assert.Equal(new[] { "tip 1" }, got.ToArray());
+        Engine.Run(4f);
+        Assert.Equal(new[] { "tip 1", "hidetip", "gesture", "tip 3" }, got.ToArray());
+    }
+
+    // A KillBoss level: the boss road comes second; its boss, with one attack and 1 health.
+    [Fact]
+    public void Level_KillBossLaysBossRoad()
+    {
+        TestScene.Scene();
+        Level(LevelType.KillBoss, 1, 0, 1);
+        Road(1, 50);
+        GameObject road = Road(9, 100);
+        BossCtrl stage = road.AddComponent<BossCtrl>();
+        stage.actions = new[] { "1_2_5" };
+        stage.Phase2health = 1;
+        GameObject boss = TestScene.Box("Boss", new Vector3(0, 6, 50), Vector3.one * 4, false, "Item");
+        boss.transform.parent = road.transform;
+        boss.AddComponent<Animator>().Play("idle");
+        RobotBossCtrl b = boss.AddComponent<RobotBossCtrl>();
+        b.ChildPrefabs = new[] { Inactive("Child").AddComponent<ChildRobotCtrl>().gameObject };
+        b.throwChildParticle = b.beHurtParticle = Inactive("Fx");
+        b.childPoses = new[] { boss.transform, boss.transform, boss.transform };
+        Track(1, 1, 1).bossRoads = new[] { road };
+        TestScene.Start();
+        b = (RobotBossCtrl)UnityEngine.Object.FindObjectOfType(typeof(RobotBossCtrl));
+        Assert.Equal(100f, b.transform.position.z);
+        Engine.Run(2.1f);
+        Assert.True(b.animator.GetBool("attackTrigger"));
+        b.SendMessage("AttackRight"); // the attack clip's event
+        Engine.Run(4.6f); // the tap window passes
+        Camera.main.transform.LookAt(b.transform.position); // a tap on the boss
+        Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+        Input.SetTouches(new Touch { phase = TouchPhase.Began });
+        Engine.Step();
+        Assert.False(LevelModelManager.Instance.isComplete);
+        Engine.Run(2.6f);
+        Assert.Equal(GameState.LevelComplete, Master.GameState);
     }
 
     [Fact]
