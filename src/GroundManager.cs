@@ -38,7 +38,7 @@ public class GroundManager : MonoBehaviour
 		if (GameControl.Instance.isLevelMode)
 		{
 			LevelModelManager.Instance.sceneMapCount = mapRandom.roadIds.Length;
-			isBossLevel = ModelLevelManager.instance != null && ModelLevelManager.instance.getModelLevelMessage().levelType == (int)LevelType.KillBoss;
+			isBossLevel = ModelLevelManager.instance.getModelLevelMessage().levelType == (int)LevelType.KillBoss;
 		}
 		AssetManager.Instance.LoadAsset(delegate {
 			isLoaded = true;

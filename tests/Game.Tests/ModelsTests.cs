@@ -28,6 +28,7 @@ public class ModelsTests
         GameObject gc = GameControl.Instance.gameObject;
         GameObject loading = Child("LoadGameScenePanel", gc), run = Child("GameRunPanel", gc, false), level = Child("ModelLevelGamePanel", gc, false);
         gc.AddComponent<LevelModelManager>();
+        gc.AddComponent<ModelLevelManager>().levelMessage = new ModelLevelMessage { levelType = (int)LevelType.GetPickup, finishNum = 10 };
         gc.AddComponent<AssetManager>();
         GroundManager gm = gc.AddComponent<GroundManager>();
         gm.SceneID = 2;

@@ -233,6 +233,8 @@ public class WorldTests
 
         TestScene.Scene();
         Level(LevelType.KillBoss, 1, 1, 1);
+        Road(1, 50);
+        Track(1).bossRoads = new[] { Road(9, 100) };
         TestScene.Start();
         Engine.Run(1.1f);
         Assert.Equal(GameState.Pause, Master.GameState);
