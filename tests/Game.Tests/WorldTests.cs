@@ -41,14 +41,6 @@ public class WorldTests
         return gm;
     }
 
-    static int Loaded(GroundManager gm)
-    {
-        int calls = 0;
-        gm.Init(() => calls++);
-        Engine.Run(0.5f);
-        return calls;
-    }
-
     // A level scene: the selected level, panels, managers.
     static LevelModelManager Level(LevelType type, int finishNum, int limitTime, params int[] stars)
     {
