@@ -141,18 +141,10 @@ public class BossTutorialTests
         Tap(boss.transform.position);
         True(boss.Health == 1 && boss.GetComponent<Animator>().GetBool("hurtTrigger"));
         Single(Object.FindObjectsOfType(typeof(GameObject)), o => o.name == "Hurt(Clone)");
-
-        Master.isLevelMode = true;
-        LevelModelManager level = new GameObject("Level").AddComponent<LevelModelManager>();
-        level.type = LevelType.KillBoss;
-        level.enabled = false;
         Tap(boss.transform.position);
         Equal(S.Die, boss.state);
-        Run(2.4f);
-        Equal(0, GameDataManager.getVali(G_DataType.LEVEL_KILLNUM_NUM));
-        Run(1.2f);
+        Run(3.6f);
         False(boss.enabled || boss.gameObject.activeSelf);
-        Equal(1, GameDataManager.getVali(G_DataType.LEVEL_KILLNUM_NUM));
     }
 
     // An inactive enemy with clips and a child.

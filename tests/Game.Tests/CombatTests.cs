@@ -138,15 +138,8 @@ public class CombatTests
     [Fact]
     public void TowerDefence_Waves()
     {
-        PlayerControl p = TestScene.Player();
-        GameObject gc = GameControl.Instance.gameObject, road = Prefab("Road_1_1");
-        Child("Start", road.transform, Vector3.zero); Child("End", road.transform, Vector3.forward * 100);
-        road.AddComponent<MapNode>();
-        Resources.Register("Scene1/Road_1_1", road);
-        gc.AddComponent<AssetManager>();
-        gc.AddComponent<GroundManager>().mapRandom = new MapRandom { roadIds = new[] { 1, 1, 1 } };
-        GameControl.Instance.enabled = true;
-        Engine.Run(1.5f); // on the roads
+        TestScene.Scene();
+        PlayerControl p = TestScene.Start(); // on the roads
         MonsterManager mm = SpawnManager.Instance.gameObject.AddComponent<MonsterManager>();
         BulletEmitter e = p.attackCtrl.bulletEmitter;
         e.bulletPrefab = Bullet(BulletOwner.玩家);

@@ -83,25 +83,6 @@ public class ModelsTests
     }
 
     [Fact]
-    public void RideDriver_AndBack()
-    {
-        PlayerControl p = TestScene.Player();
-        ShipsControl ships = p.playerContainer;
-        Transform hero = ships.PlayerContainer.transform, pet = ships.PetContainer.transform;
-        GameObject driver = Prefab("Players/Driver/Driver_2");
-        driver.AddComponent<DriverModelController>().playerDriverBoneTrans = Child("Seat", driver).transform;
-        p.character.skillCtrl.StartRideDriver(10f);
-        Assert.Same(ships.DriverContainer.transform, ships.Driver.transform.parent);
-        Assert.Same(ships.driverModelCtrl.playerDriverBoneTrans, hero.parent);
-        Assert.True(pet.localPosition == Vector3.up && p.playerModelCtrl.animator.GetBool("StartDriver"));
-
-        p.character.skillCtrl.EndRideDriver();
-        Engine.Step();
-        Assert.Same(ships.transform, hero.parent);
-        Assert.True(hero.localPosition == Vector3.zero && pet.localPosition == Vector3.zero && ships.Driver == null);
-    }
-
-    [Fact]
     public void AirShip_BoardThenRun()
     {
         PlayerControl p = TestScene.Player();

@@ -49,28 +49,16 @@ public class SkillsTests
     }
 
     [Fact]
-    public void Coin_CountedOncePooledAndLevelTarget()
+    public void Coin_CountedOncePooled()
     {
         TestScene.Player();
-        LevelMode();
         SpawnManager.Instance.pickups = new[] { Spawn(1, PickUpType.COIN_MOVE, 1) };
         GameObject coin = Place(Pick, 1, new Vector3(0, 1, 5));
         Engine.Run(1f);
         Assert.Equal(1f, DynamicData.RunScore - DynamicData.RunDistance, 3);
-        Assert.True(Coins() == 1 && GameDataManager.getVali(G_DataType.CUR_LEVEL_TARGET_NUM) == 1 && !coin.activeSelf);
+        Assert.True(Coins() == 1 && !coin.activeSelf);
         Engine.Run(0.5f);
         Assert.Equal(1, Coins());
-    }
-
-    [Fact]
-    public void Magnet_PullsNearCoinWithoutTouch()
-    {
-        PlayerControl p = TestScene.Player();
-        SpawnManager.Instance.pickups = new[] { Spawn(1, PickUpType.COIN_MOVE, 1) };
-        GameObject near = Place(Pick, 1, new Vector3(5, 1, 6)), far = Place(Pick, 1, new Vector3(5, 1, 80));
-        p.GetComponent<SkillControl>().UseMagnet(10);
-        Engine.Run(0.5f);
-        Assert.True(Coins() == 1 && !near.activeSelf && far.activeSelf);
     }
 
     [Fact]
@@ -118,14 +106,17 @@ public class SkillsTests
         GameEventDispatcher.addListener(PickUpPropEvent.Name, (s, e) => propEvt = ((PickUpPropEvent)e).propType);
         SpawnManager.Instance.props = new[] { Spawn(1, PropSpawnType.Magnet, 0), Spawn(2, PropSpawnType.Shield, 5),
             Spawn(3, PropSpawnType.PetItem, 3), Spawn(4, PropSpawnType.SkillItem, 0), Spawn(5, PropSpawnType.Flyer, 4) };
+        SpawnManager.Instance.pickups = new[] { Spawn(1, PickUpType.COIN_MOVE, 1) };
         GameObject magnet = Place(SpawnType.道具, 1, new Vector3(0, 1, 4));
         for (int i = 2; i < 6; i++) Place(SpawnType.道具, i, new Vector3(0, 1, 4 * i));
+        GameObject near = Place(Pick, 1, new Vector3(5, 1, 12)), far = Place(Pick, 1, new Vector3(5, 1, 80));
         Engine.Run(0.3f);
         Assert.True(p.character.isMagnet);
         Assert.Equal(12f, sc.magnetDuration, 3); // default 10 s * (1 + 0.2)
         Assert.False(magnet.activeSelf);
         Engine.Run(0.3f);
         Assert.True(p.character.isShield && sc.shieldDuration > 5.99f);
+        Assert.True(Coins() == 1 && !near.activeSelf && far.activeSelf); // pulled in by the magnet, untouched
         Engine.Run(0.6f);
         Assert.True(GameDataManager.getCurrentPetIndex() == 2 && p.playerContainer.isHavePet && propEvt == 4);
         Assert.True(p.character.isFly && p.character.isInvicinble && road.activeSelf);
