@@ -138,8 +138,7 @@ public class CombatTests
     [Fact]
     public void TowerDefence_Waves()
     {
-        TestScene.Scene();
-        PlayerControl p = TestScene.Start(); // on the roads
+        PlayerControl p = TestScene.Player(); // on the roads
         MonsterManager mm = SpawnManager.Instance.gameObject.AddComponent<MonsterManager>();
         BulletEmitter e = p.attackCtrl.bulletEmitter;
         e.bulletPrefab = Bullet(BulletOwner.玩家);

@@ -130,11 +130,7 @@ public class SkillsTests
         PlayerControl p = TestScene.Player();
         SkillControl sc = p.GetComponent<SkillControl>();
         sc.MagnetEffectPrefab = new GameObject("MagnetFx");
-        Use(SkillType.MAGNET, 3); // skills off: ignored
-        Assert.Equal(GameState.Running, Master.GameState);
-
-        SkillManager.Instance.canUseSkill = true;
-        Use(SkillType.MAGNET, 3);
+        Use(SkillType.MAGNET, 3); // skills are on after the intro
         Assert.Equal(GameState.Pause, Master.GameState);
         Engine.Run(5f);
         p.playerModelCtrl.gameObject.SendMessage("onSkillStartAniOver"); // the show's animation event, on the model

@@ -35,13 +35,11 @@ public static class TestScene
         return go;
     }
 
-    // The scene with its player model loaded by ShipsControl.Init, as GameControl.Start does, for tests of
-    // one part of the run; Running.
+    // The scene, started: running, the intro over.
     public static PlayerControl Player()
     {
-        PlayerControl player = Scene(GameState.Running);
-        player.playerContainer.Init(null);
-        return player;
+        Scene();
+        return Start();
     }
 
     // The scene's intro: its Animation with a short clip, the cut-scene camera looking at it.
@@ -52,6 +50,7 @@ public static class TestScene
         cg.anim = cg.camTarget = cg.gameObject.AddComponent<Animation>(); // one clip for both
         cg.anim.AddClip(cg.CGAnim, "CG");
         GameObject sc = Child("StartCamera", cg.gameObject);
+        sc.transform.position = Camera.main.transform.position; // it ends where the follow camera is
         cg.startCamera = sc.AddComponent<Camera>();
         LookAtTarget look = sc.AddComponent<LookAtTarget>();
         look.enabled = false;
@@ -60,7 +59,8 @@ public static class TestScene
     }
 
     // The game's own start on a scene from Scene(): GameControl.Start builds the player, lays the roads of the
-    // scene's GroundManager (a plain road when the test lays none) and plays the intro, which starts the run.
+    // scene's GroundManager (a plain road when the test lays none) and plays the intro, which starts the run;
+    // returns when the intro is over.
     public static PlayerControl Start()
     {
         if (GroundManager.Instance == null)
@@ -76,14 +76,14 @@ public static class TestScene
         if (StartCGCtrl.Instance == null)
             Intro();
         GameControl.Instance.enabled = true;
-        for (int i = 0; i < 600 && !Master.IsGameRun; i++)
+        for (int i = 0; i < 600 && StartCGCtrl.Instance.startCamera != null; i++)
             Engine.Step();
         return PlayerControl.Instance;
     }
 
-    // Resets, then builds managers, camera, ground and player and steps one frame in `state`; GameControl
-    // waits (Start() lets it run). Tutorial done.
-    public static PlayerControl Scene(GameState state = GameState.None)
+    // Resets, then builds managers, camera, ground and player and steps one frame; GameControl waits
+    // (Start() lets it run). Tutorial done.
+    public static PlayerControl Scene()
     {
         Reset();
         PlayerPrefs.SetInt("Tutorial", 0);
@@ -136,7 +136,6 @@ public static class TestScene
         ships.DriverContainer = Child("Driver", container);
         go.SetActive(true);
 
-        Master.SetState(state);
         Engine.Step();
         return player;
     }
