@@ -150,6 +150,7 @@ public static class Program
         }
         ObstacleComponent rock = Trigger<ObstacleComponent>("Rock", new Vector3(0, 0.5f, 150), Vector3.one);
         rock.gameObject.layer = LayerMask.NameToLayer("Obstacle");
+        rock.gameObject.AddComponent<SpawnBase>(); // obstacles are spawn objects (SpawnManager's 障碍物)
         rock.triggerResult = TriggerResult.碰撞击飞;
         if (!level)
             Trigger<DeadTrigger>("DeadZone", new Vector3(0, 0.5f, 200), new Vector3(10, 2, 1));
