@@ -194,8 +194,8 @@ public class ShipsControl : MonoBehaviour {
             }
             PlayerContainer.transform.parent = driverModelCtrl.playerDriverBoneTrans;
             PlayerContainer.transform.localPosition = Vector3.zero;
-            // The pet is lifted one unit, and endRide puts it back.
-            PetContainer.transform.localPosition += Vector3.up;
+            // The pet is lifted one unit above its saved position, and endRide puts it back.
+            PetContainer.transform.localPosition = tempPetConPos + Vector3.up;
             playerModelCtrl.startDriver();
         }
         
@@ -229,6 +229,10 @@ public class ShipsControl : MonoBehaviour {
     {
         if (AirShip != null)
         {
+            playerObj.transform.parent = PlayerContainer.transform;
+            playerObj.transform.localPosition = Vector3.zero;
+            playerObj.transform.localRotation = Quaternion.identity;
+            playerObj.transform.localScale = Vector3.one;
             Destroy(AirShip);
             AirShip = null;
         }

@@ -219,6 +219,11 @@ public class SkillControl : MonoBehaviour {
 
 		bool isSkillCG = true;
 		switch (gameEvent.skillType) {
+		case SkillType.GrowUp:
+			character.isGrowUp = true;
+			character.isInvicinble = true;
+			GameEventDispatcher.dispatcherEvent(characterCtrl, new AnimatorEvent(AnimatorEventType.Use_Skill, 1));
+			break;
 		case SkillType.FLY_BY_PET:
 			GameEventDispatcher.dispatcherEvent(characterCtrl, new AnimatorEvent(AnimatorEventType.Use_Skill, 4));
 			break;
@@ -331,7 +336,9 @@ public class SkillControl : MonoBehaviour {
 		// 清屏范围内前方的障碍物，原地换成金币（收集物 1），障碍物像被打掉一样离开跑道
 		Collider[] targets = Physics.OverlapSphere(trans.position, PlayerControl.Instance.attackCtrl.clearAroundRange, 1 << LayerMask.NameToLayer("Obstacle"));
 		foreach (Collider target in targets) {
-			ObstacleComponent obstacle = target.transform.parent != null ? target.transform.parent.GetComponent<ObstacleComponent>() : null;
+			ObstacleComponent obstacle = target.transform.GetComponent<ObstacleComponent>();
+			if (obstacle == null && target.transform.parent != null)
+				obstacle = target.transform.parent.GetComponent<ObstacleComponent>();
 			if (obstacle == null || trans.InverseTransformPoint(obstacle.transform.position).z < 0) continue;
 			GameObject gold = SpawnManager.Instance.GetSpawnObject(SpawnType.收集物, 1);
 			gold.transform.position = obstacle.transform.position;

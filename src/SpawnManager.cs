@@ -34,6 +34,7 @@ public class SpawnManager : MonoBehaviour
     //取出一个未激活的对象，调用者设置位置后再激活
     public GameObject GetSpawnObject(SpawnType type, int spawnID)
     {
+        pool.RemoveAll(go => go == null);//奖励回到池中后仍会被 MoveToTarget 到时销毁
         foreach (GameObject go in pool)
         {
             SpawnBase spawn = go.GetComponent<SpawnBase>();

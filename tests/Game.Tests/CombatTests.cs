@@ -166,7 +166,12 @@ public class CombatTests
         Assert.True(dtc.IsActive && SkillManager.Instance.canUseSkill);
         dtc.transform.position = P(0, 0, 2);
         spawn.position = P(0, 0, 40);
-        Master.SetState(GameState.Running); // the summoned ride is on
+        GameObject ship = Prefab("Ship");
+        ship.AddComponent<BulletEmitter>().fireInterval = 100f;
+        Resources.Register("Players/Driver/Driver_0", ship); // the zone's driverID
+        GameEventDispatcher.dispatcherEvent(null, new UsePetSkillEvent(SkillType.RIDE_AIRSHIP, 0)); // the summon button
+        Engine.Run(1.7f); // boarded: running
+        Assert.True(Master.IsGameRun);
         Engine.Run(5f);
         Assert.Equal(1, mgm.waveID); // 2 removed: wave 2
         Engine.Run(6f);
@@ -182,7 +187,9 @@ public class CombatTests
         model.SendMessage("StartBattle");
         dtc.transform.position = P(0, 0, -2);
         spawn.position = P(0, 0, -40);
-        Master.SetState(GameState.Running);
+        GameEventDispatcher.dispatcherEvent(null, new UsePetSkillEvent(SkillType.RIDE_AIRSHIP, 0));
+        Engine.Run(1.7f);
+        Assert.True(model && model.transform.parent == p.attackCtrl.shipBulletEmitter.transform); // the hero on the second ship
         Engine.Run(11f);
         Assert.True(mgm.waveID == 2 && mm.monsterKilledNum == 8);
         var bullets = (List<GameObject>)typeof(BulletEmitter).GetField("bullets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(e);

@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -114,20 +113,25 @@ public class ModelsTests
     }
 
     [Fact]
-    public void Scale_FollowsCurveAndReplaces()
+    public void GrowUp_ShowScalesThenForbidZoneShrinks()
     {
-        TestScene.Reset();
-        typeof(ModelScaler).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        GameObject model = new GameObject("Model");
-        AnimationCurve curve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-        ModelScaler.instance.ScaleMode(model, Vector3.one * 3f, curve);
-        Engine.Run(0.5f);
-        Assert.InRange(model.transform.localScale.x, 1.95f, 2.05f);
-        ModelScaler.instance.ScaleMode(model, Vector3.one, curve); // replaces it: 2 -> 1
-        Engine.Run(0.5f);
-        Assert.InRange(model.transform.localScale.x, 1.45f, 1.55f);
-        Engine.Run(0.6f);
-        Assert.Equal(Vector3.one, model.transform.localScale);
+        PlayerControl p = TestScene.Player();
+        SkillControl sc = p.GetComponent<SkillControl>();
+        sc.MagicEffectPrefab = new GameObject("Magic");
+        sc.growAnim = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        Transform body = p.playerContainer.PlayerContainer.transform;
+        GameEventDispatcher.dispatcherEvent(null, new UsePetSkillEvent(SkillType.GrowUp, 0)); // the skill button
+        Assert.True(Master.GameState == GameState.Pause && p.character.isGrowUp && p.character.isInvicinble);
+        p.playerModelCtrl.gameObject.SendMessage("onSkillStartAniStart"); // the Use_Skill clip's events, on the model
+        p.playerModelCtrl.gameObject.SendMessage("onSkillStartAniOver");
+        Engine.Run(2f); // the effect for 1.5 s, then growing along growAnim
+        Assert.InRange(body.localScale.x, 1.45f, 1.55f);
+        Assert.Equal(GameState.Pause, Master.GameState);
+        Engine.Run(0.65f); // the show is over
+        Assert.True(body.localScale == Vector3.one * 2f && Master.IsGameRun);
+        TestScene.Box("Forbid", p.trans.position + new Vector3(0, 1, 8), new Vector3(4, 4, 0.5f), true).AddComponent<PlayerActionInput>().action = PlayerAction.ForbidSkill;
+        Engine.Run(1.5f);
+        Assert.True(body.localScale == Vector3.one * 1.1f && !p.character.isGrowUp && !p.character.isInvicinble);
         Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(ModelScaleUtils)));
     }
 

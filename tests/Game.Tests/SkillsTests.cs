@@ -150,12 +150,14 @@ public class SkillsTests
             return r;
         };
         GameObject ahead = rock(30), behind = rock(-10);
+        GameObject own = TestScene.Box("Rock", p.trans.position + new Vector3(0, 1, 20), Vector3.one, true, "Obstacle"); // the collider on the rock itself
+        own.AddComponent<ObstacleComponent>();
         Use(SkillType.OBSTACLE_TO_GOLD, 0);
         p.playerModelCtrl.gameObject.SendMessage("onSkillStartAniOver");
         Engine.Step();
-        Assert.True(!ahead.activeSelf && behind.activeSelf && Coins() == 0);
+        Assert.True(!ahead.activeSelf && !own.activeSelf && behind.activeSelf && Coins() == 0);
         Engine.Run(2f);
-        Assert.Equal(1, Coins());
+        Assert.Equal(2, Coins());
 
         // cleaning obstacles plays the CG through SkillManager, then spawns the cleaner
         sc.CleanObstaclePrefab = new GameObject("Cleaner");
@@ -175,6 +177,7 @@ public class SkillsTests
         Use(SkillType.RIDE_DRIVER, 2);
         Use(SkillType.RIDE_DRIVER, 2); // again while riding
         Assert.True(p.character.isRide && p.playerContainer.isDriver && Master.GameState == GameState.Running);
+        Assert.Equal(petAt + Vector3.up, pet.localPosition); // lifted once
         Engine.Run(2.1f);
         Assert.False(p.character.isRide || p.playerContainer.isDriver);
         Assert.Equal(petAt, pet.localPosition);
@@ -249,6 +252,10 @@ public class SkillsTests
         Assert.InRange(award.position.y, 14f, 16f);
         Engine.Run(0.6f);
         Assert.True(Coins() == 1 && !award.gameObject.activeSelf);
+        Engine.Run(4f); // MoveToTarget destroys the pooled award at 3 s; the next spawn drops it from the pool
+        SpawnManager.Instance.pickups = new[] { prefab.GetComponent<SpawnBase>() };
+        Assert.True(!award && Place(Pick, 1, Vector3.down * 100));
+        Assert.True(((List<GameObject>)typeof(SpawnManager).GetField("pool", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(SpawnManager.Instance)).TrueForAll(g => g));
 
         GoldRot gold = new GameObject("Gold").AddComponent<GoldRot>();
         for (int i = 0; i < 2; i++) // 400°/s, then stopped off-screen
