@@ -24,7 +24,7 @@ public class TapAttackLocal : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        Cam = Camera.main;
+        Cam = CameraFollow.Instance.gameObject.GetComponent<Camera>();
         // Unlike TapAttack this one waits in its loop from the start and can be tapped at any
         // distance.
         ani.Play("AwaitJump");

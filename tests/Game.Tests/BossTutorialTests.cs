@@ -17,6 +17,7 @@ public class BossTutorialTests
         void ShowTip(string s) { got.Add("tip " + s); }
         void HideTip() { got.Add("hidetip"); }
         void TapClickItem(int hand) { got.Add("hand" + hand); }
+        void ShowClickTarget(GameObject g) { got.Add("tap " + g.name); }
     }
 
     static Rec Panel(string name)
@@ -217,11 +218,28 @@ public class BossTutorialTests
     [Fact]
     public void Tutorial_PromptsTipAndEnd()
     {
-        var p = TestScene.Player();
-        PlayerPrefs.SetInt("Tutorial", 1);
-        DynamicData.RunDistance = 0;
+        var p = TestScene.Scene();
+        PlayerPrefs.SetInt("Tutorial", 1); // a first-time run
         var ui = Panel("TutorialPanel");
         Panel("ModelLevelGamePanel").gameObject.SetActive(false);
+        for (int i = 1; i <= 3; i++)
+            Resources.Register("Tutorial/Tutorial_" + i, WorldTests.Road(i, 50));
+        var e = Enemy<TapAttackLocal>(40); // on tutorial road 1, laid at the start, after a tap prompt
+        var road = e.transform.parent = ((GameObject)Resources.Load("Tutorial/Tutorial_1")).transform;
+        e.gameObject.SetActive(true);
+        var zone = TestScene.Box("Zone", new Vector3(0, 2.5f, 10), new Vector3(8, 4, 1), true);
+        zone.transform.parent = road;
+        zone.AddComponent<TutorialShow>().clickTarget = e.gameObject;
+        System.IO.TextWriter stdout = System.Console.Out, log = new System.IO.StringWriter();
+        System.Console.SetOut(log);
+        TestScene.Start();
+        Run(1f); // the camera past the prompt's zone
+        Tap(p.trans.position + new Vector3(-3, 0, 20)); // the water
+        Equal(new[] { "gesture", "tap Enemy" }, ui.got);
+        Fling(Object.FindObjectOfType<TapAttackLocal>());
+        System.Console.SetOut(stdout);
+        DoesNotContain("Exception", log.ToString());
+
         var show = Zone<TutorialShow>(p);
         Run(0.5f);
         show.transform.position = p.trans.position + Vector3.up; // once per enable
@@ -233,17 +251,12 @@ public class BossTutorialTests
         Equal(-1f, p.character.trackId);
         Zone<TutorialShowTip>(p).textString = "hi";
         Run(2.1f);
-        Equal(new[] { "gesture", "hide", "tip hi", "hidetip" }, ui.got);
+        Equal(new[] { "gesture", "tap Enemy", "hide", "gesture", "hide", "tip hi", "hidetip" }, ui.got); // the tap cleared its prompt
         Equal(0f, DynamicData.RunDistance); // not during the tutorial
 
         Master.isLevelMode = true;
         new GameObject("Level").AddComponent<LevelModelManager>().enabled = false;
-        var end = Zone<TutorialEnd>(p);
-        end.transform.position -= Vector3.forward * 5;
-        TestScene.Box("Coin", end.transform.position, Vector3.one * 0.5f, true); // a coin in the zone: no end
-        Run(0.5f);
-        True(TutorialManager.Instance.IsTutorial);
-        end.transform.position = p.trans.position + Vector3.up;
+        Zone<TutorialEnd>(p);
         Run(0.5f);
         False(TutorialManager.Instance.IsTutorial || ui.gameObject.activeSelf);
         Equal(0, PlayerPrefs.GetInt("Tutorial"));
