@@ -179,6 +179,7 @@ public class PlayerControl : CharacterControl {
         // prePosition is reset together with the position so the jump is not counted as distance.
         prePosition = trans.position = pos;
         running.ResetTrackID();
+        GameEventDispatcher.dispatcherEvent(this, new CharacterStateChangeEvent(CharacterStateType.Running, this));
     }
 
     //开始跑道

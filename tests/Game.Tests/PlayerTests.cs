@@ -194,9 +194,18 @@ public class PlayerTests
         }
         spline.AddComponent<SplineController>().Duration = 2.5f;
         WorldTests.Track(1, 2, 1, 1);
+        PlayerPrefs.SetInt("CurrentRole", 2); // one free revive
+        TestScene.Box("Dead", new Vector3(10, 1, 55), new Vector3(2, 4, 1), true).AddComponent<DeadTrigger>(); // lane 0, on the curve
         TestScene.Start();
         Engine.Run(1.2f);
         Assert.Same(p.GetComponent<SplineRun>(), p.characterState);
+        Engine.Run(1.5f); // into the trigger in lane 0
+        Assert.Equal(GameState.Die, Master.GameState);
+        while (Master.GameState == GameState.Die) Engine.Step();
+        Assert.Same(p.running, p.characterState); // revived at the curve road's start
+        Assert.Equal(20f, p.trans.position.z, 3);
+        Engine.Step();
+        Assert.Same(p.GetComponent<SplineRun>(), p.characterState); // the curve again
         Key(KeyCode.W);
         Key(KeyCode.D);
         Engine.Run(1f);
@@ -208,6 +217,7 @@ public class PlayerTests
         Assert.Same(p.running, p.characterState);
         Engine.Run(1f);
         Assert.Equal(12.5f, p.trans.position.x, 1); // one lane right of the exit, once
+        Assert.True(Master.GameState == GameState.Running && Count(anims, AnimatorEventType.Dead) == 1); // past the trigger in lane 1
     }
 
     [Fact]
@@ -247,6 +257,9 @@ public class PlayerTests
         Engine.Run(0.9f);
         GameEventDispatcher.dispatcherEvent(null, new CharacterGetHurtEvent(10, true));
         Assert.Equal(100, Healthy.instance.HealthyValue);
+        Engine.Run(0.2f); // worn off
+        GameEventDispatcher.dispatcherEvent(null, new CharacterGetHurtEvent(10, true));
+        Assert.Equal(90, Healthy.instance.HealthyValue);
     }
 
     [Fact]
