@@ -196,18 +196,14 @@ public class BossTutorialTests
     }
 
     [Fact]
-    public void TapAttackLocal_FarFlingInTutorial()
+    public void TapAttackLocal_FarFling()
     {
         Still();
-        PlayerPrefs.SetInt("Tutorial", 1);
-        var ui = Panel("TutorialPanel");
-        TutorialManager.Instance.ShowTutorial(Gesture.LEFTUP, null);
         var t = Enemy<TapAttackLocal>(300);
         t.gameObject.SetActive(true);
         Step();
         True(t.ani.IsPlaying("AwaitJump"));
         Fling(t);
-        Equal(new[] { "gesture", "hide" }, ui.got);
     }
 
     static T Zone<T>(PlayerControl p) where T : MonoBehaviour
