@@ -142,11 +142,14 @@ public class Bullet : MonoBehaviour
             //目标位置
             if ((target.position - self.position).sqrMagnitude < 1f)
             {
+                if (PlayerControl.Instance.isUseAttribute)
+                    damage = PlayerControl.Instance.playerAttribute.GetAttackDamage(ref isCrit);
                 //对的对象进行伤害
                 target.SendMessageUpwards("OnHurt", damage, SendMessageOptions.DontRequireReceiver);
-                //生成爆炸效果
-                Instantiate(exploreEffect, target.position, target.rotation);
-                Destroy(gameObject);
+                //生成爆炸效果，0.6秒后删除
+                Object.Destroy(Instantiate(exploreEffect, target.position, target.rotation), 0.6f);
+                //角色进入对象池
+                SpawnManager.Instance.AddObjectToPool(gameObject);
             }
         }
         else

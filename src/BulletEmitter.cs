@@ -72,7 +72,7 @@ public class BulletEmitter : MonoBehaviour
 
     private void Fire(Vector3 dir)
     {
-        bullets.RemoveAll(b => b == null);//跟踪导弹命中后销毁自己
+        bullets.RemoveAll(b => b == null);//被销毁的子弹不再复用
         GameObject go = bullets.Find(b => !b.activeSelf);
         if (go == null)
             bullets.Add(go = (GameObject)Instantiate(bulletPrefab));

@@ -244,8 +244,10 @@ public class LevelModelManager : MonoBehaviour
 				GameDataManager.setVal(G_DataType.CDQ_DISTANCE,(int)(npcManager.npcControl.trans.position.z-PlayerControl.Instance.trans.position.z));//本宫模式
 			}
 		}
-		// Called for every level type, and ModelLevelManager.instance is not checked for null.
-		ModelLevelManager.instance.GameDead(showNum);
+		// Called for every level type; without a ModelLevelManager (the test mode of Initialize)
+		// there is no level to end.
+		if (ModelLevelManager.instance != null)
+			ModelLevelManager.instance.GameDead(showNum);
 	}
 
 	public void CompareTarget(LevelType levelType,int id)

@@ -61,11 +61,12 @@ public class ModelScaler
 		{
 			if(kv.Key == model)
 			{
-				// A destroyed component compares equal to null in Unity; such entries are skipped
-				// and stay in the map.
+				// A destroyed component compares equal to null in Unity; such an entry has no job
+				// to stop and is only removed.
 				if(kv.Value == null)
 				{
-					continue;
+					modelList.Remove(kv.Key);
+					break;
 				}
 
 				kv.Value.destroyThis();

@@ -62,6 +62,7 @@ public class MonsterGeneratorManager : MonoBehaviour
         isEnable = true;
 
         // The first wave also waits out its interval before any generator runs.
+        intervalTime = 0;
         isWaitInterval = true;
         if (LTUIInterface.instance != null)
             LTUIInterface.instance.ShowTowerAlert(waveID + 1, waveTotalNum, generatorConfigs.Length);

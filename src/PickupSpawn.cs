@@ -137,9 +137,7 @@ public class PickupSpawn : SpawnBase
         canBeMagnet = false;
         HasHit = true;
 
-        if (MusicManager.instance != null)
-            MusicManager.instance.PlayCoin();
-
+        // The coin sound is played once, in AddPickupData.
         AddPickupData();
 
         DestroySelf();

@@ -190,7 +190,7 @@ public class PickupSpawnGroup : MonoBehaviour
 
         // Children named "point" are spline control points; they are first turned into items, then
         // their positions read.
-        if (transform.GetChild(0).name.Substring(0, 5) == "point")
+        if (transform.GetChild(0).name.StartsWith("point"))
         {
             Debug.Log("CreatePickUp");
             gameObject.SendMessage("CreateGolds");

@@ -150,11 +150,12 @@ public class PlayerAttackCtrl : MonoBehaviour {
 
 	void LateUpdate () {
         if(Master.GameState == GameState.Running) {
+            // The shield's time runs on while rolling.
+            if(isShield)
+                UpdateShield();
             // No collision checks while rolling.
             if(playerControl.character.isRoll) return;
             UpdateAttackInRuning();
-            if(isShield)
-                UpdateShield();
         }
 	}
 
@@ -258,7 +259,8 @@ public class PlayerAttackCtrl : MonoBehaviour {
         shiledTime += Time.deltaTime;
         if(shiledTime > shieldDuration) {
             isShield = false;
-            shieldObject.SetActive(false);
+            if(shieldObject != null)
+                shieldObject.SetActive(false);
         }
     }
 

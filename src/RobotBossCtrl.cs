@@ -272,10 +272,10 @@ public class RobotBossCtrl : MonoBehaviour
                 if (childCtrl != null)
                 {
                     childCtrl.Die();
-                    // Only a tapped thrown child reaches this point, so enemyNum stays in step
-                    // with the throws counted in ThrowChildRobot.
-                    // A missile is counted in AttackMissle and tapped the same way.
-                    enemyNum--;
+                    // Only a thrown child or a missile is counted (ThrowChildRobot, AttackMissle);
+                    // a child still in a hand is not, so enemyNum stays in step.
+                    if (System.Array.IndexOf(childRobots, childCtrl.gameObject) < 0)
+                        enemyNum--;
                     if (childCtrl == rightChildThrow)
                     {
                         rightChildThrow = null;
@@ -301,7 +301,8 @@ public class RobotBossCtrl : MonoBehaviour
     }
     void UpdateBeAttack()
     {
-        if (Input.touchCount > 0 || Input.GetMouseButtonDown(0))
+        // A touch hurts once, when it begins; a finger held on the boss does not hurt it again.
+        if ((Input.touchCount > 0 && Input.touches[0].phase == TouchPhase.Began) || Input.GetMouseButtonDown(0))
         {
             tapPos = Input.mousePosition;
             RaycastHit hit;

@@ -86,6 +86,9 @@ public class ShipsControl : MonoBehaviour {
         // the container.
         if (playerObj != null)
         {
+            // Destroy waits for the frame's end: the old hero leaves the container now, so its
+            // renderers are not collected below.
+            playerObj.transform.parent = null;
             Destroy(playerObj);
             playerObj = null;
         }
@@ -129,14 +132,14 @@ public class ShipsControl : MonoBehaviour {
     {
         petId = GameDataManager.getCurrentPetIndex();
         isHavePet = false;
-        // A negative pet index means no pet; isHavePet stays false and the stored in-game pet
-        // value is left untouched.
-        if (petId < 0) return;
         if (Pet != null)
         {
             Destroy(Pet);
             Pet = null;
         }
+        // A negative pet index means no pet; the old pet is gone, isHavePet stays false and the
+        // stored in-game pet value is left untouched.
+        if (petId < 0) return;
         if (PetModelManager.SharedPetModelManager() != null)
             Pet = PetModelManager.SharedPetModelManager().GetPetModel(petId, ModelType.InGame);
 

@@ -68,10 +68,11 @@ public class SkillControl : MonoBehaviour {
         GameEventDispatcher.removeListener("CHARACTER_GET_PROP_EVT", OnCharacterGetProp);
         GameEventDispatcher.removeListener("USE_PET_SKILL_EVT", OnCharacterUsePetSkill);
     }
+	// A magnet, speed-up or shield that is still on keeps its effect.
 	private void DestroyAllParticle() {
 		if(magicEffectObj != null) Destroy(magicEffectObj);
-		if(magnetEffectObj != null) Destroy(magnetEffectObj);
-		if(shieldParticle != null) Destroy(shieldParticle);
+		if(magnetEffectObj != null && !character.isMagnet && !character.isSpeedUp) Destroy(magnetEffectObj);
+		if(shieldParticle != null && !character.isShield) Destroy(shieldParticle);
 	}
 
 	//1.创建技能CG
@@ -164,8 +165,8 @@ public class SkillControl : MonoBehaviour {
         character.healthy.SetInvincible(duration + 1.5f);
 
         if (magnetEffectObj != null) { Destroy(magnetEffectObj); }
-        // The speed-up effect is stored in magnetEffectObj, so starting or ending a magnet or any
-        // other skill also removes it.
+        // The speed-up effect is stored in magnetEffectObj, so starting or ending a magnet also
+        // removes it.
         magnetEffectObj = Instantiate(SpeedUpEffectPrefab, Vector3.zero, Quaternion.identity) as GameObject;
         if (playerContainer.petModelCtrl != null) magnetEffectObj.transform.parent = playerContainer.petModelCtrl.transform;
         magnetEffectObj.transform.localPosition = new Vector3(-0.4f, 0f, 1f);
@@ -470,7 +471,8 @@ public class SkillControl : MonoBehaviour {
 	private void endSkill(SkillType skillType) {
 		// Every ending runs this, including cleaning obstacles and turning obstacles into gold.
 		if (playerContainer.isHavePet && playerContainer.petModelCtrl != null) playerContainer.petModelCtrl.onSkillEnd();
-		if (magnetEffectObj != null) { Destroy(magnetEffectObj); }
+		// The speed-up's effect ends here (EndMagnet removes the magnet's); other endings keep it.
+		if (magnetEffectObj != null && skillType == SkillType.SPEEDUP) { Destroy(magnetEffectObj); }
 		
 		if (Application.isEditor) Debug.Log ("endSkill:" + skillType);
 		switch (skillType) {

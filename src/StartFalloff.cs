@@ -6,10 +6,14 @@ public class StartFalloff : MonoBehaviour {
 	public bool isFalloff = true;
 	public float speed = 1.2f;
 	float upTime = 0;
+	// The zone whose slow-down runs: timeScale is one for all zones.
+	static StartFalloff slowing;
 	void OnTriggerEnter(Collider other) {
+		// An entry stops a running slow-down, so copies never change timeScale together.
+		if(slowing != null) slowing.StopCoroutine("SlowTime");
 		if(isFalloff)	{
-			// Each entry starts another copy of the coroutine, and the copies all change timeScale
-			// together.
+			Time.timeScale = 1.0f;
+			slowing = this;
 			StartCoroutine("SlowTime");
 		}
 		else {

@@ -84,8 +84,9 @@ public class TapAttack : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // The jump starts once, the first frame the boat comes within gap.
-        if (!isJump)
+        // The jump starts once, the first frame the boat comes within gap; without the game's
+        // control there is no boat to wait for.
+        if (!isJump && boat != null)
         {
             dis = (transform.position - boat.position).sqrMagnitude;
             if (dis < gap * gap)
@@ -99,9 +100,9 @@ public class TapAttack : MonoBehaviour
         Ray screenRay;
         RaycastHit hit;
 
-        // Taps only count after the jump and before a fly-away, so one enemy scores at most 50 per
-        // activation.
-        if (isJump && !fly && (Input.GetMouseButtonDown(0) || Input.touchCount > 1))
+        // Taps only count after the jump and before the fly-away (flyTime stays past 0 until
+        // OnEnable), so one enemy scores at most 50 per activation.
+        if (isJump && !fly && flyTime == 0 && (Input.GetMouseButtonDown(0) || Input.touchCount > 1))
         {   
             screenRay = Cam.ScreenPointToRay(Input.mousePosition);
             if (Physics.Raycast(screenRay, out hit, 100))

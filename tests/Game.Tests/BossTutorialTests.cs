@@ -116,6 +116,8 @@ public class BossTutorialTests
         True(right.transform.position.z < z - 3); // toward the player
         Run(0.5f);
         True(Time.timeScale == 0.01f && boss.state == S.WaitTap);
+        Tap(boss.childRobots[0].transform.position); // a child still in a hand, not counted
+        True(boss.enemyNum == 1 && boss.state == S.WaitTap);
         Tap(right.transform.position, true);
         True(right == null && Time.timeScale == 1);
         Equal(new[] { "hand1" }, hands.got);
@@ -139,7 +141,12 @@ public class BossTutorialTests
         Tap(right.transform.position);
         Step();
         Equal(S.Recover, boss.state); // 1 of 1 attacks done
-        Tap(boss.transform.position);
+        for (int i = 0; i < 3; i++) // a finger put on the boss and held there
+        {
+            Camera.main.transform.LookAt(boss.transform.position);
+            Input.SetTouches(new Touch { phase = i == 0 ? TouchPhase.Began : TouchPhase.Stationary });
+            Step();
+        }
         True(boss.Health == 1 && boss.GetComponent<Animator>().GetBool("hurtTrigger"));
         Single(Object.FindObjectsOfType(typeof(GameObject)), o => o.name == "Hurt(Clone)");
         Tap(boss.transform.position);
@@ -192,6 +199,7 @@ public class BossTutorialTests
         True(t.showCross && t.ani.IsPlaying("AwaitLocal"));
         float score = DynamicData.RunScore;
         Fling(t);
+        Tap(t.transform.position); // flown once: no more points
         Equal(score + 50, DynamicData.RunScore);
     }
 
@@ -329,6 +337,7 @@ public class BossTutorialTests
         Run(0.5f);
         Equal(1f, Time.timeScale);
         zone.transform.position -= Vector3.forward * 5;
+        Zone<StartFalloff>(p); // a second zone, entered with it
         float min = 1;
         for (int i = 0; i < 300; i++, min = Mathf.Min(min, Time.timeScale)) Step();
         InRange(min, 0.49f, 0.51f);

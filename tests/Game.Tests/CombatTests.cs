@@ -96,7 +96,7 @@ public class CombatTests
         prefab.GetComponent<Bullet>().type = BulletType.跟踪导弹;
         var missile = (GameObject)Object.Instantiate(prefab, P(3, 0, 0), Quaternion.identity);
         Engine.Run(1f);
-        Assert.True(!missile && mm.monsterKilledNum == 1);
+        Assert.True(!missile.activeSelf && mm.monsterKilledNum == 1); // pooled
         missile = (GameObject)Object.Instantiate(prefab, P(3, 0, 0), Quaternion.identity);
         Engine.Run(0.3f); // none left: straight on
         Vector3 d = missile.transform.position - P(3, 0, 0);
@@ -190,10 +190,12 @@ public class CombatTests
         GameEventDispatcher.dispatcherEvent(null, new UsePetSkillEvent(SkillType.RIDE_AIRSHIP, 0));
         Engine.Run(1.7f);
         Assert.True(model && model.transform.parent == p.attackCtrl.shipBulletEmitter.transform); // the hero on the second ship
-        Engine.Run(11f);
+        Engine.Run(0.8f);
+        Assert.Null(mm.GetNearestMonster()); // wave 1 waits out its interval again
+        Engine.Run(10.2f);
         Assert.True(mgm.waveID == 2 && mm.monsterKilledNum == 8);
         var bullets = (List<GameObject>)typeof(BulletEmitter).GetField("bullets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(e);
-        Assert.True(bullets.Count > 0 && bullets.TrueForAll(b => b)); // the missiles that hit are gone
+        Assert.True(bullets.Count > 0 && bullets.TrueForAll(b => b)); // the missiles that hit are pooled, not destroyed
     }
 
     [Fact]

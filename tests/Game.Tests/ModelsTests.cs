@@ -75,6 +75,10 @@ public class ModelsTests
         Engine.Run(0.6f);
         Assert.InRange(ships.Pet.transform.localPosition.magnitude, 0f, 0.001f);
 
+        GameDataManager.setVal(G_DataType.Data_Current_Pet, -1); // no pet
+        ships.CreatePet();
+        Assert.True(!ships.isHavePet && ships.Pet == null);
+
         GameDataManager.setVal(G_DataType.Data_Current_Pet, 4); // no such model
         ships.CreatePet();
         Assert.True(!ships.isHavePet && ships.Pet == null);
@@ -156,8 +160,7 @@ public class ModelsTests
         LevelModelManager level = ui.AddComponent<LevelModelManager>();
         level.showFinishCGAnim = true;
         level.OnLevelComplete();
-        // the coin sound plays twice per pickup (PickupSpawn)
-        Assert.Equal(new[] { "jump", "coin", "coin", "slide", "bomb", "winClap" }, played.ConvertAll(c => c.name));
+        Assert.Equal(new[] { "jump", "coin", "slide", "bomb", "winClap" }, played.ConvertAll(c => c.name));
         Assert.False(run.activeSelf);
     }
 }
