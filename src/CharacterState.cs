@@ -32,7 +32,7 @@ public class CharacterState : MonoBehaviour
 
     public virtual void Move() { }
 
-    public virtual void UpdateSpeedMultiper(float target) { }
+    public virtual void UpdateSpeedMultiplier(float target) { }
 
     public virtual void UpdateLate()
     {

@@ -36,7 +36,7 @@ public class LTUIInterface : MonoBehaviour {
     }
 
     //宠物试用界面
-    public void ShowTestPetPanl()
+    public void ShowTestPetPanel()
     {
         UIManager.instance.ShowPanel("TestPetPanel", 0);
     }

@@ -51,11 +51,11 @@ public class LevelModelManager : MonoBehaviour
 
 			type = (LevelType)levelModelMsg.levelType;//类型
 
-			int[] targetIDArry = levelModelMsg.GetTargetIdArry();//获取目标NPC和Monster数组
+			int[] targetIDArray = levelModelMsg.GetTargetIdArray();//获取目标NPC和Monster数组
 			targetIDDic = new Dictionary<int, bool>();
-			for (int id = 0; id < targetIDArry.Length; id++)
+			for (int id = 0; id < targetIDArray.Length; id++)
 			{//构建 id -> bool 映射
-				targetIDDic.Add(targetIDArry[id],true);
+				targetIDDic.Add(targetIDArray[id],true);
 			}
 
 			targetNum = levelModelMsg.getFinishGameNumber();//完成状态需要达到的数量

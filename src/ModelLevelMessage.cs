@@ -11,7 +11,7 @@ public class ModelLevelMessage
 	public int[] stars = new int[3];//1、2、3星需要的进度
 	public int limitTime;//限制时间（秒），0为不限时
 
-	public int[] GetTargetIdArry()
+	public int[] GetTargetIdArray()
 	{
 		return targetIds;
 	}

@@ -77,12 +77,12 @@ public class ModelScaler
 	}
 
 	/// <summary>
-	/// Scales the mode.
+	/// Scales the model.
 	/// 		放大或缩小物体
 	/// </summary>
 	/// <param name="model">Model.</param>
 	/// <param name="size">Size.</param>
-	public void ScaleMode(GameObject model,Vector3 size,AnimationCurve animCurve = null)
+	public void ScaleModel(GameObject model,Vector3 size,AnimationCurve animCurve = null)
 	{
         // Stops any earlier job on the same model first, otherwise Add would throw on the
         // duplicate key.

@@ -49,7 +49,7 @@ public class PlayerActionInput : MonoBehaviour
                     // the no-driver count is zero or below.
                     if(!PlayerControl.Instance.character.isGrowUp && GameDataManager.getVali(G_DataType.EVT_NoDriverTimes) <= 0)
                     {
-                        LTUIInterface.instance.ShowTestPetPanl();
+                        LTUIInterface.instance.ShowTestPetPanel();
                     }
                     break;
                 case PlayerAction.ChangeMoveDirect:
@@ -73,7 +73,7 @@ public class PlayerActionInput : MonoBehaviour
                         LTUIInterface.instance.HideSkillBtn();
                     break;
                 case PlayerAction.ChangeHorizen:
-                    PlayerControl.Instance.playerInput.ReserveHorizon();
+                    PlayerControl.Instance.playerInput.ReverseHorizon();
                     break;
                 case PlayerAction.CreateGameObject:
                     // Nothing is spawned unless both the prefab and the spawn transform are
@@ -87,11 +87,11 @@ public class PlayerActionInput : MonoBehaviour
                 // Vertical movement stays off until a StopRoll zone turns it back on and sends
                 // RollLoop with 0.
                 case PlayerAction.RollTillStop:
-                    PlayerControl.Instance.playerInput.SetVerticleMove(false);
+                    PlayerControl.Instance.playerInput.SetVerticalMove(false);
                     GameEventDispatcher.dispatcherEvent(PlayerControl.Instance, new AnimatorEvent(AnimatorEventType.RollLoop, 1));
                     break;
                 case PlayerAction.StopRoll:
-                    PlayerControl.Instance.playerInput.SetVerticleMove(true);
+                    PlayerControl.Instance.playerInput.SetVerticalMove(true);
                     PlayerControl.Instance.playerAnimCtrl.Reset();
                     GameEventDispatcher.dispatcherEvent(PlayerControl.Instance, new AnimatorEvent(AnimatorEventType.RollLoop, 0));
                     break;

@@ -155,7 +155,7 @@ public class PlayerAttackCtrl : MonoBehaviour {
                 UpdateShield();
             // No collision checks while rolling.
             if(playerControl.character.isRoll) return;
-            UpdateAttackInRuning();
+            UpdateAttackInRunning();
         }
 	}
 
@@ -171,7 +171,7 @@ public class PlayerAttackCtrl : MonoBehaviour {
     /// Casts a ray forward rayDis units against the Obstacle layer. One obstacle raises at most one
     /// hit in a row because it is compared to the last one hit.
     /// </summary>
-    public void UpdateAttackInRuning() {
+    public void UpdateAttackInRunning() {
         Ray ray = new Ray(self.position, self.forward);
 
         if(showRayLine)

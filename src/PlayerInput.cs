@@ -15,7 +15,7 @@ public class PlayerInput : MonoBehaviour {
 	}
 	
 	private bool isHorizonReverse = false;
-	private bool isEnableVerticleMove = false;
+	private bool isEnableVerticalMove = false;
 	public Swipe currentSwipe;
 	public float laserLength = 10f;
 	public InputMode inputMode;
@@ -29,7 +29,7 @@ public class PlayerInput : MonoBehaviour {
 		playerControl = GetComponent<PlayerControl>();
 
 		isHorizonReverse = false;
-		isEnableVerticleMove = true;
+		isEnableVerticalMove = true;
 		
 		currentSwipe = new Swipe ();
 	}
@@ -101,14 +101,14 @@ public class PlayerInput : MonoBehaviour {
 			else if(dir == SwipeDir.Right)
 				dir = SwipeDir.Left;
 		}
-		if(!isEnableVerticleMove) {
+		if(!isEnableVerticalMove) {
 			if(dir == SwipeDir.Up || dir == SwipeDir.Down)
 				return;
 		}
 		// The tutorial receives the direction by ref and may change it before it reaches the
 		// character state.
 		if (tutorialManager.IsTutorial) {
-			tutorialManager.HandelInput(ref dir);
+			tutorialManager.HandleInput(ref dir);
 		}
 		
 		if (playerControl.characterState != null) {
@@ -175,13 +175,13 @@ public class PlayerInput : MonoBehaviour {
 
 
 	}
-	public void ReserveHorizon() {
+	public void ReverseHorizon() {
 		isHorizonReverse = !isHorizonReverse;
 	}
 	
-	public void SetVerticleMove(bool isEnable) {
-		isEnableVerticleMove = isEnable;
+	public void SetVerticalMove(bool isEnable) {
+		isEnableVerticalMove = isEnable;
 		// Rolling loops only while vertical moves are disabled.
-		playerControl.character.isRollLoop = !isEnableVerticleMove;
+		playerControl.character.isRollLoop = !isEnableVerticalMove;
 	}
 }

@@ -22,7 +22,7 @@ public class Running : CharacterState
 
     public override void Move()
     {
-        UpdateSpeedMultiper();
+        UpdateSpeedMultiplier();
         float dt = Time.deltaTime;
         Vector3 move = Self.forward * speed * dt;
         float s = Mathf.Lerp(shift, character.trackId, dt * turnSpeed);
@@ -66,7 +66,7 @@ public class Running : CharacterState
         }
     }
 
-    public override void UpdateSpeedMultiper(float target = 1f)
+    public override void UpdateSpeedMultiplier(float target = 1f)
     {
         if (character.isFly)
             speedMultiplier = character.flySpeed / ctrl.currentSpeed;

@@ -113,7 +113,7 @@ public class SkillControl : MonoBehaviour {
 			// WaitForSeconds uses scaled time. The model grows 1.5 s after the effect appears, and
 			// the effect is removed 1.1 s after that.
 			yield return new WaitForSeconds(1.5f);
-			ModelScaler.instance.ScaleMode(playerContainer.PlayerContainer.gameObject,
+			ModelScaler.instance.ScaleModel(playerContainer.PlayerContainer.gameObject,
 			                               trans.localScale * scaleSize, growAnim);
 			yield return new WaitForSeconds(1.1f);
 			if(magicEffectObj != null) Destroy(magicEffectObj);
@@ -502,7 +502,7 @@ public class SkillControl : MonoBehaviour {
 			character.isGrowUp = false;
 			character.isInvicinble = false;
 			character.healthy.SetInvincible(1.5f);
-			ModelScaler.instance.ScaleMode(playerContainer.PlayerContainer.gameObject,
+			ModelScaler.instance.ScaleModel(playerContainer.PlayerContainer.gameObject,
 			   Vector3.one * 1.1f, growAnim);
 			GameEventDispatcher.dispatcherEvent(this, new ChangeCameraAttriEvent( 0f, 1f, 1f, 0f));
 		}

@@ -53,11 +53,11 @@ public class SplineRun : CharacterState {
 	}
     public override void Move()
     {
-        UpdateSpeedMultiper();
+        UpdateSpeedMultiplier();
         MoveForward();
     }
 
-    public override void UpdateSpeedMultiper(float target = 1f)
+    public override void UpdateSpeedMultiplier(float target = 1f)
     {
         if (character.isFly)
         {

@@ -32,7 +32,7 @@ public class TutorialManager : MonoBehaviour
     }
 
     // 有提示时只认提示的手势（LEFTUP 认左滑和上滑），其他滑动作废
-    public void HandelInput(ref SwipeDir dir)
+    public void HandleInput(ref SwipeDir dir)
     {
         if (!isShowing)
             return;
