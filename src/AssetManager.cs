@@ -45,25 +45,25 @@ public class AssetManager : MonoBehaviour
 		{
 			total+=dic[key].Keys.Count;
 		}
-		int idIndex = 0;
-		foreach (int themId in dic.Keys)
+		int loadedNum = 0;
+		foreach (int themeId in dic.Keys)
 		{//加载之前，要确定当前场景的所有不同地图id
-			Dictionary<int,LoadMapInfo> temDic = dic[themId];
-			foreach(int roadId in temDic.Keys)
+			Dictionary<int,LoadMapInfo> roadInfos = dic[themeId];
+			foreach(int roadId in roadInfos.Keys)
 			{
-				GameObject go = (GameObject)Resources.Load(RoadAssetPath(themId,roadId), typeof(GameObject));//获得地图Mapsence/Map_x_xx中songmap,以此类推加载每一个地图
-				if(go != null)
+				GameObject roadPrefab = (GameObject)Resources.Load(RoadAssetPath(themeId,roadId), typeof(GameObject));//获得地图Mapsence/Map_x_xx中songmap,以此类推加载每一个地图
+				if(roadPrefab != null)
 				{
 					// Each road gets num+1 copies normally and only num on low-end devices, to
 					// save memory.
-					int loadNum=temDic[roadId].num+1;
-					if (QualityManager.isLow) loadNum=temDic[roadId].num;
+					int loadNum=roadInfos[roadId].num+1;
+					if (QualityManager.isLow) loadNum=roadInfos[roadId].num;
 					for(int i = 1; i <= loadNum ;i++)
 					{//随机地图用的Road共loadNum个副本
-						GameObject m_road = (GameObject)Instantiate(go);
-						m_road.name = go.name;
-						AddToRoadPool(m_road);
-						idIndex++;
+						GameObject road = (GameObject)Instantiate(roadPrefab);
+						road.name = roadPrefab.name;
+						AddToRoadPool(road);
+						loadedNum++;
 					}
 					// Road loading fills 0 to 0.9 of the progress bar; the remaining tenth belongs
 					// to later loading steps.
@@ -72,7 +72,7 @@ public class AssetManager : MonoBehaviour
 				}
 				else
 				{
-					Debug.LogError("Scene"+themId+"/Road_"+themId+"_"+ roadId +" 不存在！");
+					Debug.LogError("Scene"+themeId+"/Road_"+themeId+"_"+ roadId +" 不存在！");
 				}
 			}
 		}
@@ -82,14 +82,14 @@ public class AssetManager : MonoBehaviour
 			TutorialRoads = new GameObject[tutorialRoadsNum];
 			for(int id = 1;id <= tutorialRoadsNum; id ++)
 			{
-				GameObject go1 = (GameObject)Resources.Load(TutorialRoadAssetPath(id), typeof(GameObject));
-				if( go1 != null)
+				GameObject tutorialPrefab = (GameObject)Resources.Load(TutorialRoadAssetPath(id), typeof(GameObject));
+				if( tutorialPrefab != null)
 				{
-					GameObject m_road1 = (GameObject)Instantiate(go1);
-					m_road1.SetActive(false);//铺路时 GetTutorialRoad 才激活
-					TutorialRoads[id-1] = m_road1;
-					idIndex=idIndex+1;
-					Debug.Log("Instantiate road:" + go1.name);
+					GameObject tutorialRoad = (GameObject)Instantiate(tutorialPrefab);
+					tutorialRoad.SetActive(false);//铺路时 GetTutorialRoad 才激活
+					TutorialRoads[id-1] = tutorialRoad;
+					loadedNum=loadedNum+1;
+					Debug.Log("Instantiate road:" + tutorialPrefab.name);
 					yield return 1;
 				}
 				else
@@ -103,7 +103,7 @@ public class AssetManager : MonoBehaviour
 		// short.
 		loadPercent = 0.9f;
 		Resources.UnloadUnusedAssets();
-		Debug.Log("LoadSceneAsset End! Total Loaded Num : " +idIndex);
+		Debug.Log("LoadSceneAsset End! Total Loaded Num : " +loadedNum);
 		// The callback is invoked without a null check, so LoadAsset must be given one.
 		assetLoadedCallBack();
 	}

@@ -9,20 +9,20 @@ public class DecreaseNPCDistance : MonoBehaviour
     /// <summary>
     /// Fires once per enable, so a pooled trigger can be reused.
     /// </summary>
-    private bool isTrigger = false;
+    private bool isTriggered = false;
 
     private void OnEnable()
     {
-        isTrigger = false;
+        isTriggered = false;
     }
 
     private void OnTriggerEnter(Collider col)
     {
         if (col.gameObject.CompareTag("Player"))
         {
-            if (!isTrigger)
+            if (!isTriggered)
             {
-                isTrigger = true;
+                isTriggered = true;
                 // The distance is added to the follower's target distance.
                 GameEventDispatcher.dispatcherEvent(PlayerControl.Instance, new DecreaseNPCDistanceEvent(distance));
             }

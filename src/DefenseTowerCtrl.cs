@@ -8,22 +8,22 @@ public class DefenseTowerCtrl : MonoBehaviour {
     public float Health = 5;
     private float health;
     private bool isActive;
-    private float targetScale;
-    private float curScale;
+    private float targetFill;
+    private float curFill;
 
 	public void Init()
 	{
         health = Health;
         isActive = true;
-        curScale = targetScale = 1;
+        curFill = targetFill = 1;
         render.material.SetFloat("_FillAmount", 1);
 	}
 	
 	public void Update () {
         if (render != null)
         {
-            curScale = Mathf.Lerp(curScale, targetScale, Time.deltaTime * 2);
-            render.material.SetFloat("_FillAmount", curScale);
+            curFill = Mathf.Lerp(curFill, targetFill, Time.deltaTime * 2);
+            render.material.SetFloat("_FillAmount", curFill);
         }
 	}
 
@@ -49,7 +49,7 @@ public class DefenseTowerCtrl : MonoBehaviour {
             else
             {
                 // Fill target is the remaining fraction, e.g. 3 of 5 gives 0.6.
-                targetScale = health / Health;
+                targetFill = health / Health;
             }
         }
     }
@@ -59,7 +59,7 @@ public class DefenseTowerCtrl : MonoBehaviour {
     /// </summary>
     private void OnDestroy()
     {
-        targetScale = 0;
+        targetFill = 0;
         isActive = false;
     }
 }

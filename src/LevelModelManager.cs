@@ -53,9 +53,9 @@ public class LevelModelManager : MonoBehaviour
 
 			int[] targetIDArray = levelModelMsg.GetTargetIdArray();//获取目标NPC和Monster数组
 			targetIDDic = new Dictionary<int, bool>();
-			for (int id = 0; id < targetIDArray.Length; id++)
+			for (int i = 0; i < targetIDArray.Length; i++)
 			{//构建 id -> bool 映射
-				targetIDDic.Add(targetIDArray[id],true);
+				targetIDDic.Add(targetIDArray[i],true);
 			}
 
 			targetNum = levelModelMsg.getFinishGameNumber();//完成状态需要达到的数量

@@ -69,10 +69,10 @@ public class MonsterManager : MonoBehaviour
             if (awards != null && awards.Length > 0)
             {
                 // 随机生成一个Award
-                int ran = UnityEngine.Random.Range(0, awards.Length);
-                if (awards[ran] != null)
+                int awardIndex = UnityEngine.Random.Range(0, awards.Length);
+                if (awards[awardIndex] != null)
                 {
-                    GameObject award = GameObject.Instantiate(awards[ran], pos, awards[ran].transform.rotation) as GameObject;
+                    GameObject award = GameObject.Instantiate(awards[awardIndex], pos, awards[awardIndex].transform.rotation) as GameObject;
                     // 弹到玩家身上，落地后被拾取
                     MoveToTarget move = award.GetComponent<MoveToTarget>();
                     if (move != null)
@@ -93,15 +93,15 @@ public class MonsterManager : MonoBehaviour
     /// <summary>
     /// 移除地表上的怪物纪律
     /// </summary>
-    /// <param name="newMonster"></param>
-    public void RemoveMonsterOutGround(Transform newMonster)
+    /// <param name="monster"></param>
+    public void RemoveMonsterOutGround(Transform monster)
     {
-        if (monsterInGroundList.Contains(newMonster))
-            monsterInGroundList.Remove(newMonster);
+        if (monsterInGroundList.Contains(monster))
+            monsterInGroundList.Remove(monster);
         // Counted even when the monster was not in the list, which keeps the wave-finish count in
         // line with every removal.
         monsterRemovedNum++;
-        SpawnManager.Instance.AddObjectToPool(newMonster.gameObject);
+        SpawnManager.Instance.AddObjectToPool(monster.gameObject);
     }
 
     /// <summary>
@@ -112,21 +112,21 @@ public class MonsterManager : MonoBehaviour
         if (playerTrans == null)
             playerTrans = PlayerControl.Instance.transform;
         // Only monsters within 100 units (squared distance 10000) are considered.
-        float curSqlDis = 10000;
-        float dot = 0.0f;
-        float tmpSqlDis = 0.0f;
+        float nearestSqrDis = 10000;
+        float forwardDis = 0.0f;
+        float sqrDis = 0.0f;
         Transform nearestMonsterTrans = null;
         foreach(Transform monsterTrans in monsterInGroundList)
         {
-            dot = playerTrans.InverseTransformPoint(monsterTrans.position).z;
+            forwardDis = playerTrans.InverseTransformPoint(monsterTrans.position).z;
             // Keeps monsters more than 5 units ahead of the player along the player's forward
             // axis.
-            if (dot > 5.0f)
+            if (forwardDis > 5.0f)
             {
-                tmpSqlDis = (monsterTrans.position - playerTrans.position).sqrMagnitude;
-                if (tmpSqlDis < curSqlDis)
+                sqrDis = (monsterTrans.position - playerTrans.position).sqrMagnitude;
+                if (sqrDis < nearestSqrDis)
                 {
-                    curSqlDis = tmpSqlDis;
+                    nearestSqrDis = sqrDis;
                     nearestMonsterTrans = monsterTrans;
                 }
             }

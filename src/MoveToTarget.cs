@@ -19,7 +19,7 @@ public class MoveToTarget : MonoBehaviour
     private Vector3 target;
     private Transform Self;
     private Vector3 moveDir;
-    private Vector3 bounceDiretion;
+    private Vector3 bounceDirection;
 
     public void Awake()
     {
@@ -33,9 +33,9 @@ public class MoveToTarget : MonoBehaviour
     public void MoveTo(Vector3 pos)
     {
         target = pos;
-        bounceDiretion = target - Self.position;
-        bounceDiretion.y = 0;
-        bounceDiretion = bounceDiretion.normalized;
+        bounceDirection = target - Self.position;
+        bounceDirection.y = 0;
+        bounceDirection = bounceDirection.normalized;
         isMove = true;
 
         //计算弹力
@@ -63,7 +63,7 @@ public class MoveToTarget : MonoBehaviour
         // bounceSpeedY starts at the launch lift and falls by gravity each frame.
         bounceSpeedY -= gravity * Time.deltaTime;
 
-        moveDir = bounceDiretion * speed;
+        moveDir = bounceDirection * speed;
         moveDir.y += bounceSpeedY;
 
         // Snaps to the target once it is closer than one frame's step, to avoid overshoot.

@@ -61,11 +61,11 @@ public class NPCManager : MonoBehaviour
         // Stored IDs start at 100, which is the player's, so 101 maps to NPC 0; negative results
         // are clamped below.
         npcID = GameDataManager.getVali(G_DataType.NPC_ID, false) - 100; // 第一个是玩家
-        int tmpScoe = GameDataManager.getVali(G_DataType.NPC_SCORE, false);
+        int savedScore = GameDataManager.getVali(G_DataType.NPC_SCORE, false);
         Debug.Log("NPCManager Init : NPCID : " + npcID + " NPCScore : " + npcScore);
         npcID = npcID >= 0 ? npcID : 0;
         // A stored score above 0 replaces the inspector value.
-        npcScore = tmpScoe > 0 ? tmpScoe : npcScore;
+        npcScore = savedScore > 0 ? savedScore : npcScore;
         NPCPrefab = Resources.Load(NPC_PREFAB_PATH + (npcID + 1)) as GameObject;
         Resources.UnloadUnusedAssets();
         layerMask = 1 << LayerMask.NameToLayer("Ground");

@@ -115,7 +115,7 @@ public class PickupSpawn : SpawnBase
         // Collected once within 1 unit, without touching the collider.
         if (distance < 1)
         {
-            OnContackPlayer();
+            OnContactPlayer();
         }
     }
 
@@ -125,12 +125,12 @@ public class PickupSpawn : SpawnBase
         if (player.CompareTag("Player") && !HasHit)
         {
             playerTransform = player.transform;
-            OnContackPlayer();
+            OnContactPlayer();
         }
 	}
 
     //碰撞到角色
-    void OnContackPlayer()
+    void OnContactPlayer()
     {
         collider.enabled = false;
         startMagnet = false;

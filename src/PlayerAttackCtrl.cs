@@ -246,18 +246,18 @@ public class PlayerAttackCtrl : MonoBehaviour {
 
     public void UseSuperShield() {
         isShield = true;
-        shiledTime = 0;
+        shieldTime = 0;
         if(shieldObject != null)
             shieldObject.SetActive(true);
     }
-    float shiledTime = 0;
+    float shieldTime = 0;
     /// <summary>
     /// Counts up from 0 and turns the shield off once it goes past shieldDuration seconds, for
     /// example after 10 s.
     /// </summary>
     void UpdateShield() {
-        shiledTime += Time.deltaTime;
-        if(shiledTime > shieldDuration) {
+        shieldTime += Time.deltaTime;
+        if(shieldTime > shieldDuration) {
             isShield = false;
             if(shieldObject != null)
                 shieldObject.SetActive(false);

@@ -8,7 +8,7 @@ public class Running : CharacterState
     public float turnSpeed = 10f;    // 换道快慢
     public float rollDuration = 0.8f;
 
-    private float y;        // 竖直速度
+    private float ySpeed;        // 竖直速度
     [HideInInspector]
     public float shift;     // 当前横向偏移（跑道单位），曲线跑完时由 SplineRun 接上
     private float groundY;  // 最后着地的高度，飞行高度从这里算
@@ -30,20 +30,20 @@ public class Running : CharacterState
         shift = s;
         if (character.isFly)
         {
-            y = 0;
+            ySpeed = 0;
             move.y = (groundY + character.flyHeight - Self.position.y) * Mathf.Min(1f, dt * 3f);
         }
         else
         {
-            y -= ctrl.gravity * dt;
-            move.y = y * dt;
+            ySpeed -= ctrl.gravity * dt;
+            move.y = ySpeed * dt;
         }
         characterController.Move(move);
 
         if (characterController.isGrounded)
         {
             groundY = Self.position.y;
-            if (y < 0) y = 0;
+            if (ySpeed < 0) ySpeed = 0;
             // 落地只通知一次
             if (character.isJump || character.isBounce)
             {
@@ -107,7 +107,7 @@ public class Running : CharacterState
         // 一次只跳一下
         if (!character.isJump)
         {
-            y = ctrl.verticalSpeed;
+            ySpeed = ctrl.verticalSpeed;
             character.isJump = true;
             ctrl.OnJump();
         }
@@ -118,7 +118,7 @@ public class Running : CharacterState
         if (!character.isRoll && !character.isFly && !character.isBounce)
         {
             // 空中滚动直接压下来
-            y -= ctrl.verticalSpeed * 3f;
+            ySpeed -= ctrl.verticalSpeed * 3f;
             character.isRoll = true;
             rollTime = rollDuration;
             ctrl.OnRoll();

@@ -8,7 +8,7 @@ public class SplineRun : CharacterState {
 
 	private CharacterControl playerCtrl;
 	private Quaternion targetRot;
-	private float y;
+	private float ySpeed;
 	private Vector3 moveDir;
 	public SplineController splineCtrl;
 	public float updateTime = 0;
@@ -168,7 +168,7 @@ public class SplineRun : CharacterState {
         }
         else if (!character.isFly)
         {
-            y -= playerCtrl.gravity * Time.deltaTime;
+            ySpeed -= playerCtrl.gravity * Time.deltaTime;
         }
         
 
@@ -196,8 +196,8 @@ public class SplineRun : CharacterState {
 	private void Jump () {
 		// Only one jump at a time; a swipe while jumping is ignored.
 		if(character.isJump == false){ 
-            Debug.Log("Jump start:" + y);
-            y = playerCtrl.verticalSpeed;
+            Debug.Log("Jump start:" + ySpeed);
+            ySpeed = playerCtrl.verticalSpeed;
 			character.isJump = true;
             jumpTime = 0;
 			playerCtrl.OnJump();
@@ -207,7 +207,7 @@ public class SplineRun : CharacterState {
 	private void Roll () {
 		if(!character.isRoll && !character.isFly && !character.isBounce){
             Debug.Log("Character Roll");
-            y -= playerCtrl.verticalSpeed * 3f;
+            ySpeed -= playerCtrl.verticalSpeed * 3f;
 			playerCtrl.OnRoll();
 		}
 	}

@@ -38,7 +38,7 @@ public class TapAttack : MonoBehaviour
     /// </summary>
     public bool showCross;
 
-    private float dis;
+    private float sqrDis;
 
     void Start()
     {
@@ -88,8 +88,8 @@ public class TapAttack : MonoBehaviour
         // control there is no boat to wait for.
         if (!isJump && boat != null)
         {
-            dis = (transform.position - boat.position).sqrMagnitude;
-            if (dis < gap * gap)
+            sqrDis = (transform.position - boat.position).sqrMagnitude;
+            if (sqrDis < gap * gap)
             {
                 isJump = true;
                 StartCoroutine("playAnim");
