@@ -120,8 +120,7 @@ public class Bullet : MonoBehaviour
                 hitInfo.transform.SendMessageUpwards("OnHurt", damage, SendMessageOptions.DontRequireReceiver);
                 if(LTUIInterface.instance != null)LTUIInterface.instance.ShowBulletDamage((int)damage, hitInfo.point, isCrit,null);
                 //生成爆炸效果，0.6秒后删除
-                GameObject go = (GameObject)Instantiate(exploreEffect, hitInfo.point, hitInfo.transform.rotation);
-                Object.Destroy(go, 0.6f);
+                Object.Destroy(Instantiate(exploreEffect, hitInfo.point, hitInfo.transform.rotation), 0.6f);
                 //角色进入对象池
                 SpawnManager.Instance.AddObjectToPool(gameObject);
             }

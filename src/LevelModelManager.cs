@@ -84,7 +84,7 @@ public class LevelModelManager : MonoBehaviour
 
 	public void StartLevelAfterTutorial()
 	{
-		GameDataManager.setVal(G_DataType.CUR_LEVEL_TARGET_NUM,(int)0);
+		GameDataManager.setVal(G_DataType.CUR_LEVEL_TARGET_NUM,0);
 		DynamicData.UsePropTime = 0f;
 		DynamicData.RunDistance = 0f;
 		DynamicData.RunTime = 0f;

@@ -100,9 +100,7 @@ public class MoveToTarget : MonoBehaviour
 
             // Lift that lands on the target height after upTime: with g 120, t 1 and dy 0 this
             // gives 60.
-            float upSpeed = gravity * upTime * 0.5f + dy / upTime;
-
-            return upSpeed;
+            return gravity * upTime * 0.5f + dy / upTime;
         }
 
         return 0;

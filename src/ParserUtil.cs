@@ -27,27 +27,17 @@ public class ParserUtil
             rModel = new RoleModel();
             // Every attribute must exist; a missing one makes GetNamedItem return null and Value
             // throws. Only id is numeric, and int.Parse throws on bad text.
-            int id = int.Parse(xmlc.GetNamedItem("id").Value);
-            rModel.ID = id;
-            string name = xmlc.GetNamedItem("name").Value;
-            rModel.name = name;
-            string price = xmlc.GetNamedItem("price").Value;
+            rModel.ID = int.Parse(xmlc.GetNamedItem("id").Value);
+            rModel.name = xmlc.GetNamedItem("name").Value;
             // Price is kept as text, unparsed.
-            rModel.price = price;
-            string skill = xmlc.GetNamedItem("skill").Value;
-            rModel.skill = skill;
-            string description = xmlc.GetNamedItem("description").Value;
-            rModel.description = description;
-            string attr1 = xmlc.GetNamedItem("attr1").Value;
-            rModel.attr1 = attr1;
-            string attr2 = xmlc.GetNamedItem("attr2").Value;
-            rModel.attr2 = attr2;
-            string attr3 = xmlc.GetNamedItem("attr3").Value;
-            rModel.attr3 = attr3;
-            string attr4 = xmlc.GetNamedItem("attr4").Value;
-            rModel.attr4 = attr4;
-            string attr5 = xmlc.GetNamedItem("attr5").Value;
-            rModel.attr5 = attr5;
+            rModel.price = xmlc.GetNamedItem("price").Value;
+            rModel.skill = xmlc.GetNamedItem("skill").Value;
+            rModel.description = xmlc.GetNamedItem("description").Value;
+            rModel.attr1 = xmlc.GetNamedItem("attr1").Value;
+            rModel.attr2 = xmlc.GetNamedItem("attr2").Value;
+            rModel.attr3 = xmlc.GetNamedItem("attr3").Value;
+            rModel.attr4 = xmlc.GetNamedItem("attr4").Value;
+            rModel.attr5 = xmlc.GetNamedItem("attr5").Value;
             rList.Add(rModel);
         }
         return rList;
@@ -70,20 +60,13 @@ public class ParserUtil
         {
             XmlAttributeCollection xmlc = xe.Attributes;
             rModel = new StoreItemModel();
-            int id = int.Parse(xmlc.GetNamedItem("id").Value);
-            rModel.ID = id;
-            string bigspriteName = xmlc.GetNamedItem("bigspriteName").Value;
-            rModel.bigspriteName = bigspriteName;
-            string smallspriteName = xmlc.GetNamedItem("smallspriteName").Value;
-            rModel.smallspriteName = smallspriteName;
-            string price = xmlc.GetNamedItem("price").Value;
-            rModel.price = price;
-            string title = xmlc.GetNamedItem("title").Value;
-            rModel.title = title;
-            string description = xmlc.GetNamedItem("description").Value;
-            rModel.description = description;
-            string buttonspriteName = xmlc.GetNamedItem("buttonspriteName").Value;
-            rModel.buttonspriteName = buttonspriteName;
+            rModel.ID = int.Parse(xmlc.GetNamedItem("id").Value);
+            rModel.bigspriteName = xmlc.GetNamedItem("bigspriteName").Value;
+            rModel.smallspriteName = xmlc.GetNamedItem("smallspriteName").Value;
+            rModel.price = xmlc.GetNamedItem("price").Value;
+            rModel.title = xmlc.GetNamedItem("title").Value;
+            rModel.description = xmlc.GetNamedItem("description").Value;
+            rModel.buttonspriteName = xmlc.GetNamedItem("buttonspriteName").Value;
             rList.Add(rModel);
         }
         return rList;

@@ -297,8 +297,7 @@ public class PlayerAttackCtrl : MonoBehaviour {
         if(superBombPrefab != null) {
             Ray ray = Camera.mainCamera.ScreenPointToRay(new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0));
             if(Physics.Raycast(ray, out hit, Mathf.Infinity, groundLayer)) {
-                GameObject go = GameObject.Instantiate(superBombPrefab, hit.point, Quaternion.identity) as GameObject;
-                Destroy(go, 2.0f);
+                Destroy(GameObject.Instantiate(superBombPrefab, hit.point, Quaternion.identity), 2.0f);
             }
         }
         yield return new WaitForSeconds(0.5f);

@@ -273,9 +273,8 @@ public class PlayerControl : CharacterControl {
     {
         Master.GameState = GameState.Die;
         character.isDead = true;
-        int iParam = 0;
         Debug.Log("PlayerControl OnDead");
-        GameEventDispatcher.dispatcherEvent(this, new AnimatorEvent(AnimatorEventType.Dead, iParam));
+        GameEventDispatcher.dispatcherEvent(this, new AnimatorEvent(AnimatorEventType.Dead, 0));
 	}
 
 	//复活

@@ -38,8 +38,7 @@ public class PropSpawn : SpawnBase
 
             if (particle != null)
             {
-                GameObject go = (GameObject)Instantiate(particle, transform.position, transform.rotation);
-                Destroy(go, 1);
+                Destroy(Instantiate(particle, transform.position, transform.rotation), 1);
             }
         }
     }

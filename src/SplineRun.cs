@@ -126,7 +126,7 @@ public class SplineRun : CharacterState {
         else
         {
             // Eases any leftover height toward zero; landing fires once it drops below 1.
-            height = Mathf.Lerp(height, -0, Time.deltaTime * 3);
+            height = Mathf.Lerp(height, 0, Time.deltaTime * 3);
             if (isInAir && height < 1)
             {
                 isInAir = false;
