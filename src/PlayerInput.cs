@@ -10,8 +10,8 @@ public class PlayerInput : MonoBehaviour {
 	[System.Serializable]
 	public class SwipeInfo {
 		//All the input settings can be modified here.
-		public float distanceMin = 0.1f;
-		public float doubleTapDuration = 0.3f;
+		public float distanceMin = SWIPE_MIN_DISTANCE;
+		public float doubleTapDuration = DOUBLE_TAP_DURACTION;
 	}
 	
 	private bool isHorizonReverse = false;

@@ -199,7 +199,7 @@ public class SkillControl : MonoBehaviour {
 			onGotPetProp(Mathf.FloorToInt(evt.duration) - 1);
 			break;
 		case PropSpawnType.SkillItem:
-			GameEventDispatcher.dispatcherEvent ( this, new PickUpPropEvent(4));
+			GameEventDispatcher.dispatcherEvent ( this, new PickUpPropEvent((int)PropSpawnType.SkillItem));
 			break;
 		}
 	}
@@ -223,13 +223,13 @@ public class SkillControl : MonoBehaviour {
 		case SkillType.GrowUp:
 			character.isGrowUp = true;
 			character.isInvicinble = true;
-			GameEventDispatcher.dispatcherEvent(characterCtrl, new AnimatorEvent(AnimatorEventType.Use_Skill, 1));
+			GameEventDispatcher.dispatcherEvent(characterCtrl, new AnimatorEvent(AnimatorEventType.Use_Skill, (int)SkillType.GrowUp));
 			break;
 		case SkillType.FLY_BY_PET:
-			GameEventDispatcher.dispatcherEvent(characterCtrl, new AnimatorEvent(AnimatorEventType.Use_Skill, 4));
+			GameEventDispatcher.dispatcherEvent(characterCtrl, new AnimatorEvent(AnimatorEventType.Use_Skill, (int)SkillType.FLY_BY_PET));
 			break;
 		case SkillType.MAGNET:
-			GameEventDispatcher.dispatcherEvent(characterCtrl, new AnimatorEvent(AnimatorEventType.Use_Skill, 2));
+			GameEventDispatcher.dispatcherEvent(characterCtrl, new AnimatorEvent(AnimatorEventType.Use_Skill, (int)SkillType.MAGNET));
 			break;
 		case SkillType.CLEANOBSTACLE:
 			isSkillCG = false;
@@ -240,16 +240,16 @@ public class SkillControl : MonoBehaviour {
 			// Riding starts right away and returns before startSkillShow, so the game is not
 			// paused for it.
 			StartRideDriver(gameEvent.duration);
-			GameEventDispatcher.dispatcherEvent(characterCtrl, new AnimatorEvent(AnimatorEventType.Use_Skill, 9));
+			GameEventDispatcher.dispatcherEvent(characterCtrl, new AnimatorEvent(AnimatorEventType.Use_Skill, (int)SkillType.RIDE_DRIVER));
 			return;
 		case SkillType.SHIELD:
-			GameEventDispatcher.dispatcherEvent(characterCtrl, new AnimatorEvent(AnimatorEventType.Use_Skill, 6));
+			GameEventDispatcher.dispatcherEvent(characterCtrl, new AnimatorEvent(AnimatorEventType.Use_Skill, (int)SkillType.SHIELD));
 			break;
         case SkillType.SPEEDUP:
-            GameEventDispatcher.dispatcherEvent(characterCtrl, new AnimatorEvent(AnimatorEventType.Use_Skill, 3));
+            GameEventDispatcher.dispatcherEvent(characterCtrl, new AnimatorEvent(AnimatorEventType.Use_Skill, (int)SkillType.SPEEDUP));
             break;
 		case SkillType.OBSTACLE_TO_GOLD:
-			GameEventDispatcher.dispatcherEvent(characterCtrl, new AnimatorEvent(AnimatorEventType.Use_Skill, 7));
+			GameEventDispatcher.dispatcherEvent(characterCtrl, new AnimatorEvent(AnimatorEventType.Use_Skill, (int)SkillType.OBSTACLE_TO_GOLD));
 			break;
 		case SkillType.RIDE_AIRSHIP:
 			playerContainer.StartRideAirShip();
@@ -379,7 +379,7 @@ public class SkillControl : MonoBehaviour {
 		// The animation event fires only when not already flying, so a refresh only resets the
 		// timer.
 		if(!character.isFly)
-			GameEventDispatcher.dispatcherEvent(characterCtrl, new AnimatorEvent(AnimatorEventType.Use_Skill, 8));
+			GameEventDispatcher.dispatcherEvent(characterCtrl, new AnimatorEvent(AnimatorEventType.Use_Skill, (int)SkillType.FLY_BY_ITEM));
 		character.isInvicinble = true;
 		character.isFly = true;
 		character.flyHeight = flyHeight;
