@@ -46,7 +46,7 @@ namespace UnityEngine
             foreach (var pair in map)
                 if (pair.Value is Component c && !(c is Transform)) RemapFields(c, c.GetType(), map);
             copy.m_ActiveSelf = false;
-            copy.SetActive(true); // a prefab is an inactive GameObject; its clone is active (team convention)
+            copy.SetActive(true); // the host keeps its prefabs inactive; a clone is active
             return original is Component ? (Object)map[original] : copy;
         }
 

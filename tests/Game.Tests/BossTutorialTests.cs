@@ -354,7 +354,7 @@ public class BossTutorialTests
     }
 
     [Fact]
-    public void Rule_CooldownClamp()
+    public void CooldownClamp()
     {
         var boss = Boss("3_2_0.5 3_1.5_3");
         boss.RecoverSpeed = 0.5f;
@@ -372,7 +372,7 @@ public class BossTutorialTests
     }
 
     [Fact]
-    public void Rule_TapWindowEnemyCount()
+    public void TapWindowEnemyCount()
     {
         var boss = Boss();
         boss.childPoses[2].position = new Vector3(3, 1, 6); // the right hand near the boat

@@ -317,7 +317,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void Rules_TowerFill_AwardChance()
+    public void TowerFill_AwardChance()
     {
         MonsterManager mm = Stand();
         DefenseTowerCtrl dtc = Tower();

@@ -304,7 +304,7 @@ public class SkillsTests
     }
 
     [Fact]
-    public void Rule_UnsetDataKeysDefaults()
+    public void UnsetDataKeysDefaults()
     {
         TestScene.Reset();
         foreach (G_DataType k in Enum.GetValues(typeof(G_DataType)))
@@ -316,7 +316,7 @@ public class SkillsTests
     }
 
     [Fact]
-    public void Rule_PoolReusesAndCleanReturnsActive()
+    public void PoolReusesAndCleanReturnsActive()
     {
         TestScene.Player();
         SpawnManager sm = SpawnManager.Instance;
@@ -335,7 +335,7 @@ public class SkillsTests
     }
 
     [Fact]
-    public void Rule_ParserFailures()
+    public void ParserFailures()
     {
         TestScene.Reset();
         string row = "<i name='' price='' skill='' description='' attr1='' attr2='' attr3='' attr4='' ";

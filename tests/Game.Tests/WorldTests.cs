@@ -370,7 +370,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Rule_NoTimeLimitAtZero_CompletionAtExactlyTarget()
+    public void NoTimeLimitAtZero_CompletionAtExactlyTarget()
     {
         PlayerControl p = TestScene.Scene();
         LevelModelManager lm = Level(LevelType.KillMonster, 2, 0, 1);
@@ -407,7 +407,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Rule_PoolReusesAndMakesFreshCopies()
+    public void PoolReusesAndMakesFreshCopies()
     {
         TestScene.Player();
         Road(2, 50);
