@@ -64,7 +64,6 @@ public class NPCRoadChecker : MonoBehaviour
         bool isFindProp = false;
         for (int i = 0; i < roadObsInfo.Length; i++)
         {
-            CheckObstacleInfo roadObstacleInfo = new CheckObstacleInfo();
 			// From the lane the NPC is in, shifts back to the middle lane, then out to lane i−1,
 			// half a unit up.
 			Ray ray = new Ray(mTrans.position - mTrans.right * (npcCtrl.character.trackId) * npcCtrl.roadWidth + (i - 1) * npcCtrl.roadWidth * mTrans.right + mTrans.up * 0.5f, mTrans.forward);

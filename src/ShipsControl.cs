@@ -270,8 +270,6 @@ public class ShipsControl : MonoBehaviour {
         characterCtrl.character.isRide = true;
         // Waits 0.7 seconds for the boarding animation before moving the hero onto the ship.
         yield return new WaitForSeconds(0.7f);
-        Vector3 targetPos = new Vector3(AirShip.transform.position.x, PlayerControl.Instance.transform.position.y, AirShip.transform.position.z);
-        Vector3 direct = (targetPos - PlayerControl.Instance.transform.position).normalized * gotoShipSpeed;
         AirShip.transform.parent = DriverContainer.transform;
         // The hero is moved from its container onto the ship, raised airShipHeight above the
         // ship's origin.

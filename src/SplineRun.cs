@@ -164,7 +164,7 @@ public class SplineRun : CharacterState {
             forward = Vector3.zero;
             character.isJump = false;
             character.isBounce = false;
-            character.isFly = false; ;
+            character.isFly = false;
         }
         else if (!character.isFly)
         {
