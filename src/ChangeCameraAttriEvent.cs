@@ -1,5 +1,5 @@
 /// <summary>
-/// 相机参数变化；(0,1,1,0) 为默认值，各值含义不明，没有监听者
+/// 相机参数变化；(0,1,1,0) 为默认值，目前没有监听者
 /// </summary>
 public class ChangeCameraAttriEvent : GameEvent
 {

@@ -9,7 +9,7 @@ public class SplineController : MonoBehaviour
     [HideInInspector]
     public Transform[] mTransforms;
 
-    // 两个参数在代码里没有看得出的作用
+    // 控制点总是取子节点，两个参数不改变结果
     public void Setup(bool autoStart, bool autoClose)
     {
         mTransforms = new Transform[transform.childCount];
