@@ -70,6 +70,7 @@ public class Bullet : MonoBehaviour
         moveDis = 0;
         if (type == BulletType.跟踪导弹)
         {
+            target = null;
             if (MonsterManager.Instance.GetNearestMonster() != null)
                 target = MonsterManager.Instance.GetNearestMonster().monsterTrans;
         }

@@ -97,7 +97,8 @@ public class CombatTests
         var missile = (GameObject)Object.Instantiate(prefab, P(3, 0, 0), Quaternion.identity);
         Engine.Run(1f);
         Assert.True(!missile.activeSelf && mm.monsterKilledNum == 1); // pooled
-        missile = (GameObject)Object.Instantiate(prefab, P(3, 0, 0), Quaternion.identity);
+        missile.transform.position = P(3, 0, 0); missile.transform.rotation = Quaternion.identity;
+        missile.SetActive(true);
         Engine.Run(0.3f); // none left: straight on
         Vector3 d = missile.transform.position - P(3, 0, 0);
         Assert.True(d.z > 14 && d.z < 16 && d.x == 0);
